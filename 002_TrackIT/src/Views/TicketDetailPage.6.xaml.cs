@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace TrackIT.Views
+{
+    public partial class TicketDetailPage : ContentPage
+    {
+    }
+}
