@@ -168,13 +168,21 @@ namespace HelpDeskServer
             return http.RequestServices.GetRequiredService<Store>().Group(SessionOf(http).Group)?.Code;
         }
 
+        /// <summary>
+        /// Serves one request at a time, writing the answer before the next one starts, so the
+        /// store needs no other locking (a test reading it while the app runs takes Store.Gate).
+        /// </summary>
         public static async ValueTask<object> OneAtATime(EndpointFilterInvocationContext context, EndpointFilterDelegate next)
         {
             var store = context.HttpContext.RequestServices.GetRequiredService<Store>();
             await store.Gate.WaitAsync();
             try
             {
-                return await next(context);
+                if (await next(context) is IResult result)
+                {
+                    await result.ExecuteAsync(context.HttpContext);
+                }
+                return Results.Empty;
             }
             finally
             {
