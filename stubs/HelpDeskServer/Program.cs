@@ -49,13 +49,14 @@ namespace HelpDeskServer
             Store = app.Services.GetRequiredService<Store>();
             Settings = app.Services.GetRequiredService<Settings>();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-            BaseAddress = new Uri(address.Replace("://[::]", "://127.0.0.1").Replace("://0.0.0.0", "://127.0.0.1"));
+            BaseAddress = address.Replace("://[::]", "://127.0.0.1").Replace("://0.0.0.0", "://127.0.0.1").TrimEnd('/');
         }
 
         /// <summary>
-        /// The address a user types into the app, e.g. http://127.0.0.1:5080 (no /WebApi).
+        /// The address a user types into the app, e.g. "http://127.0.0.1:5080": no trailing slash
+        /// (the client appends "/WebApi" as it is) and no /WebApi.
         /// </summary>
-        public Uri BaseAddress { get; }
+        public string BaseAddress { get; }
 
         public Store Store { get; }
 
