@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TrackIT.DependencyServices;
-using TrackIT.Enums;
 using TrackIT.Extensions;
 using TrackIT.Helpers;
 using Xamarin.Forms;

@@ -7,7 +7,7 @@ namespace TrackIT.Utils
     public enum ModuleSequeceEnum
     {
         /// <summary>
-        /// Ticket and Assignment share their numbers with ModuleId, so the two enums must be
+        /// Ticket and Assignment share their numbers with Module, so the two enums must be
         /// changed together.
         /// </summary>
         Ticket = 24,
@@ -40,7 +40,17 @@ namespace TrackIT.Utils
         CustomLookup7 = 122,
         CustomLookup8 = 123,
         Template = 145,
-        AssetName = 168
+        AssetName = 168,
+        /// <summary>
+        /// Template row numbers of ticket fields, as CreateTicketPageViewModel.ApplyTemplateData
+        /// reads them. No code gives the callback number's row; 150 is chosen here, so the
+        /// server's templates must use it.
+        /// </summary>
+        Ticket_Location = 49,
+        Ticket_Department = 65,
+        Ticket_Priority = 107,
+        Ticket_Requestor = 149,
+        Ticket_CallbackNumber = 150
     }
     /// <summary>
     /// Asset field ids differ from the ticket ids in FieldSequeceEnum, so use this enum only with
@@ -97,7 +107,12 @@ namespace TrackIT.Utils
         AssignedToTechnicianFullName = 19,
         GroupCode = 4,
         RequestorFullName = 79,
-        OrderByDefaultSequence = 1
+        OrderByDefaultSequence = 1,
+        /// <summary>
+        /// No code gives this number; 20 is chosen here, so the server's technician lookup must
+        /// accept it.
+        /// </summary>
+        LoginOrder = 20
     }
 
     public enum UserType

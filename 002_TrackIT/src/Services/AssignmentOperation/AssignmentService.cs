@@ -109,7 +109,7 @@ namespace TrackIT.Services.AssignmentOperation
         /// Creates an assignment or, in edit mode, posts to the assignment's own URL; an optional
         /// resolution note goes in as an extra parameter.
         /// </summary>
-        public Assignments CreateAssignment(Assignments assignment, Note resolutionNote = null, bool isEditMode = false)
+        public Assignments CreateAssignment(Assignments assignment, Models.Note resolutionNote = null, bool isEditMode = false)
         {
             logger.LogStart(nameof(CreateAssignment), nameof(AssignmentService));
             try

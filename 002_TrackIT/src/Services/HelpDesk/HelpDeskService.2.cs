@@ -4,30 +4,28 @@ using TrackIT.Models;
 using TrackIT.Services.Request;
 using TrackIT.Services.Response;
 using TrackIT.Services.Search;
-using TrackIT.Services.Storage;
 using TrackIT.Utils;
-using TrackIT.Utils.Extension;
 using System.Threading.Tasks;
 using TrackIT.Services.HelpDesk.v2019_02;
 
 namespace TrackIT.Services.HelpDesk
 {
     /// <summary>
-    /// Ids of modules; Ticket and Assignment must keep the same values as in ModuleSequeceEnum.
+    /// Ids of modules; Tickets and Assignments must keep the same values as in ModuleSequeceEnum.
     /// </summary>
-    public enum ModuleId
+    public enum Module
   {
     /// <summary>
     /// The ticket.
     /// </summary>
-    Ticket = 24, 
+    Tickets = 24, 
 
     /// <summary>
     /// The assignment.
     /// </summary>
-    Assignment = 27,
+    Assignments = 27,
     /// <summary>
-    /// Solution has no entry in ModuleSequeceEnum, so it only exists as a ModuleId.
+    /// Solution has no entry in ModuleSequeceEnum, so it only exists as a Module.
     /// </summary>
     Solution = 74
   }

@@ -89,7 +89,7 @@ namespace TrackIT.Services.Request
                         {
                             try
                             {
-                                logger.Error(message: "web api error: " + resp);
+                                logger.Error(text: "web api error: " + resp);
                                 // An error body may be a single object or an array; only the first
                                 // entry supplies Message and Code.
                                 var respMessage = JsonConvert.DeserializeObject<List<HttpResponse>>(resp, new SingleOrMultiObjectJSONConverter<HttpResponse>()).FirstOrDefault();
@@ -114,9 +114,9 @@ namespace TrackIT.Services.Request
                 catch (Exception ex)
                 {
                     logger.Error(ex, "HttpRequestPostAsync", null, null);
-                    // Rethrows only the inner exception's message. An exception without an inner
-                    // one turns into a NullReferenceException here.
-                    throw new Exception(ex.InnerException.Message);
+                    // Rethrows the inner exception's message, or the exception's own when it has
+                    // no inner one.
+                    throw new Exception((ex.InnerException ?? ex).Message);
                 }
                 return objHttpResponseArgs;
 
@@ -138,7 +138,7 @@ namespace TrackIT.Services.Request
                 //If not then use RefreshToken to fetch new Access Token
                 if (AuthManager.Instance.GetLoginIn() && AuthManager.Instance.IsTokenExpiryIn() && !GetRefreshTokenRequest())
                 {
-                    logger.Trace(message: "Failed to fetch valid token. Logging out...", callerModuleName: "httpRequestPostAsync", callerAssemblyName: "RequestService");
+                    logger.Trace(text: "Failed to fetch valid token. Logging out...", methodName: "httpRequestPostAsync", className: "RequestService");
                     Logout();
                     AuthManager.Instance.LogOut();
                     return null;
@@ -186,10 +186,10 @@ namespace TrackIT.Services.Request
                 }
                 else if ((httpResponse.StatusCode == HttpStatusCode.InternalServerError) || (httpResponse.StatusCode == HttpStatusCode.ServiceUnavailable))
                 {
-                    logger.Error(message: "Error while making server call" + httpResponse.RequestMessage.ToString());
+                    logger.Error(text: "Error while making server call" + httpResponse.RequestMessage.ToString());
                     // Alerts must be shown on the UI thread; the logout that follows does not wait
                     // for the user to dismiss it.
-                    Device.BeginInvokeOnMainThread(() =>
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                     {
                         Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), "Track-It! server is not reachable or your session is expired. You need to login again.", LocalizedResources.Instance.GetString("OK"));
                     });
@@ -201,7 +201,7 @@ namespace TrackIT.Services.Request
             }
             catch (Exception ex)
             {
-                logger.Error(exception: ex, message: "");
+                logger.Error(ex: ex, text: "");
                 throw;
             }
             return objHttpResponseArgs;
@@ -233,7 +233,7 @@ namespace TrackIT.Services.Request
             }
             catch (Exception ex)
             {
-                logger.Error(exception: ex, message: "Error while fetching token request: ");
+                logger.Error(ex: ex, text: "Error while fetching token request: ");
                 throw;
             }
             finally
@@ -268,7 +268,7 @@ namespace TrackIT.Services.Request
             {
                 Logout();
                 AuthManager.Instance.LogOut();
-                logger.Error(message: "Error while fetching refresh token:", exception: ex);
+                logger.Error(text: "Error while fetching refresh token:", ex: ex);
             }
             finally
             {
@@ -351,7 +351,7 @@ namespace TrackIT.Services.Request
                     else
                     {
                         #region WebApi Error
-                        logger.Error(message: "webapi error: " + responseData);
+                        logger.Error(text: "webapi error: " + responseData);
                         Dictionary<string, string> objWebApiError = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseData);
                         if ((objWebApiError != null))
                         {
@@ -402,7 +402,7 @@ namespace TrackIT.Services.Request
             try
             {
                 logger.LogStart();
-                logger.Trace(message: String.Format("URL:{0}", authUri));
+                logger.Trace(text: String.Format("URL:{0}", authUri));
 
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(Constants.BEARER_KEY, token);
                 httpClient.DefaultRequestHeaders.Add("App-Version", AppInfo.VersionString);
@@ -422,7 +422,7 @@ namespace TrackIT.Services.Request
                       .Handle<HttpRequestException>()
                       .WaitAndRetry(3, attempt => TimeSpan.FromSeconds(2));
 
-                    httpResponse = retryPolicy.Execute(() => httpClient.GetAsync(AuthManager.Instance.GetDomainUrl() + authUri.OriginalString).Result);
+                    httpResponse = retryPolicy.Execute(() => httpClient.GetAsync(AuthManager.Instance.GetDomainUrl() + authUri.OriginalString).GetAwaiter().GetResult());
 
                 }
 
@@ -431,7 +431,7 @@ namespace TrackIT.Services.Request
             }
             catch (Exception ex)
             {
-                logger.Error(exception: ex);
+                logger.Error(ex: ex);
             }
             finally
             {
@@ -453,7 +453,7 @@ namespace TrackIT.Services.Request
                 try
                 {
                     logger.LogStart();
-                    logger.Trace(message: "URL:" + authUrl + ", userName:" + userName);
+                    logger.Trace(text: "URL:" + authUrl + ", userName:" + userName);
                     var form = new Dictionary<string, string>
                     {
                         { "UserName",userName},
@@ -471,7 +471,7 @@ namespace TrackIT.Services.Request
 
                     if (!httpResponse.IsSuccessStatusCode)
                     {
-                        logger.Error(message: "webapi error: " + resp);
+                        logger.Error(text: "webapi error: " + resp);
                         var respMessage = JsonConvert.DeserializeObject<List<HttpResponse>>(resp, new SingleOrMultiObjectJSONConverter<HttpResponse>()).FirstOrDefault();
                         objHttpResponseArgs.Message = respMessage.Message;
                         objHttpResponseArgs.Code = respMessage.Code;
@@ -481,7 +481,7 @@ namespace TrackIT.Services.Request
                 }
                 catch (Exception e1)
                 {
-                    logger.Error(exception: e1, message: "Exception while making AnonymousRequest");
+                    logger.Error(ex: e1, text: "Exception while making AnonymousRequest");
                     throw;
                 }
                 finally
@@ -506,7 +506,7 @@ namespace TrackIT.Services.Request
                     var retryPolicy = Policy.Handle<HttpRequestException>()
                         .WaitAndRetry(3, attempt => TimeSpan.FromSeconds(2));
 
-                    HttpResponseMessage httpResponse = retryPolicy.Execute(() => client.GetAsync(AuthManager.Instance.GetDomainUrl() + URLManager.Instance.LOGOUT).Result);
+                    HttpResponseMessage httpResponse = retryPolicy.Execute(() => client.GetAsync(AuthManager.Instance.GetDomainUrl() + URLManager.Instance.LOGOUT).GetAwaiter().GetResult());
                     if (httpResponse.IsSuccessStatusCode)
                     {
                         var responseString = httpResponse.Content.ReadAsStringAsync().Result;
@@ -515,7 +515,7 @@ namespace TrackIT.Services.Request
             }
             catch (Exception ex)
             {
-                logger.Error(exception: ex);
+                logger.Error(ex: ex);
             }
             finally
             {

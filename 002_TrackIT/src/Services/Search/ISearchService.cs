@@ -3,7 +3,6 @@ using TrackIT.Services.HelpDesk;
 using TrackIT.Services.Request;
 using TrackIT.Services.Response;
 using TrackIT.Utils;
-using TrackIT.Utils.Extension;
 
 namespace TrackIT.Services.Search
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 using Newtonsoft.Json;
 using TrackIT.Extensions;
+using TrackIT.Helpers;
 using TrackIT.Models;
 using TrackIT.Services.Request;
 using TrackIT.Services.Response;

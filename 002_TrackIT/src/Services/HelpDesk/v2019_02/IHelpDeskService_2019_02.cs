@@ -3,9 +3,7 @@ using TrackIT.Models;
 using TrackIT.Services.Request;
 using TrackIT.Services.Response;
 using TrackIT.Services.Search;
-using TrackIT.Services.Storage;
 using TrackIT.Utils;
-using TrackIT.Utils.Extension;
 
 namespace TrackIT.Services.HelpDesk.v2019_02
 {

@@ -1,0 +1,17 @@
+namespace TrackIT.Services.Device
+{
+    /// <summary>
+    /// Values of DeviceInfo.RegistrationStatus. The server answers 2 for a registered device
+    /// (AssetManagementPageViewModel compares with the literal); 0 is left when the status is
+    /// unknown.
+    /// </summary>
+    public enum RegistrationStatus
+    {
+        Registered = 2
+    }
+
+    public enum DeviceStatusEnum
+    {
+        UnRegistered = 1
+    }
+}
