@@ -142,6 +142,10 @@ namespace Android.Views
         public MotionEventActions Action { get; set; }
 
         public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
+
+        public float X { get; set; }
+
+        public float GetX() => X;
     }
 
     [Flags]

@@ -28,6 +28,15 @@ namespace Android.Widget
 
         public IMovementMethod MovementMethod { get; set; }
 
+        public ITransformationMethod TransformationMethod { get; set; }
+
+        /// <summary>The padding at the end, with the compound drawable there.</summary>
+        public int TotalPaddingRight { get; }
+
+        public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom)
+        {
+        }
+
         public Typeface Typeface { get; private set; }
 
         public void SetTypeface(Typeface tf, TypefaceStyle style)
