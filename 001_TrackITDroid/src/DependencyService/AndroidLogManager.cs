@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+
+[assembly: Xamarin.Forms.Dependency(typeof(TrackIT.Droid.DependencyService.AndroidLogManager))]
 namespace TrackIT.Droid.DependencyService
 {
     public class AndroidLogManager : TrackIT.DependencyServices.ILogManager

@@ -3,8 +3,6 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Text;
 using Android.Text.Method;
-using Android.Text.Util;
-using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;

@@ -3,6 +3,7 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Android.Content;
 
+[assembly: ExportRenderer(typeof(CustomLabel), typeof(TrackIT.Droid.Renderes.CustomLabelRenderer))]
 namespace TrackIT.Droid.Renderes
 {
     /// <summary>

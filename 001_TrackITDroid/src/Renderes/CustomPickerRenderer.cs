@@ -1,9 +1,9 @@
 using System;
+using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using TrackIT.Droid.Renderes;
