@@ -7,11 +7,6 @@ namespace TrackIT
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : PrismApplication
     {
-        public App()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the shared bottom button: a caption in the centre column and a continue arrow in
         /// the right one.

@@ -9,17 +9,16 @@ using TrackIT.Views;
 using Prism.Autofac;
 using Xamarin.Forms;
 
-using TrackIT.Formatters;
 using Newtonsoft.Json;
 using TrackIT.Models;
 using TrackIT.DependencyServices;
-using TrackIT.Exceptions;
 using System.Diagnostics;
 using Xamarin.Essentials;
 using TrackIT.Utils;
 using TrackIT.Helpers;
 using Polly;
-using TrackIT.ExceptionHandling;
+
+[assembly: Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 
 namespace TrackIT
 {
@@ -33,6 +32,57 @@ namespace TrackIT
         public App(IPlatformInitializer initializer) : base(initializer) { }
         
         public INavigationService pNavigationService { get; set; }
+
+        /// <summary>
+        /// Every page the app navigates to, by its type name, and the services the view models
+        /// and pages take; the Category and AssetType pages share their main page's view model.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<DomainUrlPage>();
+            containerRegistry.RegisterForNavigation<LoginPage>();
+            containerRegistry.RegisterForNavigation<LanguagePage>();
+            containerRegistry.RegisterForNavigation<SelectRolePage>();
+            containerRegistry.RegisterForNavigation<HomePage>();
+            containerRegistry.RegisterForNavigation<TicketsPage>();
+            containerRegistry.RegisterForNavigation<SearchPage>();
+            containerRegistry.RegisterForNavigation<AssetManagementPage>();
+            containerRegistry.RegisterForNavigation<TicketDetailPage>();
+            containerRegistry.RegisterForNavigation<AssignmentDetailPage>();
+            containerRegistry.RegisterForNavigation<SolutionsPage>();
+            containerRegistry.RegisterForNavigation<NotesPage>();
+            containerRegistry.RegisterForNavigation<AddNotePage>();
+            containerRegistry.RegisterForNavigation<CreateTicketPage>();
+            containerRegistry.RegisterForNavigation<CreateAssignmentPage>();
+            containerRegistry.RegisterForNavigation<CreateAssetPage>();
+            containerRegistry.RegisterForNavigation<Views.CategoryView.CategoryMainPage, CategoryMainPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.CategoryView.CategorySecondaryPage, CategoryMainPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.CategoryView.CategoryDynamicPage, CategoryMainPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AssetTypeView.AssetTypeMainPage, AssetTypeMainPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AssetTypeView.AssetTypeSecondaryPage, AssetTypeMainPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AssetTypeView.AssetTypeDynamicPage, AssetTypeMainPageViewModel>();
+
+            containerRegistry.RegisterSingleton<Services.Request.IRequestService, Services.Request.RequestService>();
+            containerRegistry.Register<Services.HelpDesk.IHelpDeskService, Services.HelpDesk.HelpDeskService>();
+            containerRegistry.Register<Services.HelpDesk.v2019_02.IHelpDeskService_2019_02, Services.HelpDesk.v2019_02.HelpDeskService_2019_02>();
+            containerRegistry.Register<Services.AssignmentOperation.IAssignmentService, Services.AssignmentOperation.AssignmentService>();
+            containerRegistry.Register<Services.AssignmentOperation.v2019_02.IAssignmentService_2019_02, Services.AssignmentOperation.v2019_02.AssignmentService_2019_02>();
+            containerRegistry.Register<Services.Asset.IAssetService, Services.Asset.AssetService>();
+            containerRegistry.Register<Services.Asset.AssetService, Services.Asset.AssetService>();
+            containerRegistry.Register<Services.Device.IDeviceService, Services.Device.DeviceService>();
+            containerRegistry.Register<Services.User.IUserService, Services.User.UserService>();
+            containerRegistry.Register<Services.Note.INoteService, Services.Note.NoteService>();
+            containerRegistry.Register<Services.Record.IRecordService, Services.Record.RecordService>();
+            containerRegistry.Register<Services.Search.ISearchService, Services.Search.SearchService>();
+            containerRegistry.Register<Services.Search.SearchService, Services.Search.SearchService>();
+            containerRegistry.Register<Services.Solutions.ISolutionService, Services.Solutions.SolutionService>();
+            containerRegistry.Register<Services.Solutions.SolutionService, Services.Solutions.SolutionService>();
+
+            // A signed-in restart skips DomainUrlPage, so the server version's view models are
+            // mapped here too.
+            ReregisterTypes();
+        }
 
         protected override void OnSleep()
         {
@@ -54,6 +104,7 @@ namespace TrackIT
             try
             {
                 InitializeComponent();
+                Resources["LoginFooterTemplate"] = new ControlTemplate(LoadButtonTemplate);
                 /**
                  * Going to decide on the first page to navigate based on the login state. 
                  * If the user has been logged in, directly navigates to the ticket page, since we'll asume the 
@@ -132,18 +183,18 @@ namespace TrackIT
                     ViewModelLocationProvider.Register<AddNotePage, AddNotePageViewModel>();
                     break;
                 case "20.19.2":
-                    ViewModelLocationProvider.Register<CreateTicketPage, v2019_02.CreateTicketPageViewModel_2019_02>();
-                    ViewModelLocationProvider.Register<CreateAssignmentPage, v2019_02.CreateAssignmentViewModel_2019_02>();
+                    ViewModelLocationProvider.Register<CreateTicketPage, ViewModels.v2019_02.CreateTicketPageViewModel_2019_02>();
+                    ViewModelLocationProvider.Register<CreateAssignmentPage, ViewModels.v2019_02.CreateAssignmentViewModel_2019_02>();
                     ViewModelLocationProvider.Register<CreateAssetPage, CreateAssetPageViewModel>();
                     ViewModelLocationProvider.Register<NotesPage, NoteViewModel>();
                     ViewModelLocationProvider.Register<AddNotePage, AddNotePageViewModel>();
                     break;
                 default:
-                    ViewModelLocationProvider.Register<CreateTicketPage, v2019_02.CreateTicketPageViewModel_2019_02>();
-                    ViewModelLocationProvider.Register<CreateAssignmentPage, v2019_02.CreateAssignmentViewModel_2019_02>();
-                    ViewModelLocationProvider.Register<CreateAssetPage, v2019_03.CreateAssetPageViewModel_2019_03>();
-                    ViewModelLocationProvider.Register<NotesPage, v2019_03.NoteViewModel_2019_03>();
-                    ViewModelLocationProvider.Register<AddNotePage, v2019_03.AddNotePageViewModel_2019_03>();
+                    ViewModelLocationProvider.Register<CreateTicketPage, ViewModels.v2019_02.CreateTicketPageViewModel_2019_02>();
+                    ViewModelLocationProvider.Register<CreateAssignmentPage, ViewModels.v2019_02.CreateAssignmentViewModel_2019_02>();
+                    ViewModelLocationProvider.Register<CreateAssetPage, ViewModels.v2019_03.CreateAssetPageViewModel_2019_03>();
+                    ViewModelLocationProvider.Register<NotesPage, ViewModels.v2019_03.NoteViewModel_2019_03>();
+                    ViewModelLocationProvider.Register<AddNotePage, ViewModels.v2019_03.AddNotePageViewModel_2019_03>();
                     break;
             }
         }

@@ -22,7 +22,6 @@ using TrackIT.Utils;
 using TrackIT.Extensions;
 using TrackIT.Services.Device;
 using TrackIT.DependencyServices;
-using TrackIT.DataContext;
 using TrackIT.Services.Record;
 using System.Linq.Expressions;
 using Rg.Plugins.Popup.Pages;

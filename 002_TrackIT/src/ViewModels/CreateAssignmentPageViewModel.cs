@@ -858,7 +858,7 @@ namespace TrackIT.ViewModels
             NavigationParameters parameter = new NavigationParameters();
             parameter.Add("pageCategoryId", pageCategoryId);
             parameter.Add("pagetitle", assignmentField.Category.DisplayName);
-            await NavigationService.NavigateAsync(nameof(Views.CategoryMainPage), parameter);
+            await NavigationService.NavigateAsync(nameof(Views.CategoryView.CategoryMainPage), parameter);
         }
         protected virtual async void ClickAssignToTech()
         {
@@ -1506,7 +1506,7 @@ namespace TrackIT.ViewModels
                     // Technician 0 or null means none is assigned, so no technician is looked up.
                     if (AssignmentField.Seq_AssignedTo.Value != null && AssignmentField.Seq_AssignedTo.Value > 0)
                     {
-                        List<AssignedTechnician> technician = _assignmentService.GetFieldSequences<AssignedTechnician>(ModuleSequeceEnum.Assignment, AssignmentFieldSequeceEnum.AssignedToTechnician, OrderBySequenceEnum.LoginOrder, null).Results;
+                        List<AssignedTechnician> technician = _assignmentService.GetFieldSequences<AssignedTechnician>(ModuleSequeceEnum.Assignment, AssignmentFieldSequeceEnum.AssignedTechnician, OrderBySequenceEnum.LoginOrder, null).Results;
                         SelectedAssignedTechnician = technician.FirstOrDefault(x => x.Sequence == AssignmentField.Seq_AssignedTo.Value);
                     }
 

@@ -13,7 +13,6 @@ using TrackIT.Helpers;
 using TrackIT.Models;
 using TrackIT.Resources;
 using TrackIT.Services.HelpDesk;
-using TrackIT.Services.Notification;
 using TrackIT.Utils;
 using TrackIT.Views;
 using TrackIT.Views.PopUp;
@@ -511,42 +510,42 @@ namespace TrackIT.ViewModels
             {
                 await Task.Run(() =>
                 {
-                    List<CustomLookup> Lookup1Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup1, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup1Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup1, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup1 = Lookup1Collections.FirstOrDefault(i => i.IsDefault);
                     });
-                    List<CustomLookup> Lookup2Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup2, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup2Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup2, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup2 = Lookup2Collections.FirstOrDefault(i => i.IsDefault);
                     });
-                    List<CustomLookup> Lookup3Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup3, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup3Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup3, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup3 = Lookup3Collections.FirstOrDefault(i => i.IsDefault);
                     });
-                    List<CustomLookup> Lookup4Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup4, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup4Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup4, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup4 = Lookup4Collections.FirstOrDefault(i => i.IsDefault);
                     });
-                    List<CustomLookup> Lookup5Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup5, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup5Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup5, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup5 = Lookup5Collections.FirstOrDefault(i => i.IsDefault);
                     });
-                    List<CustomLookup> Lookup6Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup6, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup6Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup6, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup6 = Lookup6Collections.FirstOrDefault(i => i.IsDefault);
                     });
-                    List<CustomLookup> Lookup7Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup7, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup7Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup7, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup7 = Lookup7Collections.FirstOrDefault(i => i.IsDefault);
                     });
-                    List<CustomLookup> Lookup8Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup8, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true).Results;
+                    List<CustomLookup> Lookup8Collections = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup8, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true).Results;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         SelectedLookup8 = Lookup8Collections.FirstOrDefault(i => i.IsDefault);
@@ -821,7 +820,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup1.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup1, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup1, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup1.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup1.Name))?.Id ?? 0;
@@ -834,7 +833,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup2.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup2, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup2, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup2.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup2.Name))?.Id ?? 0;
@@ -847,7 +846,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup3.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup3, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup3, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup3.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup3.Name))?.Id ?? 0;
@@ -860,7 +859,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup4.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup4, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup4, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup4.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup4.Name))?.Id ?? 0;
@@ -873,7 +872,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup5.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup5, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup5, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup5.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup5.Name))?.Id ?? 0;
@@ -886,7 +885,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup6.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup6, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup6, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup6.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup6.Name))?.Id ?? 0;
@@ -899,7 +898,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup7.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup7, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup7, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup7.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup7.Name))?.Id ?? 0;
@@ -912,7 +911,7 @@ namespace TrackIT.ViewModels
                 {
                     if (SelectedLookup8.Id == 0)
                     {
-                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup8, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true);
+                        var lookUps = _helpDeskService.GetFieldSequences<CustomLookup>(ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup8, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true);
                         if (lookUps?.count > 0)
                         {
                             SelectedLookup8.Id = lookUps.Results.FirstOrDefault(lookup => lookup.Name.Equals(SelectedLookup8.Name))?.Id ?? 0;
@@ -1164,19 +1163,19 @@ namespace TrackIT.ViewModels
 
         private async void ClickOnPriorities()
         {
-            var priorityPopup = new PickerPopupPage(_helpDeskService, "Priority", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Priorities, OrderBySequenceEnum.PriorityName, displayName: ticketsField.Priority.DisplayName) { AddItem = HandlePrioritySelection };
+            var priorityPopup = new PickerPopupPage(_helpDeskService, "Priority", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Priorities, OrderBySequenceEnum.PriorityName, fieldDisplayName: ticketsField.Priority.DisplayName) { AddItem = HandlePrioritySelection };
             await PopupNavigation.Instance.PushAsync(priorityPopup);
         }
 
         private async void ClickStatus()
         {
-            var pickerPopup = new PickerPopupPage(_helpDeskService, "Status", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Status, OrderBySequenceEnum.StatusName, displayName: ticketsField.Status.DisplayName) { AddItem = HandleStatusSelection };
+            var pickerPopup = new PickerPopupPage(_helpDeskService, "Status", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Status, OrderBySequenceEnum.StatusName, fieldDisplayName: ticketsField.Status.DisplayName) { AddItem = HandleStatusSelection };
             await PopupNavigation.Instance.PushAsync(pickerPopup);
         }
 
         private async void ClickGroup()
         {
-            var GroupPopup = new PickerPopupPage(_helpDeskService, "Groups", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Group, OrderBySequenceEnum.GroupCode, displayName: ticketsField.Group.DisplayName) { AddItem = HandleGroupSelection };
+            var GroupPopup = new PickerPopupPage(_helpDeskService, "Groups", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Group, OrderBySequenceEnum.GroupCode, fieldDisplayName: ticketsField.Group.DisplayName) { AddItem = HandleGroupSelection };
             await PopupNavigation.Instance.PushAsync(GroupPopup);
 
         }
@@ -1197,7 +1196,7 @@ namespace TrackIT.ViewModels
             {
                 // The technician picker is filtered by the selected group's sequence. Without a
                 // group, the tap does nothing.
-                var TechniciansPopup = new PickerPopupPage(_helpDeskService, "Technicians", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Group, OrderBySequenceEnum.GroupCode, _selectedGroup.Sequence, displayName: ticketsField.AssignedToTechnician.DisplayName) { AddItem = HandleAssignedToTechSelection };
+                var TechniciansPopup = new PickerPopupPage(_helpDeskService, "Technicians", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Group, OrderBySequenceEnum.GroupCode, _selectedGroup.Sequence, fieldDisplayName: ticketsField.AssignedToTechnician.DisplayName) { AddItem = HandleAssignedToTechSelection };
                 await PopupNavigation.Instance.PushAsync(TechniciansPopup);
             }
 
@@ -1205,53 +1204,53 @@ namespace TrackIT.ViewModels
 
         private async void ClickRequestor()
         {
-            var RequestorsPopup = new PickerPopupPage(_helpDeskService, "Requestor", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Requestors, OrderBySequenceEnum.RequestorFullName, displayName: ticketsField.Requestor.DisplayName) { AddItem = HandleRequestorSelection };
+            var RequestorsPopup = new PickerPopupPage(_helpDeskService, "Requestor", ModuleSequeceEnum.Ticket, FieldSequeceEnum.Requestors, OrderBySequenceEnum.RequestorFullName, fieldDisplayName: ticketsField.Requestor.DisplayName) { AddItem = HandleRequestorSelection };
             await PopupNavigation.Instance.PushAsync(RequestorsPopup);
 
         }
 
         private async void ClickLookup1()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp1", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup1, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp1.DisplayName) { AddItem = HandleCustomLookup1Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp1", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup1, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp1.DisplayName) { AddItem = HandleCustomLookup1Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
         private async void ClickLookup2()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp2", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup2, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp2.DisplayName) { AddItem = HandleCustomLookup2Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp2", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup2, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp2.DisplayName) { AddItem = HandleCustomLookup2Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
         private async void ClickLookup3()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp3", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup3, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp3.DisplayName) { AddItem = HandleCustomLookup3Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp3", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup3, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp3.DisplayName) { AddItem = HandleCustomLookup3Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
 
         private async void ClickLookup4()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp4", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup4, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp4.DisplayName) { AddItem = HandleCustomLookup4Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp4", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup4, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp4.DisplayName) { AddItem = HandleCustomLookup4Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
 
         private async void ClickLookup5()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp5", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup5, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp5.DisplayName) { AddItem = HandleCustomLookup5Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp5", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup5, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp5.DisplayName) { AddItem = HandleCustomLookup5Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
         private async void ClickLookup6()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp6", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup6, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp6.DisplayName) { AddItem = HandleCustomLookup6Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp6", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup6, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp6.DisplayName) { AddItem = HandleCustomLookup6Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
 
         private async void ClickLookup7()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp7", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup7, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp7.DisplayName) { AddItem = HandleCustomLookup7Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp7", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup7, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp7.DisplayName) { AddItem = HandleCustomLookup7Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
 
         private async void ClickLookup8()
         {
-            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp8", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup8, OrderBySequenceEnum.OrderByDefaultSequence, isPopUp: true, displayName: TicketsField.CustomLookUp8.DisplayName) { AddItem = HandleCustomLookup8Selection };
+            var pageNavigation = new PickerPopupPage(_helpDeskService, "CustomLookUp8", ModuleSequeceEnum.Ticket, FieldSequeceEnum.CustomLookup8, OrderBySequenceEnum.OrderByDefaultSequence, isLookup: true, fieldDisplayName: TicketsField.CustomLookUp8.DisplayName) { AddItem = HandleCustomLookup8Selection };
             await PopupNavigation.Instance.PushAsync(pageNavigation);
         }
         private async void ClickTemplate()

@@ -83,7 +83,7 @@ namespace TrackIT.ViewModels
         /// <summary>
         /// Indicates the duration of core Note.
         /// </summary>
-        protected virtual BaseFieldClass<double> DurationField
+        public virtual BaseFieldClass<double> DurationField
         {
             get => _DurationField;
             set

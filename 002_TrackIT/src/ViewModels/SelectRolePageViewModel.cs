@@ -41,8 +41,8 @@ namespace TrackIT.ViewModels
             var type  = (UserType)Enum.Parse(typeof(UserType), uType);
             // The chosen role gets its "selected" template and the other its plain one, so only
             // one role is highlighted at a time.
-            var techKey = type == UserType.Technician ? RoleTemplate.TechnicalRoleSelectedTemplate.ToString() : RoleTemplate.TechnicalRoleTemplate.ToString();
-            var selfKey = (type == UserType.Technician) ? RoleTemplate.SelfRoleTemplate.ToString() : RoleTemplate.SelfRoleSeletedTemplate.ToString();
+            var techKey = type == UserType.Tech ? RoleTemplate.TechnicalRoleSelectedTemplate.ToString() : RoleTemplate.TechnicalRoleTemplate.ToString();
+            var selfKey = (type == UserType.Tech) ? RoleTemplate.SelfRoleTemplate.ToString() : RoleTemplate.SelfRoleSeletedTemplate.ToString();
             TechRoleImage = Application.Current.Resources[techKey] as ControlTemplate;
             SelfRoleImage =  Application.Current.Resources[selfKey] as ControlTemplate;
             RaisePropertyChanged("TechRoleImage");

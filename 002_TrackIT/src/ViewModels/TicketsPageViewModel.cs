@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Prism.Commands;
 using Prism.Navigation;
 using TrackIT.Models;
-using TrackIT.Models.Data;
 using TrackIT.Services.HelpDesk;
 using Xamarin.Forms;
 using TrackIT.Resources;

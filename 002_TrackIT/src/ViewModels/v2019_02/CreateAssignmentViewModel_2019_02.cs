@@ -269,7 +269,7 @@ namespace TrackIT.ViewModels.v2019_02
             if (_selectedGroup != null)
             {
                 var assignmentPickerPopupPage = new AssignmentPickerPopupPage_2019_02(_assignmentService_2019_02, "Technicians", ModuleSequeceEnum.Assignment, AssignmentFieldSequeceEnum.Group,
-                    OrderBySequenceEnum.GroupCode, _selectedGroup.Sequence, showAddNewAction: false, fieldDisplayName: AssignmentField.AssignedToTechnician.DisplayName)
+                    OrderBySequenceEnum.GroupCode, _selectedGroup.Sequence, isLookup: false, fieldDisplayName: AssignmentField.AssignedToTechnician.DisplayName)
                 {
                     AddAssignmentHandler = HandleAssignToTechSelection
                 };

@@ -11,7 +11,7 @@ namespace TrackIT.ViewModels.v2019_03
     {
         public NoteViewModel_2019_03(INavigationService navigationService) : base(navigationService) { }
 
-        protected override BaseFieldClass<double> DurationField
+        public override BaseFieldClass<double> DurationField
         {
             get
             {

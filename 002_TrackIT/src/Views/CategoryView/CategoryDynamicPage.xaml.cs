@@ -1,5 +1,3 @@
-using TrackIT.GlobalServices;
-using TrackIT.Models.Dtos;
 using Xamarin.Forms;
 
 namespace TrackIT.Views.CategoryView

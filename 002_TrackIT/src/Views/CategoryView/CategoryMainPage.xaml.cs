@@ -1,6 +1,4 @@
 using TrackIT.Models;
-using TrackIT.Views.EquipmentView;
-using TrackIT.Views.ProtectiveEquipmentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 #pragma warning disable XAMLC
