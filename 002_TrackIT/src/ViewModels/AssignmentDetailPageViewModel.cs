@@ -598,19 +598,19 @@ namespace TrackIT.ViewModels
         {
             try
             {
-                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
 
                 if (status != PermissionStatus.Granted)
                 {
                     // On Android, an explanation is shown when the platform reports that the user
                     // previously declined.
-                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
+                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Plugin.Permissions.Abstractions.Permission.Storage))
                     {
                         await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), LocalizedResources.Instance.GetString("NeedStorage"), LocalizedResources.Instance.GetString("OK"));
                     }
 
-                    var results = await Plugin.Permissions.CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
-                    status = results[Permission.Storage];
+                    var results = await Plugin.Permissions.CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Storage);
+                    status = results[Plugin.Permissions.Abstractions.Permission.Storage];
                 }
 
                 // The status may come from the check or from the request made above.

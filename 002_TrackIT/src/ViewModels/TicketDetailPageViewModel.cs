@@ -286,13 +286,13 @@ namespace TrackIT.ViewModels
             {
                 // Storage permission is checked first and requested only when it is missing. A
                 // rationale alert is shown before the request when the platform asks for one.
-                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
 
                 if (status != PermissionStatus.Granted)
                 {
                     //If permission is given while it is clicked then can be open to concern file
 
-                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
+                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Plugin.Permissions.Abstractions.Permission.Storage))
                     {
                         //Send message to get the storage permission
 
@@ -303,10 +303,10 @@ namespace TrackIT.ViewModels
                             );
                     }
 
-                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Storage);
                     // The status from the request replaces the earlier one, so a grant given in
                     // the dialog lets the download continue in the same tap.
-                    status = results[Permission.Storage];
+                    status = results[Plugin.Permissions.Abstractions.Permission.Storage];
                 }
 
                 // An Unknown status ends silently. Only an explicit non-granted result shows the

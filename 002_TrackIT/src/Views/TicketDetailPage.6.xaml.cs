@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace TrackIT.Views
-{
-    public partial class TicketDetailPage : ContentPage
-    {
-    }
-}
