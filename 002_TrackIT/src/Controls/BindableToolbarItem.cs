@@ -12,6 +12,7 @@ namespace TrackIT.Controls
             BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(BindableToolbarItem), true, propertyChanged: OnIsVisibleChanged);
 
         Page page;
+        object appliedContext;
 
         public bool IsVisible
         {
@@ -19,17 +20,43 @@ namespace TrackIT.Controls
             set { SetValue(IsVisibleProperty, value); }
         }
 
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            appliedContext = BindingContext;
+        }
+
         static void OnIsVisibleChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var item = (BindableToolbarItem)bindable;
             item.page = item.Parent as Page ?? item.page;
-            var items = item.page?.ToolbarItems;
-            if (items == null)
+            if (item.page == null)
                 return;
-            if ((bool)newValue && !items.Contains(item))
-                items.Add(item);
-            else if (!(bool)newValue)
-                items.Remove(item);
+            // A change that comes with a new binding context arrives while the page is still
+            // handing that context to its toolbar items, when their list may not change; it is
+            // made when the page appears.
+            if (!Equals(item.BindingContext, item.appliedContext))
+            {
+                item.page.Appearing -= item.OnPageAppearing;
+                item.page.Appearing += item.OnPageAppearing;
+                return;
+            }
+            item.UpdateToolbar();
+        }
+
+        void OnPageAppearing(object sender, System.EventArgs e)
+        {
+            page.Appearing -= OnPageAppearing;
+            UpdateToolbar();
+        }
+
+        void UpdateToolbar()
+        {
+            var items = page.ToolbarItems;
+            if (IsVisible && !items.Contains(this))
+                items.Add(this);
+            else if (!IsVisible)
+                items.Remove(this);
         }
     }
 }
