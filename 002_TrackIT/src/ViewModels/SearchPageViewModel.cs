@@ -278,6 +278,7 @@ namespace TrackIT.ViewModels
                 // .Result blocks until the service call finishes, so this runs synchronously after
                 // the delay; rows are appended, not replaced, so earlier pages stay in the list.
                 TicketModuleSearch.ModuleSearchData.Result?.ForEach(resultData => TicketList.Add(resultData));
+                SearchCount = RecordsCount(TicketList.Count, TicketModuleSearch.ModuleSearchData.Count);
 
             }
             catch(Exception)
@@ -311,6 +312,7 @@ namespace TrackIT.ViewModels
                 //The search data results needs to be appended with the existing AssignmentList
                 AssignmentModuleSearch.ModuleSearchData = _SearchService.SearchAsync<Assignments>(AssignmentModuleSearch.ModuleSearchOptions);
                 AssignmentModuleSearch.ModuleSearchData.Result?.ForEach(resultData => AssignmentList.Add(resultData));
+                SearchCount = RecordsCount(AssignmentList.Count, AssignmentModuleSearch.ModuleSearchData.Count);
 
             }
             catch(Exception)
@@ -342,6 +344,7 @@ namespace TrackIT.ViewModels
                 //The search data results needs to be appended with the existing SolutionList
                 SolutionModuleSearch.ModuleSearchData = _SearchService.SearchAsync<Solution>(SolutionModuleSearch.ModuleSearchOptions);
                 SolutionModuleSearch.ModuleSearchData.Result?.ForEach(resultData => SolutionList.Add(resultData));
+                SearchCount = RecordsCount(SolutionList.Count, SolutionModuleSearch.ModuleSearchData.Count);
 
             }
             catch(Exception)
@@ -461,7 +464,7 @@ namespace TrackIT.ViewModels
                         // IsRecordEmpty reflects the rows actually loaded, while SearchCount below
                         // shows the server total, which can be larger than the first page.
                         IsRecordEmpty = TicketList.Count == 0;
-                        SearchCount = string.Format(LocalizedResources.Instance.GetString("RecordsCount"), TicketModuleSearch.ModuleSearchData.Count, LocalizedResources.Instance.GetString("Ticket") + "(s)");
+                        SearchCount = RecordsCount(TicketList.Count, TicketModuleSearch.ModuleSearchData.Count);
                         break;
                     case 27:
                         ShowModuleList(27);
@@ -469,7 +472,7 @@ namespace TrackIT.ViewModels
                         AssignmentList = this.AssignmentModuleSearch.ModuleSearchData.Result != null ? new ObservableCollection<Assignments>(this.AssignmentModuleSearch.ModuleSearchData.Result) : new ObservableCollection<Assignments>();
 
                         IsRecordEmpty = AssignmentList.Count == 0;
-                        SearchCount = string.Format(LocalizedResources.Instance.GetString("RecordsCount"), AssignmentModuleSearch.ModuleSearchData.Count, LocalizedResources.Instance.GetString("Assignment") + "(s)");
+                        SearchCount = RecordsCount(AssignmentList.Count, AssignmentModuleSearch.ModuleSearchData.Count);
                         break;
                     case 74:
                         ShowModuleList(74);
@@ -477,7 +480,7 @@ namespace TrackIT.ViewModels
                         SolutionList = this.SolutionModuleSearch.ModuleSearchData.Result != null ? new ObservableCollection<Solution>(this.SolutionModuleSearch.ModuleSearchData.Result) : new ObservableCollection<Solution>();
 
                         IsRecordEmpty = SolutionList.Count == 0;
-                        SearchCount = string.Format(LocalizedResources.Instance.GetString("RecordsCount"), SolutionModuleSearch.ModuleSearchData.Count, LocalizedResources.Instance.GetString("Solution") + "(s)");
+                        SearchCount = RecordsCount(SolutionList.Count, SolutionModuleSearch.ModuleSearchData.Count);
                         break;
                     default:
                         break;
@@ -685,6 +688,15 @@ namespace TrackIT.ViewModels
             ShowTicketsList = false;
             ShowSolutionsList = false;
             ShowAssignmentsList = false;
+        }
+
+        /// <summary>
+        /// "Records {0} to {1} of Total {2}": the rows loaded so far, from the first, of the
+        /// server's total.
+        /// </summary>
+        private static string RecordsCount(int loaded, int total)
+        {
+            return string.Format(LocalizedResources.Instance.GetString("RecordsCount"), loaded > 0 ? 1 : 0, loaded, total);
         }
 
         #endregion LITERAL METHODS

@@ -203,9 +203,9 @@ namespace TrackIT.ViewModels
 
         public Solution SolutionData { get => _SolutionData; set => SetProperty(ref _SolutionData, value); }
         /// <summary>
-        /// A true DisplayInSelfService maps to the "Private" label and a false one to "Public".
+        /// A solution shown in self-service is "Public"; one kept from requesters is "Private".
         /// </summary>
-        public string SolutionType => SolutionData.DisplayInSelfService.Value ? LocalizedResources.Instance.GetString("Private") : LocalizedResources.Instance.GetString("Public");
+        public string SolutionType => SolutionData.DisplayInSelfService.Value ? LocalizedResources.Instance.GetString("Public") : LocalizedResources.Instance.GetString("Private");
         /// <summary>
         /// A null summary shows as empty text. The other getters assume SolutionData and its fields
         /// are non-null.
@@ -220,7 +220,7 @@ namespace TrackIT.ViewModels
                 // The stored time is converted to local time and then formatted by the platform
                 // settings helper.
                 var str = DependencyService.Get<ISystemSettingsHelper>().GetLocalDateTimeToString(SolutionData.LastModified.Value.ToLocalTime());
-                return string.Format(LocalizedResources.Instance.GetString("SolutionLastUpdated"),$"{SolutionData.LastUser.Value}  {str}"); }
+                return LocalizedResources.Instance.GetString("SolutionLastUpdated") + $"{SolutionData.LastUser.Value}  {str}"; }
         }
        public int SolutionRating { get => _SolutionRating; set => SetProperty(ref _SolutionRating, value); }
     }
