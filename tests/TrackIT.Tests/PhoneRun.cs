@@ -30,7 +30,7 @@ namespace TrackIT.Tests
         /// Lets the app's late work end (a sign-out navigates a second later, failed requests
         /// sign out) before the next class's data folder is set.
         /// </summary>
-        public void Dispose()
+        public virtual void Dispose()
         {
             Thread.Sleep(2000);
         }
