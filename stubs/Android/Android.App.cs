@@ -1,8 +1,9 @@
 // Stand-in for Android.App of Xamarin.Android (Mono.Android): activities, the activity attribute,
 // the application context and AlertDialog. There is no Android system here: StartActivity creates
 // the activity and calls its OnCreate on the calling thread, and RunOnUiThread runs the action
-// there too.
+// there too. As on a phone, the app's local application data is in its own data folder.
 using System;
+using System.IO;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -46,10 +47,13 @@ namespace Android.App
 
         /// <summary>
         /// Creates the activity of the given type and gives it OnCreate, as the system does when
-        /// an intent starts it.
+        /// an intent starts it, with Environment.SpecialFolder.LocalApplicationData (XDG_DATA_HOME)
+        /// in the app's data folder.
         /// </summary>
         internal static Activity Launch(Type type)
         {
+            Directory.CreateDirectory(StandIn.DeviceState.DataFolder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", StandIn.DeviceState.DataFolder);
             var activity = (Activity)Activator.CreateInstance(type);
             Console.WriteLine($"activity: {type.Name}");
             activity.OnCreate(null);

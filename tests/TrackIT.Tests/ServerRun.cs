@@ -134,10 +134,23 @@ namespace TrackIT.Tests
             return AndroidState.Alerts[shown];
         }
 
-        /// <summary>Waits for HomePage showing TicketsPage.</summary>
+        /// <summary>
+        /// Taps the item of HomePage's side menu that opens the named page (TicketsPage,
+        /// SearchPage, AssetManagementPage, or Logout).
+        /// </summary>
+        public static void OpenMenu(string pageName)
+        {
+            var home = (HomePage)Application.Current.MainPage;
+            var menu = home.Master.FindByName<ListView>("listView");
+            var items = ((IEnumerable<Models.MasterPageItem>)menu.ItemsSource).ToList();
+            menu.NotifyRowTapped(items.FindIndex(item => item.PageName == pageName), null);
+        }
+
+        /// <summary>Waits for HomePage showing TicketsPage, its views and list loaded.</summary>
         public HomePage WaitForHome()
         {
-            WaitFor<TicketsPage>();
+            var tickets = (TicketsPageViewModel)WaitFor<TicketsPage>().BindingContext;
+            WaitUntil(() => tickets.Views != null && !tickets.IsBusy, "the ticket views");
             return (HomePage)Application.Current.MainPage;
         }
     }

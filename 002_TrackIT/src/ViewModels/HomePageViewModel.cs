@@ -130,7 +130,7 @@ namespace TrackIT.ViewModels
                 var permissionList = _helpDeskService.GetPermissions();
                 if (PermissionDBHelper.Instance.GetAllPermission().Result.Count > 0)
                 {
-                    PermissionDBHelper.Instance.DeletePermission();
+                    PermissionDBHelper.Instance.DeletePermission().Wait();
                 }
                 foreach (var permission in permissionList.Permissions)
                 {
