@@ -66,8 +66,10 @@ namespace Prism.Behaviors
 
         private void OnEvent(object sender, EventArgs eventArgs)
         {
+            // A CommandParameter that is set is what the command gets, also when its binding
+            // finds nothing (null); only without one do the event args stand in.
             var parameter = CommandParameter;
-            if (parameter == null)
+            if (parameter == null && !IsSet(CommandParameterProperty))
             {
                 parameter = eventArgs;
                 if (!string.IsNullOrEmpty(EventArgsParameterPath))
