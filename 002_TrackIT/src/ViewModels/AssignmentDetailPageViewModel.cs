@@ -571,10 +571,10 @@ namespace TrackIT.ViewModels
         public override void OnNavigatedTo(NavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            // assignmentId is only taken from parameters when some are passed. With none, it keeps
-            // its earlier value, which is 0 on a fresh instance. int.Parse throws if
-            // "pageAssignmentId" is missing or not an integer.
-            if (parameters.Count > 0)
+            // assignmentId is only taken from "pageAssignmentId". Without it (as when AddNotePage
+            // goes back with "assignmentId"), it keeps its earlier value, which is 0 on a fresh
+            // instance.
+            if (parameters.ContainsKey("pageAssignmentId"))
             {
                 assignmentId = int.Parse(parameters["pageAssignmentId"].ToString());
                 Title = LocalizedResources.Instance.GetString("Assignment") + $" {assignmentId}";

@@ -1217,7 +1217,7 @@ namespace TrackIT.ViewModels
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString(TrackIT.Resources.GenResources.Alert), ex?.Message, LocalizedResources.Instance.GetString("OK"));
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex?.Message, LocalizedResources.Instance.GetString("OK"));
                 logger.Error(ex, "Error while Creating/Updating Assignment.");
             }
             finally
@@ -1375,7 +1375,11 @@ namespace TrackIT.ViewModels
         public override void OnNavigatedTo(NavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            Console.WriteLine(parameters["ticketId"]);
+            // A return from a page opened here (the category pages send only "categoryId") keeps
+            // the page as it was.
+            if (!parameters.ContainsKey("ticketId") && !parameters.ContainsKey("assignmentId"))
+                return;
+            Console.WriteLine(parameters.ContainsKey("ticketId") ? parameters["ticketId"] : null);
             ButtonTitle = LocalizedResources.Instance.GetString("Create");
             // A "ticketId" parameter means a new assignment made from that ticket, with its values
             // passed as defaults. Without it, a non-zero "assignmentId" opens that assignment for
@@ -1400,13 +1404,6 @@ namespace TrackIT.ViewModels
                     AssignmentField.Seq_Priority.Value = int.Parse(parameters["priority"].ToString());
                     AssignmentField.Priority.Value = parameters["priorityvalue"].ToString();
                 }
-                if (parameters.ContainsKey("technician"))
-                {
-                    AssignmentField.Seq_AssignedTo.Value = int.Parse(parameters["technician"].ToString());
-                    AssignmentField.AssignedToFullName.Value = parameters["technicianvalue"].ToString();
-                    SelectedAssignedTechnician = new AssignedTechnician { Sequence = int.Parse(parameters["technician"].ToString()), FullName = parameters["technicianvalue"].ToString() };
-                }
-
                 if (parameters.ContainsKey("group"))
                 {
                     AssignmentField.Seq_Group.Value = parameters["group"].ToString();
@@ -1416,6 +1413,12 @@ namespace TrackIT.ViewModels
                         Sequence = int.Parse(parameters["group"].ToString()),
                         Code = parameters["groupvalue"].ToString()
                     };
+                }
+                if (parameters.ContainsKey("technician"))
+                {
+                    AssignmentField.Seq_AssignedTo.Value = int.Parse(parameters["technician"].ToString());
+                    AssignmentField.AssignedToFullName.Value = parameters["technicianvalue"].ToString();
+                    SelectedAssignedTechnician = new AssignedTechnician { Sequence = int.Parse(parameters["technician"].ToString()), FullName = parameters["technicianvalue"].ToString() };
                 }
                 if (parameters.ContainsKey("requestor"))
                 {
