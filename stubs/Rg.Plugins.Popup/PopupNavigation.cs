@@ -47,6 +47,8 @@ namespace Rg.Plugins.Popup.Services
                 throw new ArgumentNullException(nameof(page));
             }
             page.Parent = Application.Current;
+            // The platform shows it, so what it shows (its alerts among them) is not held back.
+            page.IsPlatformEnabled = true;
             lock (stack)
             {
                 stack.Add(page);

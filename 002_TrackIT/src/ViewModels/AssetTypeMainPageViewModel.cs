@@ -122,8 +122,8 @@ namespace TrackIT.ViewModels
                         // selection before pages are popped.
                         await Task.Delay(2000);
                         NavigationParameters navigationParam = new NavigationParameters();
-                        // parentAssetId is nullable, so a null value also passes this test and is
-                        // added as "assetId".
+                        // Every level gets the asset's id from the one before it, so a new asset
+                        // (0) goes back without "assetId".
                         if (parentAssetId != 0)
                         {
                             navigationParam.Add("assetId", parentAssetId);
@@ -165,6 +165,7 @@ namespace TrackIT.ViewModels
                     NavigationParameters navigationParam = new NavigationParameters();
                     navigationParam.Add("pageAssetTypeId", cat.Id);
                     navigationParam.Add("pageTitle", cat.Type);
+                    navigationParam.Add("assetId", parentAssetId);
                     await _navigationService.NavigateAsync("AssetTypeSecondaryPage", navigationParam);
                 }
             }
@@ -181,6 +182,7 @@ namespace TrackIT.ViewModels
                     navigationParam.Add("pageAssetTypeId", cat.Id);
 
                     navigationParam.Add("pageTitle", Title);
+                    navigationParam.Add("assetId", parentAssetId);
                     // The "../" prefix replaces the current page instead of stacking another level
                     // on top.
                     await _navigationService.NavigateAsync("../AssetTypeDynamicPage", navigationParam);

@@ -170,7 +170,6 @@ namespace TrackIT.ViewModels
                 var page = (((Application.Current.MainPage as MasterDetailPage)?.Detail as NavigationPage)?.Navigation.NavigationStack.LastOrDefault());
                 if (page is CreateAssetPage && this.IsEditMode)
                 {
-                    LockRecord(this.assetId);
                     BindDataTOView(assetId);
                 }
             }

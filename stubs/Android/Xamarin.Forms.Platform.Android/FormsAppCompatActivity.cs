@@ -184,6 +184,9 @@ namespace Xamarin.Forms.Platform.Android
             {
                 case NavigationPage navigation:
                     navigation.Pushed += (sender, e) => Update();
+                    // A page being popped disappears while it is still the top of the stack, as
+                    // the platform takes it off the screen before the stack drops it.
+                    ((INavigationPageController)navigation).PopRequested += (sender, e) => e.Page.SendDisappearing();
                     navigation.Popped += (sender, e) => Update();
                     navigation.PoppedToRoot += (sender, e) => Update();
                     break;

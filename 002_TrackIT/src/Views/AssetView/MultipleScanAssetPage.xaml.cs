@@ -26,7 +26,7 @@ namespace TrackIT.Views.AssetView
             this._navigationService = navigationService;
             lstPickerValues.ItemsSource = assetList.Asset;
 
-            lblResultCount.Text = string.Format(LocalizedResources.Instance.GetString("RecordsCount"), assetList.Count, LocalizedResources.Instance.GetString("Asset"));
+            lblResultCount.Text = string.Format(LocalizedResources.Instance.GetString("RecordsCount"), 1, assetList.Asset.Count, assetList.Count);
             lblTitle.Text = LocalizedResources.Instance.GetString("Select") + " " + LocalizedResources.Instance.GetString("Asset");
             scanType = AssetType;
             Result = result;
