@@ -68,12 +68,13 @@ namespace TrackIT.Tests
             run.WaitFor<SearchPage>();
 
             ServerRun.OpenMenu("Logout");
-            var login = run.WaitFor<LoginPage>();
+            var login = (LoginPageViewModel)run.WaitFor<LoginPage>().BindingContext;
+            PhoneRun.WaitUntil(() => login.UserName != null, "the user name");
 
             Assert.Empty(run.WithStore(store => store.Sessions.ToList()));
             Assert.False(Preferences.ContainsKey("IsLogin"));
             Assert.Null(SecureStorage.GetAsync("Token").Result);
-            Assert.Equal("JSMITH", ((LoginPageViewModel)login.BindingContext).UserName);
+            Assert.Equal("JSMITH", login.UserName);
         }
     }
 

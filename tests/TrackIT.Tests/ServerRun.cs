@@ -62,7 +62,7 @@ namespace TrackIT.Tests
             var page = Start();
             var login = page as LoginPage ?? EnterServerAddress((DomainUrlPage)page);
             var viewModel = EnterCredentials(login, userName, password);
-            WaitUntil(() => viewModel.IsEnbleGroups, "the user's groups");
+            WaitUntil(() => viewModel.IsEnbleGroups && !viewModel.IsBusy, "the user's groups");
             PickGroup(group ?? viewModel.Groups.First());
             TapFooter(login);
             return WaitForHome();
@@ -83,8 +83,6 @@ namespace TrackIT.Tests
         public LoginPageViewModel EnterCredentials(LoginPage page, string userName, string password)
         {
             var viewModel = (LoginPageViewModel)page.BindingContext;
-            // The page shows before its view model hears of the navigation, which shows the group field.
-            WaitUntil(() => viewModel.IsVisibleGroup, "the group field");
             viewModel.UserName = userName;
             viewModel.Password = password;
             ((ICommand)viewModel.GetGroupCommand).Execute(null);

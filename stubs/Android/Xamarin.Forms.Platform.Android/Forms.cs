@@ -4,6 +4,7 @@
 // sizes, system resources, RuntimePlatform "Android") and shows each alert and action sheet a
 // page asks for, printing it and answering it as StandIn.AndroidState says.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -74,19 +75,60 @@ namespace Xamarin.Forms
 namespace Xamarin.Forms.Platform.Android
 {
     /// <summary>
-    /// There is no UI thread: work for the main thread runs at once on the calling thread.
+    /// There is no UI thread: work for the main thread runs on the calling thread, but one piece
+    /// at a time, as on the main thread.
     /// </summary>
     internal class AndroidPlatformServices : IPlatformServices
     {
+        private static readonly Queue<Action> mainThreadWork = new Queue<Action>();
+        private static bool mainThreadBusy;
+
         public bool IsInvokeRequired => false;
 
         public string RuntimePlatform => Device.Android;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
+        /// <summary>
+        /// Runs the action at once, unless other main-thread work runs (on another thread, or the
+        /// work that posts this): then the action runs after it, in order, and the call returns.
+        /// </summary>
         public void BeginInvokeOnMainThread(Action action)
         {
-            action();
+            lock (mainThreadWork)
+            {
+                mainThreadWork.Enqueue(action);
+                if (mainThreadBusy)
+                {
+                    return;
+                }
+                mainThreadBusy = true;
+            }
+            while (true)
+            {
+                Action next;
+                lock (mainThreadWork)
+                {
+                    if (mainThreadWork.Count == 0)
+                    {
+                        mainThreadBusy = false;
+                        return;
+                    }
+                    next = mainThreadWork.Dequeue();
+                }
+                try
+                {
+                    next();
+                }
+                catch
+                {
+                    lock (mainThreadWork)
+                    {
+                        mainThreadBusy = false;
+                    }
+                    throw;
+                }
+            }
         }
 
         public Ticker CreateTicker() => new TimerTicker();
