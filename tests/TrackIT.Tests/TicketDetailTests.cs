@@ -98,6 +98,7 @@ namespace TrackIT.Tests
 
             list.NotifyRowTapped(0, null);
             var assignment = (AssignmentDetailPageViewModel)run.WaitFor<AssignmentDetailPage>().BindingContext;
+            PhoneRun.WaitUntil(() => assignment.Title != null && !assignment.IsBusy, "the assignment");
 
             Assert.Equal(new[] { "2001-Order a replacement roller (In Progress)", "2002-Fit the new roller (Open)" }, rows);
             Assert.Equal(2, ((IList)list.ItemsSource).Count);
