@@ -83,6 +83,8 @@ namespace TrackIT.Tests
         public LoginPageViewModel EnterCredentials(LoginPage page, string userName, string password)
         {
             var viewModel = (LoginPageViewModel)page.BindingContext;
+            // The page shows before its view model hears of the navigation, which shows the group field.
+            WaitUntil(() => viewModel.IsVisibleGroup, "the group field");
             viewModel.UserName = userName;
             viewModel.Password = password;
             ((ICommand)viewModel.GetGroupCommand).Execute(null);
