@@ -1109,10 +1109,10 @@ namespace TrackIT.ViewModels
                     navigationParams.Add("requestorphone", SelectedRequestor.Phone);
                 if (SelectedRequestor.EMailAddress != null)
                     navigationParams.Add("requestoremail", SelectedRequestor.EMailAddress);
-                if (SelectedRequestor.Location != null)
-                    navigationParams.Add("requestorlocation", SelectedRequestor.Location);
-                if (SelectedRequestor.Department != null)
-                    navigationParams.Add("requestordepartment", SelectedRequestor.Department);
+                if (SelectedLocation?.LocationName != null)
+                    navigationParams.Add("requestorlocation", SelectedLocation.LocationName);
+                if (SelectedDepartment?.DepartmentName != null)
+                    navigationParams.Add("requestordepartment", SelectedDepartment.DepartmentName);
             }
             await NavigationService.NavigateAsync("CreateAssignmentPage", navigationParams);
         }
@@ -1133,9 +1133,10 @@ namespace TrackIT.ViewModels
                     AddNoteIsVisible = PermissionDBHelper.Instance.GetPermission(23).Result.CanCreate;
                     AddAssignmentIsVisible = PermissionDBHelper.Instance.GetPermission(27).Result.CanCreate;
                     ticketId = int.Parse((parameters["ticketId"]).ToString());
-                    // When "ticketId" is passed, "isChangeLinked" must also be passed as a bool
-                    // string, or the indexer or bool.Parse throws.
-                    isChangeLinked = bool.Parse(parameters["isChangeLinked"].ToString());
+                    // AddNotePage comes back with "ticketId" but without "isChangeLinked", which
+                    // then keeps the value the detail page gave.
+                    if (parameters.ContainsKey("isChangeLinked"))
+                        isChangeLinked = bool.Parse(parameters["isChangeLinked"].ToString());
                     // IsFirstNote defaults to true and is overridden only when the caller passes
                     // it.
                     IsFirstNote = true;
