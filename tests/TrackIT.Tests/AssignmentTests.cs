@@ -176,11 +176,10 @@ namespace TrackIT.Tests
             var page = run.WaitFor<CreateAssignmentPage>();
             var viewModel = (CreateAssignmentPageViewModel)page.BindingContext;
             var field = viewModel.AssignmentField;
-            ServerRun.WaitUntil(() => field.AssignmentSummary.Value == "Deliver the laptop" && !viewModel.IsBusy, "the assignment's values");
+            ServerRun.WaitUntil(() => field.AssignmentSummary.Value == "Deliver the laptop" && viewModel.DueDate != null && Locks().Contains("27/2004/jsmith") == Newer, "the assignment's values");
 
             Assert.Equal(("Edit Assignment 2004", "Save", "Laptop", "4-Low", "Help Desk", "John Smith", due.ToLocalTime()),
                 (page.Title, viewModel.ButtonTitle, field.Category.Value, field.Priority.Value, viewModel.SelectedGroup.Code, viewModel.SelectedAssignedTechnician.FullName, viewModel.DueDate.Value + viewModel.DueTime.Value));
-            Assert.Equal(Newer, Locks().Contains("27/2004/jsmith"));
             PickCategory(viewModel.ClickOnCategory, "Network");
             Assert.Equal((Newer ? "1-Critical" : "4-Low", "Save"), (field.Priority.Value, viewModel.ButtonTitle));
             field.AssignmentSummary.Value = "Deliver the laptop and its dock";
@@ -191,7 +190,8 @@ namespace TrackIT.Tests
 
             var stored = run.WithStore(store => store.Assignment(2004));
             Assert.Equal(new object[] { "Deliver the laptop and its dock", 7, Newer ? 1 : 4, 1, due }, new[] { "18", "15", "113", "14", "85" }.Select(key => stored[key]));
-            ServerRun.WaitUntil(() => !Locks().Contains("27/2004/jsmith") && detailModel.AssignmentField.AssignmentSummary.Value == "Deliver the laptop and its dock", "the unlock and the detail page's update");
+            ServerRun.WaitUntil(() => !Locks().Contains("27/2004/jsmith"), "the unlock");
+            ServerRun.WaitUntil(() => detailModel.AssignmentField.AssignmentSummary.Value == "Deliver the laptop and its dock", "the detail page's update");
         }
 
         [Fact]
@@ -206,7 +206,7 @@ namespace TrackIT.Tests
 
             ((ICommand)detailModel.EditNavigationCommand).Execute(null);
             var viewModel = (CreateAssignmentPageViewModel)run.WaitFor<CreateAssignmentPage>().BindingContext;
-            ServerRun.WaitUntil(() => viewModel.AssignmentField.AssignmentID.Value == 2003 && !viewModel.IsBusy, "the assignment's values");
+            ServerRun.WaitUntil(() => viewModel.AssignmentField.Status.Value == "In Progress" && viewModel.SelectedGroup?.Code == "Help Desk", "the assignment's values");
             Pick(viewModel.ClickOnStatus, "Closed");
             var toasts = AndroidState.Toasts.Count;
             ((ICommand)viewModel.CreateClickCommand).Execute(null);
