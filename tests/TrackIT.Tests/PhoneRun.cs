@@ -69,7 +69,8 @@ namespace TrackIT.Tests
             {
                 if (clock.Elapsed > TimeSpan.FromSeconds(20))
                 {
-                    throw new TimeoutException($"Waited for {what}; the screen shows {AndroidState.VisiblePage?.GetType().Name ?? "no page"}.");
+                    var alert = AndroidState.Alerts.LastOrDefault();
+                    throw new TimeoutException($"Waited for {what}; the screen shows {AndroidState.VisiblePage?.GetType().Name ?? "no page"}; the last alert said {alert?.Message ?? alert?.Title ?? "nothing"}.");
                 }
                 Thread.Sleep(50);
             }
