@@ -116,6 +116,7 @@ namespace TrackIT.Tests
             Assert.Equal(("Edit Asset 3", "LT-SPARE"), (picked.Title, picked.AssetField.AssetName.Value));
             Assert.Equal(("Create Asset", "TAG-9999", null), (none.Title, none.AssetField.AssetTag.Value, none.AssetField.AssetName.Value));
             Assert.Equal(Text("Unregister_Confirm_Header"), confirm.Title);
+            Assert.Equal(string.Format(Text("Unregister_Confirm"), Xamarin.Essentials.DeviceInfo.Name), confirm.Message);
             Assert.Equal(Text("Unregister_Success"), AndroidState.Alerts.Last().Message);
             Assert.Empty(run.WithStore(store => store.Devices.ToList()));
             Assert.Null(AuthManager.Instance.GetIsDeviceRegister());

@@ -205,7 +205,7 @@ namespace TrackIT.Views.AssetView
             try
             {
                 // The confirmation is shown on the app's main page rather than on this popup.
-                if (await App.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Unregister_Confirm_Header"), LocalizedResources.Instance.GetString("Unregister_Confirm"), LocalizedResources.Instance.GetString("OK"), LocalizedResources.Instance.GetString("Cancel")))
+                if (await App.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Unregister_Confirm_Header"), string.Format(LocalizedResources.Instance.GetString("Unregister_Confirm"), Xamarin.Essentials.DeviceInfo.Name), LocalizedResources.Instance.GetString("OK"), LocalizedResources.Instance.GetString("Cancel")))
                 {
                     var unRegisterDevice = _deviceService.UnRegisterDevice();
                     // On failure nothing is shown and the popup stays open.
