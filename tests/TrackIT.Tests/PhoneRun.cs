@@ -23,6 +23,9 @@ namespace TrackIT.Tests
     {
         public PhoneRun()
         {
+            // The server stand-in answers from this process's thread pool, which the app's blocking
+            // requests (of the earlier classes' pages too) would otherwise starve for seconds.
+            ThreadPool.SetMinThreads(64, 64);
             DeviceState.DataFolder = Path.Combine(Path.GetTempPath(), "trackit-tests", Guid.NewGuid().ToString("N"));
         }
 
