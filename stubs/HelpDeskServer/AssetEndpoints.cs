@@ -51,8 +51,8 @@ namespace HelpDeskServer
                 var text = body["searchString"]?.ToString() ?? "";
                 var found = store.Assets.Where(a => !(a.TryGetValue("4", out var retired) && retired is true)
                     && (a.Text("7") ?? "").Contains(text, StringComparison.OrdinalIgnoreCase)).OrderBy(a => a.Text("7")).ToList();
-                var size = (int?)Store.ToValue(body["pageSize"], "int") ?? 0;
-                var page = (int?)Store.ToValue(body["pageNumber"], "int") ?? 0;
+                var size = Api.Number(body["pageSize"]);
+                var page = Api.Number(body["pageNumber"]);
                 return Results.Json(new
                 {
                     count = found.Count,
@@ -83,7 +83,7 @@ namespace HelpDeskServer
                 {
                     return Api.Error("The device address is required.", "WebApi.Device.002");
                 }
-                var device = store.Devices.FirstOrDefault(d => d.MacAddress == mac);
+                var device = FindDevice(store, body);
                 if (device == null)
                 {
                     device = new Device { MacAddress = mac };
@@ -140,11 +140,7 @@ namespace HelpDeskServer
             {
                 return TicketEndpoints.Missing("Asset", id.Value);
             }
-            var asset = new Record();
-            foreach (var pair in existing ?? new Record())
-            {
-                asset[pair.Key] = pair.Value;
-            }
+            var asset = TicketEndpoints.Copy(existing);
             var properties = body["properties"] as JsonObject;
             var error = TicketEndpoints.Apply(store, asset, properties, Inputs, Refs);
             var department = asset.Text("41");
@@ -182,8 +178,7 @@ namespace HelpDeskServer
             {
                 store.Assets[store.Assets.IndexOf(existing)] = asset;
             }
-            asset["2"] = DateTime.UtcNow;
-            asset["3"] = Api.UserOf(http).UserName;
+            TicketEndpoints.Stamp(http, asset);
             return Results.Json(new { Asset = AssetObject(store, asset) });
         }
 

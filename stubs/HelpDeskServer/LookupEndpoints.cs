@@ -112,16 +112,15 @@ namespace HelpDeskServer
             api.MapPost("/priorityheirarchy", async (HttpContext http, Store store) =>
             {
                 var body = await Api.Body(http.Request);
-                int Id(string name) => (int?)Store.ToValue(body[name], "int") ?? 0;
                 var priority = 0;
                 foreach (var level in store.Options.PriorityHierarchy)
                 {
                     priority = level switch
                     {
-                        "Category" => store.Category(Id("categoryId"))?.Seq_Priority,
-                        "Requestor" => store.Requestor(Id("requestorId"))?.Seq_Priority,
-                        "Location" => store.Location(Id("locationId"))?.Seq_Priority,
-                        "Department" => store.Department(Id("departmentId"))?.Seq_Priority,
+                        "Category" => store.Category(Api.Number(body["categoryId"]))?.Seq_Priority,
+                        "Requestor" => store.Requestor(Api.Number(body["requestorId"]))?.Seq_Priority,
+                        "Location" => store.Location(Api.Number(body["locationId"]))?.Seq_Priority,
+                        "Department" => store.Department(Api.Number(body["departmentId"]))?.Seq_Priority,
                         _ => null,
                     } ?? 0;
                     if (priority != 0)

@@ -79,11 +79,6 @@ namespace HelpDeskServer
             return new HelpDeskHost(app);
         }
 
-        public async Task StopAsync()
-        {
-            await app.StopAsync();
-        }
-
         public async ValueTask DisposeAsync()
         {
             await app.DisposeAsync();
@@ -167,6 +162,11 @@ namespace HelpDeskServer
         public static string GroupCodeOf(HttpContext http)
         {
             return http.RequestServices.GetRequiredService<Store>().Group(SessionOf(http).Group)?.Code;
+        }
+
+        public static int Number(JsonNode node)
+        {
+            return (int?)Store.ToValue(node, "int") ?? 0;
         }
 
         /// <summary>

@@ -206,7 +206,19 @@ namespace HelpDeskServer
             {
                 store.Tickets[store.Tickets.IndexOf(existing)] = ticket;
             }
-            EndSave(http, ticket, "18", "48", "125", closing, store.Status(ticket.Int("95")));
+            Stamp(http, ticket);
+            if (closing)
+            {
+                ticket["18"] = DateTime.UtcNow;
+                ticket["48"] = user.UserName;
+                ticket["125"] = Api.GroupCodeOf(http);
+            }
+            else if (store.Status(ticket.Int("95"))?.State != "C")
+            {
+                ticket.Remove("18");
+                ticket.Remove("48");
+                ticket.Remove("125");
+            }
             AddNote(http, store, note, 24, ticket.Id);
             return Results.Json(new { Ticket = TicketObject(store, ticket) });
         }
@@ -233,7 +245,7 @@ namespace HelpDeskServer
             {
                 return Api.Error(error, "WebApi.Assignment.001");
             }
-            var closing = BeginSave(store, assignment, existing, "80", body, "Assignment", out var note, out error, out var code);
+            BeginSave(store, assignment, existing, "80", body, "Assignment", out var note, out error, out var code);
             if (error != null)
             {
                 return Api.Error(error, code);
@@ -251,12 +263,12 @@ namespace HelpDeskServer
             {
                 store.Assignments[store.Assignments.IndexOf(existing)] = assignment;
             }
-            EndSave(http, assignment, null, null, null, closing, store.Status(assignment.Int("80")));
+            Stamp(http, assignment);
             AddNote(http, store, note, 27, assignment.Id);
             return Results.Json(new { Assignments = AssignmentObject(store, assignment) });
         }
 
-        private static Record Copy(Record record)
+        public static Record Copy(Record record)
         {
             var copy = new Record();
             foreach (var pair in record ?? new Record())
@@ -294,26 +306,10 @@ namespace HelpDeskServer
             return closing;
         }
 
-        private static void EndSave(HttpContext http, Record record, string closedAt, string closedBy, string closedGroup, bool closing, Status status)
+        public static void Stamp(HttpContext http, Record record)
         {
             record["2"] = DateTime.UtcNow;
             record["3"] = Api.UserOf(http).UserName;
-            if (closedAt == null)
-            {
-                return;
-            }
-            if (closing)
-            {
-                record[closedAt] = DateTime.UtcNow;
-                record[closedBy] = Api.UserOf(http).UserName;
-                record[closedGroup] = Api.GroupCodeOf(http);
-            }
-            else if (status?.State != "C")
-            {
-                record.Remove(closedAt);
-                record.Remove(closedBy);
-                record.Remove(closedGroup);
-            }
         }
 
         /// <summary>
@@ -392,7 +388,7 @@ namespace HelpDeskServer
             AddNote(http, store, note, module, id);
             if (module == 24)
             {
-                return Results.Json(new { Note = TicketNoteObject(store, note), Count = NotesOf(store, 24, id).Count });
+                return Results.Json(new { Note = TicketNoteObject(store, note), Count = store.Notes.Count(n => n.Module == 24 && n.OwnerId == id) });
             }
             var written = AssignmentNoteObject(store, note);
             return Results.Json(new { Note = written, AssignmentNote = written });

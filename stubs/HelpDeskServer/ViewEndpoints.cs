@@ -35,7 +35,7 @@ namespace HelpDeskServer
                     return Api.Error($"There is no view named {body["gridViewName"]}.", "WebApi.View.002");
                 }
                 var rows = Rows(http, store, view);
-                var page = Store.Page(rows, Number(body["pageSize"]), Number(body["pageNumber"]));
+                var page = Store.Page(rows, Api.Number(body["pageSize"]), Api.Number(body["pageNumber"]));
                 return Results.Json(new
                 {
                     count = rows.Count,
@@ -43,11 +43,6 @@ namespace HelpDeskServer
                 });
             });
             api.MapPost("/searches", async (HttpContext http, Store store) => Search(store, await Api.Body(http.Request)));
-        }
-
-        private static int Number(JsonNode node)
-        {
-            return (int?)Store.ToValue(node, "int") ?? 0;
         }
 
         /// <summary>
@@ -78,7 +73,7 @@ namespace HelpDeskServer
         /// </summary>
         private static IResult Search(Store store, JsonObject body)
         {
-            var module = Number(body["moduleId"]);
+            var module = Api.Number(body["moduleId"]);
             var words = (body["term"]?.ToString() ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
                 .Select(w => w.Trim('"')).Where(w => w.Length > 0).ToList();
             if (words.Count == 0)
@@ -96,12 +91,12 @@ namespace HelpDeskServer
             {
                 return Api.Error($"Module {module} cannot be searched.", "WebApi.Search.002");
             }
-            var any = Number(body["mode"]) == 1;
+            var any = Api.Number(body["mode"]) == 1;
             bool Has(string text, string word) => text.Contains(word, StringComparison.OrdinalIgnoreCase);
             var matches = candidates.Where(c => any ? words.Any(w => Has(c.Text, w)) : words.All(w => Has(c.Text, w))).ToList();
             var fields = (body["resultFields"] as JsonArray)?.Select(f => f?.ToString()).ToHashSet() ?? new HashSet<string>();
-            var length = Number(body["maxContentLength"]);
-            var page = Store.Page(matches, Number(body["pageSize"]), Number(body["pageNumber"])).Select(c =>
+            var length = Api.Number(body["maxContentLength"]);
+            var page = Store.Page(matches, Api.Number(body["pageSize"]), Api.Number(body["pageNumber"])).Select(c =>
             {
                 var result = c.Render();
                 foreach (var key in result.Keys.ToList())
