@@ -29,8 +29,6 @@ namespace Android.App
 
     public class Activity : Context
     {
-        public bool IsFinishing { get; private set; }
-
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
         }
@@ -42,7 +40,6 @@ namespace Android.App
 
         public virtual void Finish()
         {
-            IsFinishing = true;
         }
 
         /// <summary>
@@ -80,20 +77,16 @@ namespace Android.App
             this.title = title;
         }
 
-        public event EventHandler DismissEvent;
-
-        public bool IsShowing { get; private set; }
+        /// <summary>Nothing dismisses the dialog here, so the event never fires and keeps no handler.</summary>
+        public event EventHandler DismissEvent
+        {
+            add { }
+            remove { }
+        }
 
         public void Show()
         {
-            IsShowing = true;
             Console.WriteLine($"dialog: {title}");
-        }
-
-        public void Dismiss()
-        {
-            IsShowing = false;
-            DismissEvent?.Invoke(this, EventArgs.Empty);
         }
 
         public class Builder

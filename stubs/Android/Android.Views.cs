@@ -2,7 +2,6 @@
 // views as plain property bags with the members TrackIT.Droid's renderers use. Nothing is laid
 // out or drawn: no renderer runs here.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -82,8 +81,6 @@ namespace Android.Views
 
     public class ViewGroup : View, IViewParent
     {
-        private readonly List<View> children = new List<View>();
-
         public ViewGroup(Context context) : base(context)
         {
         }
@@ -92,7 +89,6 @@ namespace Android.Views
 
         public void AddView(View child)
         {
-            children.Add(child);
             child.Parent = this;
         }
 

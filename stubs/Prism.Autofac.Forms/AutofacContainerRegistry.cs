@@ -36,10 +36,5 @@ namespace Prism.Autofac
         {
             _builder.RegisterType<TTo>().As<TFrom>().SingleInstance();
         }
-
-        public void RegisterInstance<TInterface>(TInterface instance)
-        {
-            _builder.RegisterInstance((object)instance).As<TInterface>();
-        }
     }
 }

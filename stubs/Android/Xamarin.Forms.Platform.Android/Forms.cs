@@ -21,7 +21,12 @@ namespace Xamarin.Forms
     public static class Forms
     {
         private static readonly object alertSubscriber = new object();
-        private static bool subscribed;
+
+        static Forms()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(alertSubscriber, Page.AlertSignalName, (page, arguments) => ShowAlert(arguments));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(alertSubscriber, Page.ActionSheetSignalName, (page, arguments) => ShowActionSheet(arguments));
+        }
 
         public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
         {
@@ -30,15 +35,6 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.AndroidSystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            lock (alertSubscriber)
-            {
-                if (!subscribed)
-                {
-                    MessagingCenter.Subscribe<Page, AlertArguments>(alertSubscriber, Page.AlertSignalName, (page, arguments) => ShowAlert(arguments));
-                    MessagingCenter.Subscribe<Page, ActionSheetArguments>(alertSubscriber, Page.ActionSheetSignalName, (page, arguments) => ShowActionSheet(arguments));
-                    subscribed = true;
-                }
-            }
         }
 
         private static void ShowAlert(AlertArguments arguments)

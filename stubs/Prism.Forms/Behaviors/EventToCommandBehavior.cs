@@ -16,7 +16,6 @@ namespace Prism.Behaviors
         public static readonly BindableProperty CommandParameterProperty =
             BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
 
-        private VisualElement _element;
         private EventInfo _event;
         private Delegate _handler;
 
@@ -42,7 +41,6 @@ namespace Prism.Behaviors
         protected override void OnAttachedTo(VisualElement bindable)
         {
             base.OnAttachedTo(bindable);
-            _element = bindable;
             // The bindings of Command and CommandParameter resolve against the element's context.
             BindingContext = bindable.BindingContext;
             bindable.BindingContextChanged += OnElementBindingContextChanged;
@@ -55,13 +53,12 @@ namespace Prism.Behaviors
         {
             _event.RemoveEventHandler(bindable, _handler);
             bindable.BindingContextChanged -= OnElementBindingContextChanged;
-            _element = null;
             base.OnDetachingFrom(bindable);
         }
 
         private void OnElementBindingContextChanged(object sender, EventArgs e)
         {
-            BindingContext = _element.BindingContext;
+            BindingContext = ((BindableObject)sender).BindingContext;
         }
 
         private void OnEvent(object sender, EventArgs eventArgs)

@@ -16,8 +16,6 @@ namespace Prism.Ioc
         void Register<TFrom, TTo>() where TTo : TFrom;
 
         void RegisterSingleton<TFrom, TTo>() where TTo : TFrom;
-
-        void RegisterInstance<TInterface>(TInterface instance);
     }
 }
 

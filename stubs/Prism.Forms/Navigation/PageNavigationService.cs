@@ -56,7 +56,7 @@ namespace Prism.Navigation
             }
 
             var left = ShownPage();
-            var current = IsShown(PageOf(_view)) ? PageOf(_view) : left;
+            var current = OwnPage() ?? left;
             absolute |= current == null;
             for (var i = 0; i < pages.Count; i++)
             {
@@ -107,7 +107,7 @@ namespace Prism.Navigation
         public async Task<bool> GoBackAsync(NavigationParameters parameters = null)
         {
             parameters = parameters ?? new NavigationParameters();
-            var current = IsShown(PageOf(_view)) ? PageOf(_view) : ShownPage();
+            var current = OwnPage() ?? ShownPage();
             var navigationPage = Ancestors(current).OfType<NavigationPage>().FirstOrDefault();
             var modalStack = Application.Current.MainPage?.Navigation.ModalStack;
             Page popped;
@@ -189,8 +189,7 @@ namespace Prism.Navigation
             }
             else if (current.Parent is MasterDetailPage masterDetail)
             {
-                removed.Add(masterDetail.Detail);
-                masterDetail.Detail = page;
+                await AttachAsync(masterDetail, page, removed);
             }
             else if (application.MainPage == current)
             {
@@ -210,10 +209,7 @@ namespace Prism.Navigation
             if (page is MasterDetailPage masterDetail)
             {
                 Destroy(masterDetail.Master);
-                if (masterDetail.Detail != null)
-                {
-                    Destroy(masterDetail.Detail);
-                }
+                Destroy(masterDetail.Detail);
             }
             if (page is NavigationPage navigationPage)
             {
@@ -260,6 +256,13 @@ namespace Prism.Navigation
         private static NavigationPage NavigationPageOf(Page page)
         {
             return page as NavigationPage ?? page.Parent as NavigationPage;
+        }
+
+        /// <summary>The page of the service's view while it is shown, else null.</summary>
+        private Page OwnPage()
+        {
+            var page = PageOf(_view);
+            return IsShown(page) ? page : null;
         }
 
         /// <summary>The page itself, or the page that holds the view.</summary>
