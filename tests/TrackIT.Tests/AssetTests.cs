@@ -1,11 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Input;
 using Permission = Plugin.Permissions.Abstractions.Permission;
 using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
-using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using StandIn;
 using TrackIT.Helpers;
@@ -36,7 +34,7 @@ namespace TrackIT.Tests
         public void ScanRegistersTheDeviceAndOpensTheScannerOnceTheCameraIsAllowed()
         {
             var assets = OpenAssetPage();
-            DeviceState.Permissions[Permission.Camera] = PermissionStatus.Denied;
+            PhoneRun.SetPermission(Permission.Camera, PermissionStatus.Denied);
             try
             {
                 Tap(assets.NavigateToScanView);
@@ -44,7 +42,7 @@ namespace TrackIT.Tests
             }
             finally
             {
-                DeviceState.Permissions[Permission.Camera] = PermissionStatus.Granted;
+                PhoneRun.SetPermission(Permission.Camera, PermissionStatus.Granted);
             }
             Assert.Empty(PopupNavigation.Instance.PopupStack);
 
@@ -60,17 +58,10 @@ namespace TrackIT.Tests
     /// <summary>
     /// The asset jobs on a 20.19.2 server (CreateAssetPageViewModel).
     /// </summary>
-    public class AssetTests_20_19_2 : AssetJobs<AssetTests_20_19_2.Server_20_19_2>
+    public class AssetTests_20_19_2 : AssetJobs<ServerRun_20_19_2>
     {
-        public AssetTests_20_19_2(Server_20_19_2 run) : base(run, typeof(CreateAssetPageViewModel))
+        public AssetTests_20_19_2(ServerRun_20_19_2 run) : base(run, typeof(CreateAssetPageViewModel))
         {
-        }
-
-        public class Server_20_19_2 : ServerRun
-        {
-            public Server_20_19_2() : base(new Dictionary<string, string> { ["HelpDesk:WebApiVersion"] = "20.19.2.0" })
-            {
-            }
         }
     }
 
@@ -95,18 +86,18 @@ namespace TrackIT.Tests
             var assets = OpenAssetPage();
 
             var one = Scan(assets, "TAG-1001");
-            Leave();
+            run.Back();
             OpenScanner(assets);
             Camera.Scan("TAG-2002", BarcodeFormat.CODE_128);
-            var choice = WaitForPopup<MultipleScanAssetPage>();
+            var choice = ServerRun.WaitForPopup<MultipleScanAssetPage>();
             var count = choice.FindByName<Label>("lblResultCount").Text;
-            TapRow<Asset>(choice, asset => asset.AssetName.Value == "LT-SPARE");
+            ServerRun.TapRow<Asset>(choice, asset => asset.AssetName.Value == "LT-SPARE");
             var picked = WaitForForm();
-            Leave();
+            run.Back();
             var none = Scan(assets, "TAG-9999");
-            Leave();
+            run.Back();
             var scanner = OpenScanner(assets);
-            var unregister = FindAll<Button>(scanner).Single(button => button.Text == Text("Unregister"));
+            var unregister = TicketScreens.Find<Button>(scanner).Single(button => button.Text == Text("Unregister"));
             var confirm = ServerRun.AlertFrom(() => ((IButtonController)unregister).SendClicked());
             PhoneRun.WaitUntil(() => PopupNavigation.Instance.PopupStack.Count == 0, "the scanner to close");
 
@@ -133,7 +124,7 @@ namespace TrackIT.Tests
             form.AssetField.AssetName.Value = "LT-RUGGED-" + formViewModel.Name;
             form.AssetField.AssetTag.Value = "TAG-7007";
             Tap(form.ClickOnSerialNumber);
-            WaitForPopup<BarcodeScanPage>();
+            ServerRun.WaitForPopup<BarcodeScanPage>();
             Camera.Scan("SN-RL-007", BarcodeFormat.CODE_128);
             Tap(form.ClickOnTIAssetType);
             var main = AssetTypes<AssetTypeMainPage>();
@@ -175,10 +166,10 @@ namespace TrackIT.Tests
             form.AssetField.SerialNumber.Value = "SN-UNSAVED";
             var alerts = AndroidState.Alerts.Count;
             Tap(form.ClickOnAssetTag);
-            WaitForPopup<BarcodeScanPage>();
+            ServerRun.WaitForPopup<BarcodeScanPage>();
             Camera.Scan("TAG-4004", BarcodeFormat.CODE_128);
             run.WaitFor(shown => shown is CreateAssetPage && shown != page, "a new asset form");
-            Leave();
+            run.Back();
             PhoneRun.WaitUntil(() => form.AssetField.SerialNumber.Value == "SN-SW-004" && Locked(4), "the asset again, locked");
             // A second lock request (the asset is locked already) would have alerted by now.
             Thread.Sleep(1000);
@@ -186,7 +177,7 @@ namespace TrackIT.Tests
             form.AssetField.SerialNumber.Value = "SN-SW-004-R2";
             Save(form, "updated");
             var serial = run.WithStore(store => store.Asset(4).Text("27"));
-            Leave();
+            run.Back();
             PhoneRun.WaitUntil(() => !Locked(4), "the unlock");
 
             Assert.Empty(again);
@@ -209,7 +200,7 @@ namespace TrackIT.Tests
         protected BarcodeScanPage OpenScanner(AssetManagementPageViewModel assets)
         {
             Tap(assets.NavigateToScanView);
-            return WaitForPopup<BarcodeScanPage>();
+            return ServerRun.WaitForPopup<BarcodeScanPage>();
         }
 
         /// <summary>Scans a tag from the asset page and returns the asset form it opens.</summary>
@@ -241,16 +232,7 @@ namespace TrackIT.Tests
         private static void Pick(ICommand open, string text)
         {
             Tap(open);
-            TapRow<CustomLookup>(WaitForPopup<AssetPickerPopupPage>(), row => new[] { row.FullName, row.LocationName, row.DepartmentName }.Contains(text));
-        }
-
-        private static void TapRow<TRow>(PopupPage popup, Func<TRow, bool> which)
-        {
-            var list = popup.FindByName<ListView>("lstPickerValues");
-            PhoneRun.WaitUntil(() => list.ItemsSource is IList<TRow> rows && rows.Any(which), "the popup's rows");
-            var items = (IList<TRow>)list.ItemsSource;
-            list.NotifyRowTapped(items.IndexOf(items.First(which)), null);
-            PhoneRun.WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the popup to close");
+            ServerRun.TapRow<CustomLookup>(ServerRun.WaitForPopup<AssetPickerPopupPage>(), row => new[] { row.FullName, row.LocationName, row.DepartmentName }.Contains(text));
         }
 
         private static void Save(CreateAssetPageViewModel form, string done)
@@ -263,27 +245,6 @@ namespace TrackIT.Tests
         private bool Locked(int asset)
         {
             return run.WithStore(store => store.Locks.Any(l => l.Module == 139 && l.Sequence == asset && l.UserName == "jsmith"));
-        }
-
-        /// <summary>The device's back button.</summary>
-        private static void Leave()
-        {
-            var before = AndroidState.VisiblePage;
-            Application.Current.MainPage.SendBackButtonPressed();
-            PhoneRun.WaitUntil(() => AndroidState.VisiblePage != before, "the page below");
-        }
-
-        private static T WaitForPopup<T>() where T : PopupPage
-        {
-            T popup = null;
-            PhoneRun.WaitUntil(() => (popup = PopupNavigation.Instance.PopupStack.LastOrDefault() as T) != null, typeof(T).Name);
-            return popup;
-        }
-
-        private static IEnumerable<T> FindAll<T>(Element element) where T : Element
-        {
-            var found = ((IElementController)element).LogicalChildren.SelectMany(FindAll<T>);
-            return element is T self ? found.Prepend(self) : found;
         }
 
         protected static void Tap(ICommand command, object parameter = null)

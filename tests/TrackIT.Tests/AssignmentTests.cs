@@ -7,10 +7,8 @@ using Rg.Plugins.Popup.Services;
 using StandIn;
 using TrackIT.Helpers;
 using TrackIT.Models;
-using TrackIT.Renderers;
 using TrackIT.ViewModels;
 using TrackIT.Views;
-using TrackIT.Views.CategoryView;
 using Xamarin.Forms;
 using Xunit;
 
@@ -35,64 +33,57 @@ namespace TrackIT.Tests
                 store.Attachments.Add(new HelpDeskServer.Attachment { Sequence = 50, Module = 27, OwnerId = 2001, URLLink = "vendor.example.com/rollers" });
                 return true;
             });
-            var page = OpenAssignment(OpenTicket(1001), 2001);
+            var page = TicketScreens.OpenAssignment(run, 1001, 2001);
             var viewModel = (AssignmentDetailPageViewModel)page.BindingContext;
 
             Assert.Equal("Assignment 2001", page.Title);
-            Assert.Contains("Order a replacement roller", Texts(Section(page, "ExpandableView")));
-            Expand(page, "NoteExpandableView");
+            Assert.Contains("Order a replacement roller", Texts(TicketScreens.Section(page, "ExpandableView")));
+            TicketScreens.Expand(page, "NoteExpandableView");
             ServerRun.WaitUntil(() => viewModel.AssignmentNotesPageCount == "1 / 2", "the first page of notes");
             var notes = Rows(page, "NoteExpandableView");
             Assert.Equal(5, notes.Count);
             Assert.Contains("Step 7", Texts(notes[0]));
-            TapBound(page, viewModel.LoadNextAssignmentNotePageCommand);
+            TicketScreens.TapCommand(page, viewModel.LoadNextAssignmentNotePageCommand);
             ServerRun.WaitUntil(() => viewModel.AssignmentNotesPageCount == "2 / 2", "the second page of notes");
             Assert.Equal("Roller ordered.", Texts(Rows(page, "NoteExpandableView")[2]).Last());
             Assert.False(((ICommand)viewModel.LoadNextAssignmentNotePageCommand).CanExecute(null));
-            TapBound(page, viewModel.LoadPreviousAssignmentNotePageCommand);
+            TicketScreens.TapCommand(page, viewModel.LoadPreviousAssignmentNotePageCommand);
             ServerRun.WaitUntil(() => viewModel.AssignmentNotesPageCount == "1 / 2", "the first page again");
-            Expand(page, "SuccessorExpandableView");
+            TicketScreens.Expand(page, "SuccessorExpandableView");
             ServerRun.WaitUntil(() => Rows(page, "SuccessorExpandableView").Count == 1, "the successors");
             Assert.Equal("2002 - Fit the new roller (Open)", Texts(Rows(page, "SuccessorExpandableView")[0]).Single());
-            Expand(page, "AttachmentExpandableView");
+            TicketScreens.Expand(page, "AttachmentExpandableView");
             ServerRun.WaitUntil(() => Rows(page, "AttachmentExpandableView").Count == 2, "the attachments");
-            foreach (var label in Rows(page, "AttachmentExpandableView").SelectMany(row => Views(row).OfType<Label>()).Where(label => !string.IsNullOrEmpty(label.Text)))
+            foreach (var label in Rows(page, "AttachmentExpandableView").SelectMany(row => TicketScreens.Find<Label>(row)).Where(label => !string.IsNullOrEmpty(label.Text)))
             {
-                TapView(label);
+                TicketScreens.Tap(label);
             }
             ServerRun.WaitUntil(() => Opened("roller-quote.txt") && Opened("http://vendor.example.com/rollers"), "the file and the link to open");
-            Expand(page, "SolutionExpandableView");
-            var solution = Views(Section(page, "SolutionExpandableView")).OfType<Label>().Single(label => label.FormattedText != null);
+            TicketScreens.Expand(page, "SolutionExpandableView");
+            var solution = TicketScreens.Find<Label>(TicketScreens.Section(page, "SolutionExpandableView")).Single(label => label.FormattedText != null);
             Assert.Equal("1 - Clearing a paper jam", solution.FormattedText.ToString());
-            TapView(solution);
+            TicketScreens.Tap(solution);
             Assert.Equal(1, ((SolutionsPageViewModel)run.WaitFor<SolutionsPage>().BindingContext).solutionId);
-            GoBackTo(page);
+            run.Back(shown => shown == page);
 
             List(page, "SuccessorExpandableView").NotifyRowTapped(0, null);
             var successor = (AssignmentDetailPage)run.WaitFor(shown => shown is AssignmentDetailPage && shown != page, "the successor");
-            Expand(successor, "PredecessorExpandableView");
+            TicketScreens.Expand(successor, "PredecessorExpandableView");
             ServerRun.WaitUntil(() => Rows(successor, "PredecessorExpandableView").Count == 1, "the predecessors");
             Assert.Equal("2001 - Order a replacement roller (In Progress)", Texts(Rows(successor, "PredecessorExpandableView")[0]).Single());
             List(successor, "PredecessorExpandableView").NotifyRowTapped(0, null);
             var predecessor = (AssignmentDetailPage)run.WaitFor(shown => shown is AssignmentDetailPage && shown != successor, "the predecessor");
             Assert.Equal(2001, ((AssignmentDetailPageViewModel)predecessor.BindingContext).assignmentId);
-            TapView(Views(Section(predecessor, "ExpandableView")).OfType<Label>().First(label => label.Text == "1001"));
+            TicketScreens.Tap(TicketScreens.Find<Label>(TicketScreens.Section(predecessor, "ExpandableView")).First(label => label.Text == "1001"));
             Assert.Equal(1001, ((TicketDetailPageViewModel)run.WaitFor<TicketDetailPage>().BindingContext).ticketId);
         }
     }
 
     /// <summary>The create, edit and close jobs on a 20.19.1 server (CreateAssignmentPageViewModel).</summary>
-    public class OlderServerAssignmentTests : AssignmentJobTests, IClassFixture<OlderServerAssignmentTests.OlderServerRun>
+    public class OlderServerAssignmentTests : AssignmentJobTests, IClassFixture<ServerRun_20_19_1>
     {
-        public OlderServerAssignmentTests(OlderServerRun run) : base(run)
+        public OlderServerAssignmentTests(ServerRun_20_19_1 run) : base(run)
         {
-        }
-
-        public class OlderServerRun : ServerRun
-        {
-            public OlderServerRun() : base(new Dictionary<string, string> { ["HelpDesk:WebApiVersion"] = "20.19.1.0" })
-            {
-            }
         }
     }
 
@@ -120,8 +111,8 @@ namespace TrackIT.Tests
                 store.Technicians.AddRange(Enumerable.Range(10, 31).Select(i => new HelpDeskServer.Technician { Sequence = i, UserName = $"tech{i}", FirstName = "Tech", LastName = i.ToString(), Groups = { 2 } }));
                 return true;
             });
-            var ticket = OpenTicket(1001);
-            TapBound(ticket, ((TicketDetailPageViewModel)ticket.BindingContext).AssignmentNavigationCommand);
+            var ticket = TicketScreens.OpenTicket(run, 1001);
+            TicketScreens.TapCommand(ticket, ((TicketDetailPageViewModel)ticket.BindingContext).AssignmentNavigationCommand);
             var page = run.WaitFor<CreateAssignmentPage>();
             var viewModel = (CreateAssignmentPageViewModel)page.BindingContext;
             var field = viewModel.AssignmentField;
@@ -138,7 +129,7 @@ namespace TrackIT.Tests
             Pick(viewModel.ClickOnStatus, "In Progress");
             Pick(viewModel.ClickOnPriority, "1-Critical");
             Pick(viewModel.ClickOnRequestor, "Clark Kent");
-            PickCategory(viewModel.ClickOnCategory, "Hardware", "Laptop");
+            TicketScreens.ChooseCategory<CreateAssignmentPage>(run, viewModel.ClickOnCategory, "Hardware", "Laptop");
             Assert.Equal(Newer ? "4-Low" : "1-Critical", field.Priority.Value);
             Pick(viewModel.ClickOnGroup, "Network");
             Assert.Equal(LocalizedResources.Instance.GetString("PlaceholderSelect"), viewModel.SelectedAssignedTechnician.FullName);
@@ -159,7 +150,7 @@ namespace TrackIT.Tests
             ServerRun.WaitUntil(() => detail.AssignmentCollection?.Count == 3, "the ticket's assignments");
             var id = detail.AssignmentCollection.Last().AssignmentID.Value;
             Assert.Equal("Replace the tray 2 roller", detail.AssignmentCollection.Last().AssignmentSummary.Value);
-            Assert.Contains($"#{id} Assignment created successfully", ToastsSince(toasts));
+            Assert.Contains($"#{id} Assignment created successfully", AndroidState.Toasts.Skip(toasts));
             var stored = run.WithStore(store => store.Assignment(id));
             Assert.Equal(new object[] { 1001, "Replace the tray 2 roller", 3, Newer ? 4 : 1, 2, 2, 1, 2, "Bin 4", "On Site", DateTime.Today.AddDays(3).AddHours(15).ToUniversalTime() },
                 new[] { "22", "18", "15", "113", "80", "4", "14", "12", "72", "124", "85" }.Select(key => key == "85" ? stored.Date(key) : stored[key]));
@@ -170,7 +161,7 @@ namespace TrackIT.Tests
         {
             var due = new DateTime(2024, 5, 9, 16, 0, 0, DateTimeKind.Utc);
             run.WithStore(store => store.Assignment(2004)["85"] = due);
-            var detail = OpenAssignment(OpenTicket(1003), 2004);
+            var detail = TicketScreens.OpenAssignment(run, 1003, 2004);
             var detailModel = (AssignmentDetailPageViewModel)detail.BindingContext;
             ((ICommand)detailModel.EditNavigationCommand).Execute(null);
             var page = run.WaitFor<CreateAssignmentPage>();
@@ -180,13 +171,13 @@ namespace TrackIT.Tests
 
             Assert.Equal(("Edit Assignment 2004", "Save", "Laptop", "4-Low", "Help Desk", "John Smith", due.ToLocalTime()),
                 (page.Title, viewModel.ButtonTitle, field.Category.Value, field.Priority.Value, viewModel.SelectedGroup.Code, viewModel.SelectedAssignedTechnician.FullName, viewModel.DueDate.Value + viewModel.DueTime.Value));
-            PickCategory(viewModel.ClickOnCategory, "Network");
+            TicketScreens.ChooseCategory<CreateAssignmentPage>(run, viewModel.ClickOnCategory, "Network");
             Assert.Equal((Newer ? "1-Critical" : "4-Low", "Save"), (field.Priority.Value, viewModel.ButtonTitle));
             field.AssignmentSummary.Value = "Deliver the laptop and its dock";
             var toasts = AndroidState.Toasts.Count;
             ((ICommand)viewModel.CreateClickCommand).Execute(null);
-            ServerRun.WaitUntil(() => ToastsSince(toasts).Contains("#2004 Assignment updated successfully"), "the save");
-            GoBackTo(detail);
+            ServerRun.WaitUntil(() => AndroidState.Toasts.Skip(toasts).Contains("#2004 Assignment updated successfully"), "the save");
+            run.Back(shown => shown == detail);
 
             var stored = run.WithStore(store => store.Assignment(2004));
             Assert.Equal(new object[] { "Deliver the laptop and its dock", 7, Newer ? 1 : 4, 1, due }, new[] { "18", "15", "113", "14", "85" }.Select(key => stored[key]));
@@ -197,9 +188,9 @@ namespace TrackIT.Tests
         [Fact]
         public void NotesAddFromTheAssignmentAndClosingAsksForAResolutionNote()
         {
-            var detail = OpenAssignment(OpenTicket(1003), 2003);
+            var detail = TicketScreens.OpenAssignment(run, 1003, 2003);
             var detailModel = (AssignmentDetailPageViewModel)detail.BindingContext;
-            TapBound(detail, detailModel.AddNoteNavigationCommand);
+            TicketScreens.TapCommand(detail, detailModel.AddNoteNavigationCommand);
             AddNote("Laptop imaged", Newer ? "000:00:30:00" : "00:30:00");
             run.WaitFor<AssignmentDetailPage>();
             ServerRun.WaitUntil(() => detailModel.AssignmentField.TotalTimeSpent?.Value == 0.5f, "the assignment's time spent");
@@ -213,69 +204,20 @@ namespace TrackIT.Tests
             var resolution = AddNote("Image checked", null);
             Assert.Equal((true, "Resolution"), (resolution.IsResolutionNote, resolution.SelectedNoteType.Name));
             run.WaitFor<CreateAssignmentPage>();
-            ServerRun.WaitUntil(() => ToastsSince(toasts).Contains("#2003 Assignment updated successfully") && !viewModel.IsSaveEnabled, "the save");
+            ServerRun.WaitUntil(() => AndroidState.Toasts.Skip(toasts).Contains("#2003 Assignment updated successfully") && !viewModel.IsSaveEnabled, "the save");
 
             Assert.Equal(4, run.WithStore(store => store.Assignment(2003).Int("80")));
             Assert.Equal(new[] { ("Laptop imaged", 1), ("Image checked", 3) }, run.WithStore(store => store.Notes.Where(note => note.Module == 27 && note.OwnerId == 2003).Select(note => (note.Text, note.NoteType)).ToList()));
         }
 
-        /// <summary>
-        /// Starts the app (signing in when it asks, as for the class's first test) and taps the
-        /// ticket in TicketsPage's list.
-        /// </summary>
-        protected TicketDetailPage OpenTicket(int id)
-        {
-            _ = AuthManager.Instance.GetLoginIn() && run.Start() is TicketsPage ? run.WaitForHome() : run.SignIn();
-            var tickets = run.WaitFor<TicketsPage>();
-            var viewModel = (TicketsPageViewModel)tickets.BindingContext;
-            ServerRun.WaitUntil(() => viewModel.TicketList?.Any(ticket => ticket.TicketID.Value == id) == true, "the ticket list");
-            tickets.FindByName<ListView>("lstView").NotifyRowTapped(viewModel.TicketList.ToList().FindIndex(ticket => ticket.TicketID.Value == id), null);
-            var page = run.WaitFor<TicketDetailPage>();
-            ServerRun.WaitUntil(() => ((TicketDetailPageViewModel)page.BindingContext).TicketField?.TicketID?.Value == id, "the ticket");
-            return page;
-        }
-
-        /// <summary>Opens the ticket's assignments and taps the assignment.</summary>
-        protected AssignmentDetailPage OpenAssignment(TicketDetailPage ticket, int id)
-        {
-            var viewModel = (TicketDetailPageViewModel)ticket.BindingContext;
-            Expand(ticket, "AssignmentExpandableView");
-            ServerRun.WaitUntil(() => viewModel.AssignmentCollection?.Any(assignment => assignment.AssignmentID.Value == id) == true, "the ticket's assignments");
-            List(ticket, "AssignmentExpandableView").NotifyRowTapped(viewModel.AssignmentCollection.ToList().FindIndex(assignment => assignment.AssignmentID.Value == id), null);
-            var page = run.WaitFor<AssignmentDetailPage>();
-            ServerRun.WaitUntil(() => ((AssignmentDetailPageViewModel)page.BindingContext).AssignmentField?.AssignmentID.Value == id, "the assignment");
-            return page;
-        }
-
         /// <summary>Types the note (and its duration) on AddNotePage and taps Add.</summary>
         private AddNotePageViewModel AddNote(string text, string duration)
         {
-            var viewModel = (AddNotePageViewModel)run.WaitFor<AddNotePage>().BindingContext;
-            ServerRun.WaitUntil(() => viewModel.SelectedNoteType != null && !viewModel.IsBusy, "the note types");
+            var viewModel = TicketScreens.WaitForAddNote(run);
             viewModel.Note = text;
             viewModel.Duration = duration;
             ((ICommand)viewModel.AddClickCommand).Execute(null);
             return viewModel;
-        }
-
-        /// <summary>Drills down the category pages by name and taps Select on the last one.</summary>
-        private void PickCategory(ICommand open, params string[] path)
-        {
-            open.Execute(null);
-            Page page = run.WaitFor<CategoryMainPage>();
-            foreach (var name in path)
-            {
-                var viewModel = (CategoryMainPageViewModel)page.BindingContext;
-                ServerRun.WaitUntil(() => viewModel.Categories?.Any(category => category.Description == name) == true, "the categories");
-                viewModel.SelectCategory = viewModel.Categories.First(category => category.Description == name);
-                if (name != path.Last())
-                {
-                    ((ICommand)viewModel.SelectMainCategoryCommand).Execute(viewModel.SelectCategory);
-                    page = run.WaitFor<CategorySecondaryPage>();
-                }
-            }
-            ((ICommand)((CategoryMainPageViewModel)page.BindingContext).OnClickSelectCommand).Execute(null);
-            run.WaitFor<CreateAssignmentPage>();
         }
 
         /// <summary>Opens a picker popup, taps the row that shows the text and waits for it to close.</summary>
@@ -303,36 +245,12 @@ namespace TrackIT.Tests
 
         private static void Choose(PopupPage popup, string text)
         {
-            var rows = Picker(popup, out var list);
-            list.NotifyRowTapped(rows.ToList().FindIndex(row => new[] { row.Name, row.FullName, row.FullTechName, row.Code, row.StatusID, row.PriorityId }.Contains(text)), null);
-            ServerRun.WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the picker to close");
+            ServerRun.TapRow<CustomLookup>(popup, row => new[] { row.Name, row.FullName, row.FullTechName, row.Code, row.StatusID, row.PriorityId }.Contains(text));
         }
 
         private string[] Locks()
         {
             return run.WithStore(store => store.Locks.Select(held => $"{held.Module}/{held.Sequence}/{held.UserName}").ToArray());
-        }
-
-        /// <summary>The back button, until the page shows.</summary>
-        protected void GoBackTo(Page page)
-        {
-            Application.Current.MainPage.SendBackButtonPressed();
-            run.WaitFor(shown => shown == page, page.GetType().Name);
-        }
-
-        /// <summary>Taps the header of a page's expandable section, as the user opens it.</summary>
-        protected static void Expand(Page page, string section)
-        {
-            var expander = Section(page, section);
-            if (!expander.IsExpanded)
-            {
-                TapView(expander.TouchHandlerView);
-            }
-        }
-
-        protected static ExpandableView Section(Page page, string section)
-        {
-            return Views(page).OfType<ExpandableView>().Single(view => view.ClassId == section);
         }
 
         /// <summary>The rows (cells) of the list in a page's section.</summary>
@@ -343,49 +261,20 @@ namespace TrackIT.Tests
 
         protected static ListView List(Page page, string section)
         {
-            return Views(Section(page, section)).OfType<ListView>().Single();
+            return TicketScreens.Find<ListView>(TicketScreens.Section(page, section)).Single();
         }
 
         protected static bool Opened(string end)
         {
-            lock (DeviceState.OpenedUris)
-            {
-                return DeviceState.OpenedUris.Any(uri => uri.ToString().EndsWith(end));
-            }
+            return PhoneRun.OpenedUris().Any(uri => uri.ToString().EndsWith(end));
         }
-
-        /// <summary>The toasts shown since the count given.</summary>
-        protected static IEnumerable<string> ToastsSince(int count) => AndroidState.Toasts.Skip(count);
 
         protected static List<string> Texts(ViewCell row) => Texts(row.View);
 
+        /// <summary>The texts of the visible labels under the element (not the element itself).</summary>
         protected static List<string> Texts(Element element)
         {
-            return Views(element).OfType<Label>().Where(label => label.IsVisible).Select(label => label.Text ?? label.FormattedText?.ToString()).ToList();
-        }
-
-        /// <summary>Taps the view that a tap gesture binds to the command.</summary>
-        protected static void TapBound(Page page, ICommand command)
-        {
-            TapView(Views(page).OfType<View>().First(view => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any(tap => tap.Command == command)));
-        }
-
-        /// <summary>A tap on the view's tap gesture, which runs its command when it can execute.</summary>
-        protected static void TapView(View view)
-        {
-            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-        }
-
-        protected static IEnumerable<Element> Views(Element element)
-        {
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                yield return child;
-                foreach (var descendant in Views(child))
-                {
-                    yield return descendant;
-                }
-            }
+            return TicketScreens.Find<Label>(element).Where(label => label != element && label.IsVisible).Select(label => label.Text ?? label.FormattedText?.ToString()).ToList();
         }
     }
 }

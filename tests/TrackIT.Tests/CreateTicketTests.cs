@@ -8,7 +8,6 @@ using TrackIT.Helpers;
 using TrackIT.Models;
 using TrackIT.ViewModels;
 using TrackIT.Views;
-using TrackIT.Views.CategoryView;
 using TrackIT.Views.PopUp;
 using Xamarin.Forms;
 using Xunit;
@@ -29,13 +28,13 @@ namespace TrackIT.Tests
         {
             var form = NewForm();
 
-            ChooseCategory("Software");
+            TicketScreens.ChooseCategory<CreateTicketPage>(run, form.ClickOnCategory, "Software");
             Pick(form.ClickOnRequestor, row => row.FullName == "Bruce Wayne");
             Assert.Null(form.SelectedPriority);
             Pick(form.ClickOnRequestor, row => row.FullName == "Diana Prince");
             Assert.Equal("2-High", form.SelectedPriority.PriorityId);
             Pick(form.ClickOnPriority, row => row.PriorityId == "4-Low");
-            ChooseCategory("Network");
+            TicketScreens.ChooseCategory<CreateTicketPage>(run, form.ClickOnCategory, "Network");
             PhoneRun.WaitUntil(() => form.SelectedPriority.PriorityId == "1-Critical", "the category's priority");
             ApplyTemplate(form, "New Laptop");
             PhoneRun.WaitUntil(() => form.SelectedPriority.PriorityId == "4-Low", "the template category's priority");
@@ -47,17 +46,10 @@ namespace TrackIT.Tests
     /// <summary>
     /// The ticket form's jobs on a 20.19.1 server (CreateTicketPageViewModel).
     /// </summary>
-    public class CreateTicketTests_20_19_1 : CreateTicketJobs<CreateTicketTests_20_19_1.Server_20_19_1>
+    public class CreateTicketTests_20_19_1 : CreateTicketJobs<ServerRun_20_19_1>
     {
-        public CreateTicketTests_20_19_1(Server_20_19_1 run) : base(run, typeof(CreateTicketPageViewModel))
+        public CreateTicketTests_20_19_1(ServerRun_20_19_1 run) : base(run, typeof(CreateTicketPageViewModel))
         {
-        }
-
-        public class Server_20_19_1 : ServerRun
-        {
-            public Server_20_19_1() : base(new Dictionary<string, string> { ["HelpDesk:WebApiVersion"] = "20.19.1.0" })
-            {
-            }
         }
     }
 
@@ -92,7 +84,7 @@ namespace TrackIT.Tests
 
             form.TicketRequest.TicketSummary = "Toner is empty";
             form.TicketRequest.AdditionalInformation = "Floor 3 printer.";
-            ChooseCategory("Hardware", "Printer", "Toner");
+            TicketScreens.ChooseCategory<CreateTicketPage>(run, form.ClickOnCategory, "Hardware", "Printer", "Toner");
             PhoneRun.WaitUntil(() => form.SelectedCategory?.Description == "Toner" && (!newer || form.SelectedPriority?.PriorityId == "4-Low"), "the category (and its priority)");
             Pick(form.ClickOnRequestor, row => row.FullName == "Clark Kent");
             Assert.Equal(("Warehouse", "Logistics"), (form.SelectedLocation.LocationName, form.SelectedDepartment.DepartmentName));
@@ -192,7 +184,7 @@ namespace TrackIT.Tests
             Assert.Equal("Printer on floor 2 is jammed", held.TicketRequest.TicketSummary);
             Assert.Equal((newer, !newer), (held.IsReadOnlyView, held.IsSaveEnabled));
             Assert.Equal(newer, AndroidState.Alerts.Skip(alerts).Any(alert => alert.Message.Contains("being edited by Maria Mueller")));
-            Leave();
+            run.Back();
 
             var form = Edit(1002, out var detail);
             Assert.Equal(("Cannot receive email", "Email", "Open", "2-High", "Help Desk", "Clark Kent", "Warehouse", "Logistics"), (form.TicketRequest.TicketSummary, form.SelectedCategory.Description, form.SelectedStatus.StatusID, form.SelectedPriority.PriorityId, form.SelectedGroup.Code, form.SelectedRequestor.FullName, form.SelectedLocation.LocationName, form.SelectedDepartment.DepartmentName));
@@ -206,7 +198,7 @@ namespace TrackIT.Tests
             var ticket = run.WithStore(store => store.Ticket(1002));
             Assert.Equal(("Cannot receive email on the phone", 3, 6), (ticket.Text("22"), ticket.Int("95"), ticket.Int("11")));
             PhoneRun.WaitUntil(() => detail.TicketField.TicketSummary.Value == "Cannot receive email on the phone", "the detail page's update");
-            Leave();
+            run.Back();
             Assert.IsType<TicketDetailPage>(AndroidState.VisiblePage);
             PhoneRun.WaitUntil(() => run.WithStore(store => store.Locks.Count) == 1, "the ticket's unlock");
             Assert.Equal("mmueller", run.WithStore(store => store.Locks.Single().UserName));
@@ -219,8 +211,7 @@ namespace TrackIT.Tests
             Pick(form.ClickOnStatus, row => row.StatusID == "Closed");
 
             Tap(form.CreateClickCommand);
-            var note = (AddNotePageViewModel)run.WaitFor<AddNotePage>().BindingContext;
-            PhoneRun.WaitUntil(() => note.SelectedNoteType != null && !note.IsBusy, "the note page's lists");
+            var note = TicketScreens.WaitForAddNote(run);
             Assert.True(note.IsResolutionNote);
             Assert.Equal(1, run.WithStore(store => store.Ticket(1003).Int("95")));
             note.Note = "Laptop handed over.";
@@ -241,10 +232,9 @@ namespace TrackIT.Tests
             var page = run.WaitFor<CreateTicketPage>();
             Assert.Equal((true, true), (form.AddNoteIsVisible, form.AddAssignmentIsVisible));
 
-            var button = Within(page).OfType<Button>().Single(b => b.Command == form.AddNoteNavigationCommand);
+            var button = TicketScreens.Find<Button>(page).Single(b => b.Command == form.AddNoteNavigationCommand);
             ((IButtonController)button).SendClicked();
-            var note = (AddNotePageViewModel)run.WaitFor<AddNotePage>().BindingContext;
-            PhoneRun.WaitUntil(() => note.SelectedNoteType != null && !note.IsBusy, "the note page's lists");
+            var note = TicketScreens.WaitForAddNote(run);
             Assert.False(note.IsResolutionNote);
             note.Note = "Installer downloaded.";
             run.WithStore(store => store.Ticket(1005)["22"] = "Install the accounting software today");
@@ -273,14 +263,6 @@ namespace TrackIT.Tests
             return form;
         }
 
-        /// <summary>The back button.</summary>
-        private void Leave()
-        {
-            var page = AndroidState.VisiblePage;
-            Application.Current.MainPage.SendBackButtonPressed();
-            run.WaitFor(shown => shown != page, "the page below");
-        }
-
         /// <summary>Opens the form from the list's add button.</summary>
         protected CreateTicketPageViewModel NewForm()
         {
@@ -293,13 +275,7 @@ namespace TrackIT.Tests
         protected static void ApplyTemplate(CreateTicketPageViewModel form, string name)
         {
             Tap(form.ClickOnTemplate);
-            TemplatePickerPage popup = null;
-            ListView list = null;
-            PhoneRun.WaitUntil(() => (popup = PopupNavigation.Instance.PopupStack.LastOrDefault() as TemplatePickerPage) != null
-                && (list = popup.FindByName<ListView>("lstPickerValues")).ItemsSource is IList<Template> rows && rows.Count > 0, "the templates");
-            var templates = (IList<Template>)list.ItemsSource;
-            list.NotifyRowTapped(templates.IndexOf(templates.Single(t => t.Name.Value == name)), null);
-            PhoneRun.WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the template popup to close");
+            ServerRun.TapRow<Template>(ServerRun.WaitForPopup<TemplatePickerPage>(), t => t.Name.Value == name);
             PhoneRun.WaitUntil(() => form.SelectedTemplateName == name && !form.IsBusy, "the template's values");
         }
 
@@ -315,32 +291,6 @@ namespace TrackIT.Tests
             Assert.IsType(formViewModel, form);
             PhoneRun.WaitUntil(() => form.SelectedStatus != null && !form.IsBusy, "the form's defaults");
             return form;
-        }
-
-        /// <summary>Opens the category pages from the form and drills to the last name, then selects it.</summary>
-        protected void ChooseCategory(params string[] path)
-        {
-            var form = (CreateTicketPageViewModel)run.WaitFor<CreateTicketPage>().BindingContext;
-            Tap(form.ClickOnCategory);
-            Page page = run.WaitFor<CategoryMainPage>();
-            for (var i = 0; i < path.Length; i++)
-            {
-                var categories = (CategoryMainPageViewModel)page.BindingContext;
-                PhoneRun.WaitUntil(() => categories.Categories?.Any(c => c.Description == path[i]) == true, path[i]);
-                var category = categories.Categories.Single(c => c.Description == path[i]);
-                if (i == path.Length - 1)
-                {
-                    categories.SelectCategory = category;
-                    Tap(categories.OnClickSelectCommand);
-                    run.WaitFor<CreateTicketPage>();
-                }
-                else
-                {
-                    Tap(i == 0 ? categories.SelectMainCategoryCommand : categories.SelectSecondryCategoryCommand, category);
-                    var shown = page;
-                    page = run.WaitFor(p => p != shown && (p is CategorySecondaryPage || p is CategoryDynamicPage), "the next category level");
-                }
-            }
         }
 
         /// <summary>Opens a picker popup and returns its rows once loaded.</summary>
@@ -385,11 +335,6 @@ namespace TrackIT.Tests
         protected static void Pick(ICommand open, Func<CustomLookup, bool> row)
         {
             TapRow(((IList<CustomLookup>)Open(open).ItemsSource).First(row));
-        }
-
-        private static IEnumerable<Element> Within(Element element)
-        {
-            return new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Within));
         }
 
         private static void Tap(ICommand command, object parameter = null)

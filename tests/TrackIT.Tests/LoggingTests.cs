@@ -25,17 +25,13 @@ namespace TrackIT.Tests
         public void AnUnreachableServerIsLoggedToConsoleAndTheDaysFile()
         {
             var viewModel = (DomainUrlPageViewModel)run.Start().BindingContext;
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int closedPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
             var console = new StringWriter();
             var screen = Console.Out;
             Console.SetOut(TextWriter.Synchronized(console));
             try
             {
                 int alerts = AndroidState.Alerts.Count;
-                viewModel.DomainUrl = "http://127.0.0.1:" + closedPort;
+                viewModel.DomainUrl = "http://127.0.0.1:" + PhoneRun.ClosedPort();
                 viewModel.ButtonClickCommand.Execute();
                 PhoneRun.WaitUntil(() => AndroidState.Alerts.Count > alerts, "the alert");
             }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using StandIn;
@@ -12,14 +10,6 @@ using Xunit;
 
 namespace TrackIT.Tests
 {
-    /// <summary>A help-desk server stand-in that answers as version 20.19.1.</summary>
-    public class ServerRun_20_19_1 : ServerRun
-    {
-        public ServerRun_20_19_1() : base(new Dictionary<string, string> { ["HelpDesk:WebApiVersion"] = "20.19.1.0" })
-        {
-        }
-    }
-
     /// <summary>Notes on a 20.19.1 server: AddNotePageViewModel and NoteViewModel, HH:MM:SS.</summary>
     public class NoteTests : NoteJobs, IClassFixture<ServerRun_20_19_1>
     {
@@ -120,19 +110,11 @@ namespace TrackIT.Tests
             Assert.Equal("Laptop imaged.<br/>Drivers updated.", ((HtmlWebViewSource)TicketScreens.Find<WebView>(page).Single().Source).Html);
         }
 
-        /// <summary>
-        /// Opens the ticket, its assignments section and the assignment's row, then the
-        /// assignment's notes section.
-        /// </summary>
+        /// <summary>Opens the assignment from its ticket, then the assignment's notes section.</summary>
         private AssignmentDetailPage OpenAssignment(int ticketId, int assignmentId)
         {
-            var assignments = TicketScreens.Find<ListView>(TicketScreens.Expand(TicketScreens.OpenTicket(run, ticketId), "AssignmentExpandableView")).Single();
-            var rows = ((IEnumerable)assignments.ItemsSource).Cast<Models.Assignments>().ToList();
-            assignments.NotifyRowTapped(rows.FindIndex(row => row.AssignmentID.Value == assignmentId), null);
-            var page = run.WaitFor<AssignmentDetailPage>();
-            var viewModel = (AssignmentDetailPageViewModel)page.BindingContext;
-            ServerRun.WaitUntil(() => viewModel.AssignmentField != null && viewModel.AddNoteIsVisible && !viewModel.IsBusy, "the assignment");
-            TicketScreens.Tap(TicketScreens.Find<Renderers.ExpandableView>(page).Single(view => view.ClassId == "NoteExpandableView").PrimaryView);
+            var page = TicketScreens.OpenAssignment(run, ticketId, assignmentId);
+            TicketScreens.Expand(page, "NoteExpandableView");
             return page;
         }
 

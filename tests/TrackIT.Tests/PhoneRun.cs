@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Android.App;
+using Plugin.Permissions.Abstractions;
 using StandIn;
 using Xamarin.Forms;
 using Xunit;
@@ -62,6 +66,45 @@ namespace TrackIT.Tests
             Page page = null;
             WaitUntil(() => shown(page = AndroidState.VisiblePage), what);
             return page;
+        }
+
+        /// <summary>
+        /// The device's back button; waits for the page below, one that <paramref name="shown"/>
+        /// accepts when given.
+        /// </summary>
+        public Page Back(Func<Page, bool> shown = null)
+        {
+            var before = AndroidState.VisiblePage;
+            Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed();
+            return WaitFor(page => page != before && (shown == null || shown(page)), "the page below");
+        }
+
+        /// <summary>What the user answered for the permission, set in its lock as the app reads it.</summary>
+        public static void SetPermission(Permission permission, PermissionStatus status)
+        {
+            lock (DeviceState.Permissions)
+            {
+                DeviceState.Permissions[permission] = status;
+            }
+        }
+
+        /// <summary>The addresses the app's launcher opened so far, read in its lock.</summary>
+        public static List<Uri> OpenedUris()
+        {
+            lock (DeviceState.OpenedUris)
+            {
+                return DeviceState.OpenedUris.ToList();
+            }
+        }
+
+        /// <summary>A loopback port that nothing listens on.</summary>
+        public static int ClosedPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         /// <summary>Waits, up to 20 seconds, for what the app does on its own threads.</summary>

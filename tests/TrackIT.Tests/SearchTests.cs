@@ -47,7 +47,7 @@ namespace TrackIT.Tests
             ticketList.NotifyRowTapped(0, null);
             var ticket = (TicketDetailPageViewModel)run.WaitFor<TicketDetailPage>().BindingContext;
             ServerRun.WaitUntil(() => ticket.ticketId == 1001, "ticket 1001");
-            GoBack(run);
+            run.Back(shown => shown is SearchPage);
 
             Search(viewModel, "new roller", "AllWords", "Assignment");
             Assert.Equal(new[] { 2002 }, viewModel.AssignmentList.Select(row => row.AssignmentID.Value));
@@ -57,7 +57,7 @@ namespace TrackIT.Tests
             assignmentList.NotifyRowTapped(1, null);
             var assignment = (AssignmentDetailPageViewModel)run.WaitFor<AssignmentDetailPage>().BindingContext;
             ServerRun.WaitUntil(() => assignment.assignmentId == 2001, "assignment 2001");
-            GoBack(run);
+            run.Back(shown => shown is SearchPage);
 
             Search(viewModel, "zebra", "AnyWords", "Assignment");
             Assert.Equal((0, true, "Records 0 to 0 of Total 0"), (viewModel.AssignmentList.Count, viewModel.IsRecordEmpty, viewModel.SearchCount));
@@ -82,13 +82,6 @@ namespace TrackIT.Tests
             viewModel.SelectedModule = LocalizedResources.Instance.GetString(module);
             ((ICommand)viewModel.SearchCommand).Execute(null);
             ServerRun.WaitUntil(() => !viewModel.IsBusy, "the search results");
-        }
-
-        /// <summary>The back button.</summary>
-        public static void GoBack(ServerRun run)
-        {
-            Application.Current.MainPage.SendBackButtonPressed();
-            run.WaitFor<SearchPage>();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using HelpDeskServer;
+using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using StandIn;
 using TrackIT.ViewModels;
@@ -96,14 +97,28 @@ namespace TrackIT.Tests
         {
             var viewModel = (LoginPageViewModel)WaitFor<LoginPage>().BindingContext;
             ((ICommand)viewModel.GroupClickCommand).Execute(null);
-            GroupPopupPage popup = null;
-            ListView list = null;
-            WaitUntil(() => (popup = PopupNavigation.Instance.PopupStack.LastOrDefault() as GroupPopupPage) != null
-                && (list = popup.FindByName<ListView>("lstPickerValues")).ItemsSource is IList<Models.Group> rows
-                && rows.Count > 0, "the group popup's groups");
-            var groups = (IList<Models.Group>)list.ItemsSource;
-            list.NotifyRowTapped(groups.IndexOf(groups.First(g => g.Code == group)), null);
-            WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the group popup to close");
+            TapRow<Models.Group>(WaitForPopup<GroupPopupPage>(), g => g.Code == group);
+        }
+
+        /// <summary>Waits for a T on top of the popups.</summary>
+        public static T WaitForPopup<T>() where T : PopupPage
+        {
+            T popup = null;
+            WaitUntil(() => (popup = PopupNavigation.Instance.PopupStack.LastOrDefault() as T) != null, typeof(T).Name);
+            return popup;
+        }
+
+        /// <summary>
+        /// Waits for the one row of the popup's list that the user looks for, taps it and waits
+        /// for the popup to close.
+        /// </summary>
+        public static void TapRow<TRow>(PopupPage popup, Func<TRow, bool> which)
+        {
+            var list = popup.FindByName<ListView>("lstPickerValues");
+            WaitUntil(() => list.ItemsSource is IList<TRow> rows && rows.Any(which), "the popup's rows");
+            var items = (IList<TRow>)list.ItemsSource;
+            list.NotifyRowTapped(items.IndexOf(items.Single(which)), null);
+            WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the popup to close");
         }
 
         /// <summary>Taps the button at the foot of DomainUrlPage or LoginPage (its template).</summary>
@@ -154,6 +169,22 @@ namespace TrackIT.Tests
             var tickets = (TicketsPageViewModel)WaitFor<TicketsPage>().BindingContext;
             WaitUntil(() => tickets.Views != null && !tickets.IsBusy, "the ticket views");
             return (HomePage)Application.Current.MainPage;
+        }
+    }
+
+    /// <summary>A help-desk server stand-in that answers as version 20.19.1.</summary>
+    public class ServerRun_20_19_1 : ServerRun
+    {
+        public ServerRun_20_19_1() : base(new Dictionary<string, string> { ["HelpDesk:WebApiVersion"] = "20.19.1.0" })
+        {
+        }
+    }
+
+    /// <summary>A help-desk server stand-in that answers as version 20.19.2.</summary>
+    public class ServerRun_20_19_2 : ServerRun
+    {
+        public ServerRun_20_19_2() : base(new Dictionary<string, string> { ["HelpDesk:WebApiVersion"] = "20.19.2.0" })
+        {
         }
     }
 }

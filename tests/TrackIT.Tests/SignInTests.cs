@@ -27,14 +27,10 @@ namespace TrackIT.Tests
         {
             var page = (DomainUrlPage)run.Start();
             var viewModel = (DomainUrlPageViewModel)page.BindingContext;
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            var closedPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
 
             viewModel.DomainUrl = "";
             var empty = ServerRun.AlertFrom(() => ServerRun.TapFooter(page));
-            viewModel.DomainUrl = $"http://127.0.0.1:{closedPort}";
+            viewModel.DomainUrl = $"http://127.0.0.1:{PhoneRun.ClosedPort()}";
             var unreachable = ServerRun.AlertFrom(() => ServerRun.TapFooter(page));
             var login = run.EnterServerAddress(page, " " + run.Server.BaseAddress + " ");
 

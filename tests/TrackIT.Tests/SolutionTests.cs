@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
-using StandIn;
 using TrackIT.Helpers;
 using TrackIT.ViewModels;
 using TrackIT.Views;
@@ -50,10 +49,10 @@ namespace TrackIT.Tests
             Assert.Equal(("jam-steps.txt", false), (attachment.FileName.Value, viewModel.IsAttachmentEmptyLabelVisible));
             var file = Path.Combine(Android.App.Application.Context.GetExternalFilesDir(null).ToString(), "jam-steps.txt");
             ((ICommand)viewModel.DownLoadCommand).Execute(attachment);
-            ServerRun.WaitUntil(() => DeviceState.OpenedUris.Any(uri => uri.LocalPath == file), "the downloaded file to open");
+            ServerRun.WaitUntil(() => PhoneRun.OpenedUris().Any(uri => uri.LocalPath == file), "the downloaded file to open");
             Assert.Equal(run.WithStore(store => store.Attachments.Single(a => a.FileName == "jam-steps.txt").Content), File.ReadAllBytes(file));
 
-            SearchTests.GoBack(run);
+            run.Back(shown => shown is SearchPage);
             SearchTests.Search(search, "vpn", "AllWords", "Ticket");
             ((ICommand)search.NavigateToTicketCommand).Execute(1004);
             var ticket = (TicketDetailPageViewModel)run.WaitFor<TicketDetailPage>().BindingContext;

@@ -34,8 +34,8 @@ namespace TrackIT.Tests
         public void ATicketShowsItsGeneralInformationAndTheSectionsItsPermissionsAllow()
         {
             var page = TicketScreens.OpenTicket(run, 1001);
-            var general = TicketScreens.Texts(Section(page, "ExpandableView")).Skip(1).ToList();
-            var shownBefore = Sections.Where(name => Section(page, name).IsVisible).ToList();
+            var general = TicketScreens.Texts(TicketScreens.Section(page, "ExpandableView")).Skip(1).ToList();
+            var shownBefore = Sections.Where(name => TicketScreens.Section(page, name).IsVisible).ToList();
             // Ticket notes, ticket attachments and purchase orders.
             var hidden = new[] { 23, 25, 30 };
             SetViewing(hidden, false);
@@ -48,7 +48,7 @@ namespace TrackIT.Tests
                 Assert.Contains("Maria Mueller", general);
                 Assert.Contains("Bruce Wayne", general);
                 Assert.Equal(Sections, shownBefore);
-                Assert.Equal(new[] { "ExpandableView", "ChangeExpandableView", "SolutionExpandableView", "AssignmentExpandableView" }, Sections.Where(name => Section(page, name).IsVisible));
+                Assert.Equal(new[] { "ExpandableView", "ChangeExpandableView", "SolutionExpandableView", "AssignmentExpandableView" }, Sections.Where(name => TicketScreens.Section(page, name).IsVisible));
             }
             finally
             {
@@ -117,18 +117,15 @@ namespace TrackIT.Tests
             var saved = Path.Combine(DeviceState.DataFolder, "external-files", "jam-report.txt");
             var content = run.WithStore(store => store.Attachments.Single(attachment => attachment.Sequence == 1).Content);
 
-            var opened = Opened().Count;
+            var opened = PhoneRun.OpenedUris().Count;
             TicketScreens.TapCommand(file, viewModel.DownLoadCommand);
-            PhoneRun.WaitUntil(() => Opened().Count > opened, "the file to open");
+            PhoneRun.WaitUntil(() => PhoneRun.OpenedUris().Count > opened, "the file to open");
             TicketScreens.TapCommand(link, viewModel.OpenURLCommand);
-            PhoneRun.WaitUntil(() => Opened().Count > opened + 1, "the link to open");
+            PhoneRun.WaitUntil(() => PhoneRun.OpenedUris().Count > opened + 1, "the link to open");
             var bytes = File.ReadAllBytes(saved);
             File.Delete(saved);
             List<AndroidState.Alert> alerts;
-            lock (DeviceState.Permissions)
-            {
-                DeviceState.Permissions[Permission.Storage] = PermissionStatus.Denied;
-            }
+            PhoneRun.SetPermission(Permission.Storage, PermissionStatus.Denied);
             try
             {
                 var shown = AndroidState.Alerts.Count;
@@ -138,16 +135,13 @@ namespace TrackIT.Tests
             }
             finally
             {
-                lock (DeviceState.Permissions)
-                {
-                    DeviceState.Permissions[Permission.Storage] = PermissionStatus.Granted;
-                }
+                PhoneRun.SetPermission(Permission.Storage, PermissionStatus.Granted);
             }
 
             Assert.Contains("jam-report.txt (24 B)", TicketScreens.Texts(file));
             Assert.Contains("https://printers.example.com/manual", TicketScreens.Texts(link));
             Assert.Equal(content, bytes);
-            Assert.Equal(new[] { new Uri(saved), new Uri("https://printers.example.com/manual") }, Opened().Skip(opened));
+            Assert.Equal(new[] { new Uri(saved), new Uri("https://printers.example.com/manual") }, PhoneRun.OpenedUris().Skip(opened));
             Assert.Equal(new[] { LocalizedResources.Instance.GetString("NeedStorage"), LocalizedResources.Instance.GetString("TryLater") }, alerts.Select(alert => alert.Message));
             Assert.False(File.Exists(saved));
         }
@@ -177,29 +171,16 @@ namespace TrackIT.Tests
                 return true;
             });
         }
-
-        private static Renderers.ExpandableView Section(Page page, string classId)
-        {
-            return TicketScreens.Find<Renderers.ExpandableView>(page).Single(view => view.ClassId == classId);
-        }
-
-        private static List<Uri> Opened()
-        {
-            lock (DeviceState.OpenedUris)
-            {
-                return DeviceState.OpenedUris.ToList();
-            }
-        }
     }
 
     /// <summary>
     /// On a 2019.2 server a tapped note opens NotesPage with NoteViewModel, its duration in hours.
     /// </summary>
-    public class OlderServerNoteTests : IClassFixture<OlderServerNoteTests.Version2Run>
+    public class OlderServerNoteTests : IClassFixture<ServerRun_20_19_2>
     {
         private readonly ServerRun run;
 
-        public OlderServerNoteTests(Version2Run run)
+        public OlderServerNoteTests(ServerRun_20_19_2 run)
         {
             this.run = run;
         }
@@ -215,13 +196,6 @@ namespace TrackIT.Tests
 
             Assert.Equal(typeof(NoteViewModel), note.GetType());
             Assert.Equal("00:15:00", note.Duration);
-        }
-
-        public class Version2Run : ServerRun
-        {
-            public Version2Run() : base(new Dictionary<string, string> { ["HelpDesk:WebApiVersion"] = "20.19.2.0" })
-            {
-            }
         }
     }
 }

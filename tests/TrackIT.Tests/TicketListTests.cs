@@ -1,10 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Input;
 using HelpDeskServer;
 using TrackIT.Helpers;
 using TrackIT.ViewModels;
 using TrackIT.Views;
+using TrackIT.Views.CategoryView;
 using Xamarin.Forms;
 using Xunit;
 
@@ -138,7 +140,7 @@ namespace TrackIT.Tests
 
     /// <summary>
     /// What the user sees and does on the ticket pages: the list after sign-in (or a restart when
-    /// signed in), rows, sections, taps.
+    /// signed in), rows, sections, taps, and the category and note pages the forms open.
     /// </summary>
     internal static class TicketScreens
     {
@@ -162,20 +164,84 @@ namespace TrackIT.Tests
         /// <summary>Taps the ticket's row in the list and waits for its detail page to load.</summary>
         public static TicketDetailPage OpenTicket(ServerRun run, int ticketId)
         {
-            var list = ShowTickets(run).FindByName<ListView>("lstView");
+            var tickets = ShowTickets(run);
+            var list = tickets.FindByName<ListView>("lstView");
+            var viewModel = (TicketsPageViewModel)tickets.BindingContext;
+            PhoneRun.WaitUntil(() => viewModel.Views != null && !viewModel.IsBusy && viewModel.TicketList?.Any(ticket => ticket.TicketID.Value == ticketId) == true, "the ticket in the list");
             var rows = (IList<Models.Ticket>)list.ItemsSource;
             list.NotifyRowTapped(rows.IndexOf(rows.Single(ticket => ticket.TicketID.Value == ticketId)), null);
             var page = run.WaitFor<TicketDetailPage>();
-            var viewModel = (TicketDetailPageViewModel)page.BindingContext;
-            PhoneRun.WaitUntil(() => viewModel.TicketField != null && !viewModel.IsBusy, "the ticket");
+            var detail = (TicketDetailPageViewModel)page.BindingContext;
+            PhoneRun.WaitUntil(() => detail.TicketField?.TicketID?.Value == ticketId && !detail.IsBusy, "the ticket");
             return page;
         }
 
-        /// <summary>Taps a section's header and waits for what it loads.</summary>
-        public static Renderers.ExpandableView Expand(TicketDetailPage page, string classId)
+        /// <summary>Opens the ticket, its assignments section and the assignment's row.</summary>
+        public static AssignmentDetailPage OpenAssignment(ServerRun run, int ticketId, int assignmentId)
         {
-            var section = Find<Renderers.ExpandableView>(page).Single(view => view.ClassId == classId);
-            Tap(section.PrimaryView);
+            var ticket = OpenTicket(run, ticketId);
+            var viewModel = (TicketDetailPageViewModel)ticket.BindingContext;
+            var list = Find<ListView>(Expand(ticket, "AssignmentExpandableView")).Single();
+            PhoneRun.WaitUntil(() => viewModel.AssignmentCollection?.Any(assignment => assignment.AssignmentID.Value == assignmentId) == true, "the ticket's assignments");
+            var rows = ((IEnumerable)list.ItemsSource).Cast<Models.Assignments>().ToList();
+            list.NotifyRowTapped(rows.FindIndex(row => row.AssignmentID.Value == assignmentId), null);
+            var page = run.WaitFor<AssignmentDetailPage>();
+            var assignment = (AssignmentDetailPageViewModel)page.BindingContext;
+            PhoneRun.WaitUntil(() => assignment.AssignmentField?.AssignmentID.Value == assignmentId && assignment.AddNoteIsVisible && !assignment.IsBusy, "the assignment");
+            return page;
+        }
+
+        /// <summary>
+        /// From the form on screen, opens the category pages and drills down them by name, then
+        /// taps Select on the last one and waits for the form again.
+        /// </summary>
+        public static void ChooseCategory<TForm>(ServerRun run, ICommand open, params string[] path) where TForm : Page
+        {
+            run.WaitFor<TForm>();
+            open.Execute(null);
+            Page page = run.WaitFor<CategoryMainPage>();
+            for (var i = 0; i < path.Length; i++)
+            {
+                var categories = (CategoryMainPageViewModel)page.BindingContext;
+                PhoneRun.WaitUntil(() => categories.Categories?.Any(c => c.Description == path[i]) == true, path[i]);
+                var category = categories.Categories.Single(c => c.Description == path[i]);
+                if (i == path.Length - 1)
+                {
+                    categories.SelectCategory = category;
+                    ((ICommand)categories.OnClickSelectCommand).Execute(null);
+                    run.WaitFor<TForm>();
+                }
+                else
+                {
+                    ((ICommand)(i == 0 ? categories.SelectMainCategoryCommand : categories.SelectSecondryCategoryCommand)).Execute(category);
+                    var shown = page;
+                    page = run.WaitFor(p => p != shown && (i == 0 ? p is CategorySecondaryPage : p is CategoryDynamicPage), "the next category level");
+                }
+            }
+        }
+
+        /// <summary>Waits for AddNotePage and its note types.</summary>
+        public static AddNotePageViewModel WaitForAddNote(ServerRun run)
+        {
+            var note = (AddNotePageViewModel)run.WaitFor<AddNotePage>().BindingContext;
+            PhoneRun.WaitUntil(() => note.SelectedNoteType != null && !note.IsBusy, "the note page's lists");
+            return note;
+        }
+
+        /// <summary>The page's expandable section with the ClassId.</summary>
+        public static Renderers.ExpandableView Section(Page page, string classId)
+        {
+            return Find<Renderers.ExpandableView>(page).Single(view => view.ClassId == classId);
+        }
+
+        /// <summary>Taps a section's header, unless it is open, and waits for what it loads.</summary>
+        public static Renderers.ExpandableView Expand(Page page, string classId)
+        {
+            var section = Section(page, classId);
+            if (!section.IsExpanded)
+            {
+                Tap(section.PrimaryView);
+            }
             PhoneRun.WaitUntil(() => section.IsExpanded && !((ViewModelBase)page.BindingContext).IsBusy, classId + " to open");
             return section;
         }
@@ -190,7 +256,7 @@ namespace TrackIT.Tests
         }
 
         /// <summary>Taps the view under root whose tap runs the command.</summary>
-        public static void TapCommand(Element root, System.Windows.Input.ICommand command)
+        public static void TapCommand(Element root, ICommand command)
         {
             Tap(Find<View>(root).First(view => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any(tap => tap.Command == command)));
         }
