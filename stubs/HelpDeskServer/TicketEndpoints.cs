@@ -601,7 +601,7 @@ namespace HelpDeskServer
                 ["23"] = note.Private,
                 ["24"] = code?.Description,
                 ["25"] = note.Duration > 0,
-                ["27"] = store.Technician(store.Assignment(note.OwnerId)?.Int("14") ?? 0)?.FullName,
+                ["27"] = store.Technician(note.Technician)?.FullName ?? note.Technician, // the note's author, as NoteViewModel shows it
             });
         }
 

@@ -91,9 +91,10 @@ namespace TrackIT.Tests
         public void AssignmentNoteShowsItsHeaderTextAndDuration()
         {
             var date = new DateTime(2024, 5, 5, 9, 0, 0, DateTimeKind.Utc);
+            // Anna Lee writes the note on John Smith's assignment: the header names its author.
             run.WithStore(store =>
             {
-                store.Notes.Add(new HelpDeskServer.Note { Sequence = 50, Module = 27, OwnerId = 2003, Date = date, Technician = "jsmith", NoteType = 1, ActivityCode = 1, Text = "Laptop imaged.\nDrivers updated.", Duration = 93784 });
+                store.Notes.Add(new HelpDeskServer.Note { Sequence = 50, Module = 27, OwnerId = 2003, Date = date, Technician = "alee", NoteType = 1, ActivityCode = 1, Text = "Laptop imaged.\nDrivers updated.", Duration = 93784 });
                 return true;
             });
             var detail = OpenAssignment(1003, 2003);
@@ -106,7 +107,7 @@ namespace TrackIT.Tests
             var dateText = DependencyService.Get<DependencyServices.ISystemSettingsHelper>().GetLocalDateTimeToString(date.ToLocalTime());
 
             Assert.Equal("Description", page.Title);
-            Assert.Equal(new[] { "By Technician John Smith on " + dateText, "Activity Code Description", "Phone Call", "Duration", shownDuration }, TicketScreens.Texts(page));
+            Assert.Equal(new[] { "By Technician Anna Lee on " + dateText, "Activity Code Description", "Phone Call", "Duration", shownDuration }, TicketScreens.Texts(page));
             Assert.Equal("Laptop imaged.<br/>Drivers updated.", ((HtmlWebViewSource)TicketScreens.Find<WebView>(page).Single().Source).Html);
         }
 

@@ -109,15 +109,15 @@ namespace TrackIT.Tests
         }
 
         /// <summary>
-        /// Waits for the one row of the popup's list that the user looks for, taps it and waits
-        /// for the popup to close.
+        /// Waits for the one row of the popup's list that the user looks for and for its cell (the
+        /// popups fill their lists off the main thread), taps it and waits for the popup to close.
         /// </summary>
         public static void TapRow<TRow>(PopupPage popup, Func<TRow, bool> which)
         {
             var list = popup.FindByName<ListView>("lstPickerValues");
-            WaitUntil(() => list.ItemsSource is IList<TRow> rows && rows.Any(which), "the popup's rows");
-            var items = (IList<TRow>)list.ItemsSource;
-            list.NotifyRowTapped(items.IndexOf(items.Single(which)), null);
+            var index = -1;
+            WaitUntil(() => list.ItemsSource is IList<TRow> rows && rows.Any(which) && list.TemplatedItems.Count > (index = rows.IndexOf(rows.Single(which))), "the popup's row and its cell");
+            list.NotifyRowTapped(index, null);
             WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the popup to close");
         }
 
