@@ -583,6 +583,7 @@ namespace HelpDeskServer
         public static Dictionary<string, object> AssignmentNoteObject(Store store, Note note)
         {
             var code = store.ActivityCodes.FirstOrDefault(c => c.Sequence == note.ActivityCode);
+            var author = store.Technician(note.Technician)?.FullName ?? note.Technician;
             return store.FieldObject("26", new Dictionary<string, object>
             {
                 ["1"] = note.Sequence,
@@ -594,14 +595,14 @@ namespace HelpDeskServer
                 ["13"] = 1,
                 ["14"] = false,
                 ["15"] = code?.Code,
-                ["16"] = store.Technician(note.Technician)?.FullName ?? note.Technician,
+                ["16"] = author,
                 ["17"] = false,
                 ["18"] = note.Group,
                 ["22"] = store.NoteTypes.FirstOrDefault(t => t.Id == note.NoteType)?.Name,
                 ["23"] = note.Private,
                 ["24"] = code?.Description,
                 ["25"] = note.Duration > 0,
-                ["27"] = store.Technician(note.Technician)?.FullName ?? note.Technician, // the note's author, as NoteViewModel shows it
+                ["27"] = author, // the note's author, as NoteViewModel shows it
             });
         }
 
