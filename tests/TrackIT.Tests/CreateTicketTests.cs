@@ -322,13 +322,7 @@ namespace TrackIT.Tests
         /// <summary>Taps a row of the open picker and, unless told otherwise, waits for it to close.</summary>
         private static void TapRow(CustomLookup row, bool closes = true)
         {
-            var popup = (PickerPopupPage)PopupNavigation.Instance.PopupStack.Last();
-            var list = popup.FindByName<ListView>("lstPickerValues");
-            list.NotifyRowTapped(((IList<CustomLookup>)list.ItemsSource).IndexOf(row), null);
-            if (closes)
-            {
-                PhoneRun.WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the picker to close");
-            }
+            ServerRun.TapRow<CustomLookup>(PopupNavigation.Instance.PopupStack.Last(), shown => shown == row, closes);
         }
 
         /// <summary>Opens a picker popup and taps the row the user looks for.</summary>

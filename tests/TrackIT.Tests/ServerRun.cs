@@ -110,15 +110,19 @@ namespace TrackIT.Tests
 
         /// <summary>
         /// Waits for the one row of the popup's list that the user looks for and for its cell (the
-        /// popups fill their lists off the main thread), taps it and waits for the popup to close.
+        /// popups fill their lists off the main thread), taps it and, unless told otherwise, waits
+        /// for the popup to close.
         /// </summary>
-        public static void TapRow<TRow>(PopupPage popup, Func<TRow, bool> which)
+        public static void TapRow<TRow>(PopupPage popup, Func<TRow, bool> which, bool closes = true)
         {
             var list = popup.FindByName<ListView>("lstPickerValues");
             var index = -1;
             WaitUntil(() => list.ItemsSource is IList<TRow> rows && rows.Any(which) && list.TemplatedItems.Count > (index = rows.IndexOf(rows.Single(which))), "the popup's row and its cell");
             list.NotifyRowTapped(index, null);
-            WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the popup to close");
+            if (closes)
+            {
+                WaitUntil(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the popup to close");
+            }
         }
 
         /// <summary>Taps the button at the foot of DomainUrlPage or LoginPage (its template).</summary>
