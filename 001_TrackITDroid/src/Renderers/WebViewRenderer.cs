@@ -31,14 +31,29 @@ namespace TrackIT.Droid.Renderers
 
                 AndroidWebView.SetWebViewClient(new Client());
 
-                Xamarin.Forms.WebView view = e.NewElement;
-
-                (view.Source as HtmlWebViewSource).PropertyChanged += WebViewRenderer_PropertyChanged;
-
                 AndroidWebView.Settings.JavaScriptEnabled = true;
 
                 SetNativeControl(AndroidWebView);
             }
+
+            // Only an HTML source is followed: the old element's is let go, and the new one's Html
+            // loads now and again on each change.
+            if (e.OldElement?.Source is HtmlWebViewSource oldSource)
+                oldSource.PropertyChanged -= WebViewRenderer_PropertyChanged;
+
+            if (e.NewElement?.Source is HtmlWebViewSource source)
+            {
+                source.PropertyChanged += WebViewRenderer_PropertyChanged;
+                if (source.Html != null)
+                    WebViewRenderer_PropertyChanged(source, new PropertyChangedEventArgs("Html"));
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element?.Source is HtmlWebViewSource source)
+                source.PropertyChanged -= WebViewRenderer_PropertyChanged;
+            base.Dispose(disposing);
         }
 
         private void WebViewRenderer_PropertyChanged(object sender, PropertyChangedEventArgs e)
