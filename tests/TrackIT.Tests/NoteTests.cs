@@ -111,6 +111,34 @@ namespace TrackIT.Tests
             Assert.Equal("Laptop imaged.<br/>Drivers updated.", ((HtmlWebViewSource)TicketScreens.Find<WebView>(page).Single().Source).Html);
         }
 
+        [Fact]
+        public void AddAsksForAnActivityCodeAndKeepsTheSessionWhenTheServerIsDown()
+        {
+            // No activity code has sequence 97, so none is picked for the user.
+            var general = run.WithStore(store => store.ActivityCodes.Single(code => code.Sequence == 97));
+            run.WithStore(store => store.ActivityCodes.Remove(general));
+            var detail = TicketScreens.OpenTicket(run, 1002);
+            TicketScreens.TapCommand(detail, ((TicketDetailPageViewModel)detail.BindingContext).AddNoteNavigationCommand);
+            var note = TicketScreens.WaitForAddNote(run);
+            run.WithStore(store => { store.ActivityCodes.Add(general); return true; });
+            note.Note = "Called the requestor.";
+
+            var picked = note.SelectedActivityCode;
+            var missing = ServerRun.AlertFrom(() => ((ICommand)note.AddClickCommand).Execute(null));
+            note.SelectedActivityCode = note.ActivityCodes.First();
+            var domain = Xamarin.Essentials.Preferences.Get("DomainUrl", null);
+            AuthManager.Instance.SetDomainUrl("http://127.0.0.1:" + PhoneRun.ClosedPort());
+            var down = ServerRun.AlertFrom(() => ((ICommand)note.AddClickCommand).Execute(null));
+            AuthManager.Instance.SetDomainUrl(domain);
+
+            Assert.Null(picked);
+            Assert.Equal(Text("FieldsCanntBeEmpty"), missing.Message);
+            Assert.Contains("refused", down.Message);
+            Assert.True(AuthManager.Instance.GetLoginIn());
+            Assert.IsType<AddNotePage>(AndroidState.VisiblePage);
+            Assert.Empty(run.WithStore(store => store.Notes.Where(n => n.Module == 24 && n.OwnerId == 1002).ToList()));
+        }
+
         /// <summary>Opens the assignment from its ticket, then the assignment's notes section.</summary>
         private AssignmentDetailPage OpenAssignment(int ticketId, int assignmentId)
         {

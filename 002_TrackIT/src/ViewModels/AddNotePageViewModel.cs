@@ -162,9 +162,15 @@ namespace TrackIT.ViewModels
 
         async void AddNote()
         {
+            // A tap while the lists load or a save runs does nothing, so one tap saves one note.
+            if (IsBusy)
+            {
+                return;
+            }
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                if (string.IsNullOrEmpty(Note))
+                // The note type and activity code pickers count as fields too.
+                if (string.IsNullOrEmpty(Note) || SelectedActivityCode == null || SelectedNoteType == null)
                 {
                     await Application.Current.MainPage.DisplayAlert(
                           LocalizedResources.Instance.GetString("Alert"),
@@ -285,6 +291,10 @@ namespace TrackIT.ViewModels
                 {
                     IsBusy = false;
                     Console.WriteLine(ex.Message);
+                    await Application.Current.MainPage.DisplayAlert(
+                        LocalizedResources.Instance.GetString("Alert"),
+                        ex.Message,
+                        LocalizedResources.Instance.GetString("OK"));
                 }
             }
             else

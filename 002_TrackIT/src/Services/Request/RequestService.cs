@@ -98,9 +98,10 @@ namespace TrackIT.Services.Request
                             }
                             catch (Exception)
                             {
-                                // Fallback when the first parse fails; a "login failed" message
-                                // ends both the server and the local session.
-                                objHttpResponseArgs.Message = JsonConvert.DeserializeObject<List<HttpResponse>>(resp, new SingleOrMultiObjectJSONConverter<HttpResponse>()).FirstOrDefault().Message;
+                                // Fallback when the body is no error object: its text is the
+                                // message, and a "login failed" message ends both the server and
+                                // the local session.
+                                objHttpResponseArgs.Message = resp;
                                 if(objHttpResponseArgs.Message.ToLower().Contains("login failed"))
                                 {
                                     Logout();
@@ -392,8 +393,9 @@ namespace TrackIT.Services.Request
 
 
         /// <summary>
-        /// Sends a POST with a JSON body when reqParams is given, otherwise a GET. Exceptions are
-        /// logged and yield null, which the caller treats as a lost session.
+        /// Sends a POST with a JSON body when reqParams is given, otherwise a GET. Exceptions, such
+        /// as a network failure, are logged and reach the caller; a null response is a lost
+        /// session.
         /// </summary>
         async Task<HttpResponseMessage> httpRequestPostAsync<TResult>(Dictionary<string, object> reqParams, string token, Uri authUri)
         {
@@ -432,12 +434,13 @@ namespace TrackIT.Services.Request
             catch (Exception ex)
             {
                 logger.Error(ex: ex);
+                throw;
             }
             finally
             {
+                httpClient.Dispose();
                 logger.LogEnd();
             }
-            return httpResponse;
         }
 
         /// <summary>
