@@ -506,9 +506,6 @@ namespace HelpDeskServer
         public static Dictionary<string, object> AssignmentObject(Store store, Record assignment)
         {
             var values = new Dictionary<string, object>(assignment);
-            // The client parses the group sequence as text and reads it with int.Parse, so an
-            // assignment without a group still carries "0".
-            values["4"] = assignment.Int("4");
             var status = store.Status(assignment.Int("80"));
             values["9"] = status?.State;
             values["81"] = status?.StatusID;

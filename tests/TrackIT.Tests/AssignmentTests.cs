@@ -183,6 +183,21 @@ namespace TrackIT.Tests
             Assert.Equal(new object[] { "Deliver the laptop and its dock", 7, Newer ? 1 : 4, 1, due }, new[] { "18", "15", "113", "14", "85" }.Select(key => stored[key]));
             ServerRun.WaitUntil(() => !Locks().Contains("27/2004/jsmith"), "the unlock");
             ServerRun.WaitUntil(() => detailModel.AssignmentField.AssignmentSummary.Value == "Deliver the laptop and its dock", "the detail page's update");
+
+            // An assignment without a group and a technician opens with the placeholders and saves.
+            run.WithStore(store => store.Assignment(2002).Remove("4") & store.Assignment(2002).Remove("14"));
+            var other = TicketScreens.OpenAssignment(run, 1001, 2002);
+            ((ICommand)((AssignmentDetailPageViewModel)other.BindingContext).EditNavigationCommand).Execute(null);
+            var unassigned = (CreateAssignmentPageViewModel)run.WaitFor<CreateAssignmentPage>().BindingContext;
+            var placeholder = LocalizedResources.Instance.GetString("PlaceholderSelect");
+            ServerRun.WaitUntil(() => unassigned.AssignmentField.AssignmentSummary.Value == "Fit the new roller" && unassigned.SelectedGroup?.Code == placeholder
+                && unassigned.SelectedAssignedTechnician?.FullName == placeholder && Locks().Contains("27/2002/jsmith") == Newer, "the assignment's placeholders");
+            unassigned.AssignmentField.AssignmentSummary.Value = "Fit the new roller today";
+            toasts = AndroidState.Toasts.Count;
+            ((ICommand)unassigned.CreateClickCommand).Execute(null);
+            ServerRun.WaitUntil(() => AndroidState.Toasts.Skip(toasts).Contains("#2002 Assignment updated successfully"), "the save");
+            var saved = run.WithStore(store => store.Assignment(2002));
+            Assert.Equal(("Fit the new roller today", false, false), (saved.Text("18"), saved.ContainsKey("4"), saved.ContainsKey("14")));
         }
 
         [Fact]
@@ -200,6 +215,10 @@ namespace TrackIT.Tests
             ServerRun.WaitUntil(() => viewModel.AssignmentField.Status.Value == "In Progress" && viewModel.SelectedGroup?.Code == "Help Desk", "the assignment's values");
             Pick(viewModel.ClickOnStatus, "Closed");
             var toasts = AndroidState.Toasts.Count;
+            ((ICommand)viewModel.CreateClickCommand).Execute(null);
+            // Leaving the note page without a note saves nothing; the next save asks again.
+            TicketScreens.WaitForAddNote(run);
+            run.Back(shown => shown is CreateAssignmentPage);
             ((ICommand)viewModel.CreateClickCommand).Execute(null);
             var resolution = AddNote("Image checked", null);
             Assert.Equal((true, "Resolution"), (resolution.IsResolutionNote, resolution.SelectedNoteType.Name));

@@ -624,7 +624,8 @@ namespace TrackIT.ViewModels
             CopyIfDifferent(AssignmentField, assignmentsValues);
             RaisePropertyChanged(nameof(AssignmentField));
             #region Group
-            if (AssignmentField.Group != null)
+            // The field object may be there with no value, which is an assignment without a group.
+            if (AssignmentField.Group?.Value != null)
             {
                 SelectedGroup = new Fields()
                 {
@@ -642,7 +643,7 @@ namespace TrackIT.ViewModels
             #endregion
 
             #region AssignedToFullName
-            if (AssignmentField.AssignedToFullName != null)
+            if (AssignmentField.AssignedToFullName?.Value != null)
             {
                 SelectedAssignedTechnician = new AssignedTechnician
                 {
@@ -768,9 +769,10 @@ namespace TrackIT.ViewModels
                         if (StatusList == null || StatusList.Count == 0)
                             return;
                         // The default status is the first open ("O") status flagged as default. If
-                        // none is flagged, SelectedStatus is null and the next line throws inside
-                        // the UI callback, which the catch below does not cover.
+                        // none is flagged, SelectedStatus is null and the status is left to the user.
                         SelectedStatus = StatusList.FirstOrDefault(i => i.State == "O" && i.DefaultStatus == 1);
+                        if (SelectedStatus == null)
+                            return;
                         AssignmentField.Seq_Status.Value = SelectedStatus.Sequence;
                         AssignmentField.Status.Value = SelectedStatus.StatusID;
                         AssignmentField.StatusType.Value = SelectedStatus.State;
@@ -1129,10 +1131,11 @@ namespace TrackIT.ViewModels
                 IsBusy = true;
                 await Task.Delay(300);
                 // The group and technician picked on screen replace whatever the model held. No
-                // technician is saved as sequence 0 and no group as a null sequence.
-                AssignmentField.Seq_Group.Value = SelectedGroup != null ? SelectedGroup.Sequence.ToString() : null;
+                // technician is saved as sequence 0 and no group (the placeholder's sequence 0) as a
+                // null sequence; the placeholder's text is no technician name.
+                AssignmentField.Seq_Group.Value = SelectedGroup != null && SelectedGroup.Sequence != 0 ? SelectedGroup.Sequence.ToString() : null;
                 AssignmentField.Seq_AssignedTo.Value = SelectedAssignedTechnician != null ? (int?)SelectedAssignedTechnician.Sequence : 0;
-                AssignmentField.AssignedToFullName.Value = SelectedAssignedTechnician != null ? SelectedAssignedTechnician.FullName : null;
+                AssignmentField.AssignedToFullName.Value = SelectedAssignedTechnician != null && SelectedAssignedTechnician.Sequence != 0 ? SelectedAssignedTechnician.FullName : null;
                 // Custom dates follow the same rule as the due date: date plus optional time, or
                 // DateTime.MinValue when empty.
                 if (CustomDate1 != null)
@@ -1188,7 +1191,9 @@ namespace TrackIT.ViewModels
                     ExecuteAddNoteNavigationCommand(true);
                     // The save is deferred until the note page publishes
                     // "AddAssignmentResolutionNote"; the handler saves with that note and then
-                    // unsubscribes, so a later close asks for a fresh note again.
+                    // unsubscribes, so a later close asks for a fresh note again. A close attempt
+                    // left without a note is replaced by the next one.
+                    MessagingCenter.Unsubscribe<AddNotePageViewModel, Note>(this, "AddAssignmentResolutionNote");
                     MessagingCenter.Subscribe<AddNotePageViewModel, Note>(this, "AddAssignmentResolutionNote", (page, resolutionNote) =>
                     {
                         Device.InvokeOnMainThreadAsync(async () =>

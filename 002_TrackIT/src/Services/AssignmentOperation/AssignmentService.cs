@@ -123,7 +123,7 @@ namespace TrackIT.Services.AssignmentOperation
                     { "15", assignment.Seq_Category.Value==0? null: assignment.Seq_Category.Value },
                     { "113", assignment.Seq_Priority.Value==0? null: assignment.Seq_Priority.Value },
                     { "80", assignment.Seq_Status.Value==0? null: assignment.Seq_Status.Value},
-                    { "4", assignment.Seq_Group?.Value },
+                    { "4", assignment.Seq_Group?.Value == "0" ? null : assignment.Seq_Group?.Value },
                     { "14", assignment.Seq_AssignedTo.Value == 0 ? null : assignment.Seq_AssignedTo.Value },
                     { "7", assignment.AdditionalInformation?.Value },
                     { "12", assignment.Seq_Requestor.Value==0? null : assignment.Seq_Requestor.Value },
