@@ -123,10 +123,11 @@ namespace TrackIT.Tests
         public void TemplateFillsTheFieldsAndTheSaveKeepsItsValues()
         {
             var form = NewForm();
+            run.WithStore(store => store.Templates.Single(t => t.Name == "Printer Jam").Rows.Single(row => row.Sequence == 7).Value = "Paper & a clip are stuck in the printer.");
 
             ApplyTemplate(form, "Printer Jam");
 
-            Assert.Equal(("Printer jam", "Paper is stuck in the printer.", "Tray 2"), (form.TicketRequest.TicketSummary, form.TicketRequest.AdditionalInformation, form.TicketRequest.CustomText1));
+            Assert.Equal(("Printer jam", "Paper & a clip are stuck in the printer.", "Tray 2"), (form.TicketRequest.TicketSummary, form.TicketRequest.AdditionalInformation, form.TicketRequest.CustomText1));
             Assert.Equal(("Printer", "3-Medium", "Hardware", "Maria Mueller", "Open", "Building B"), (form.SelectedCategory.Description, form.SelectedPriority.PriorityId, form.SelectedGroup.Code, form.SelectedAssignedTechnician.FullName, form.SelectedStatus.StatusID, form.SelectedLookup1.Name));
             Tap(form.CreateClickCommand);
             run.WaitFor<TicketsPage>();
@@ -210,6 +211,10 @@ namespace TrackIT.Tests
             var form = Edit(1003, out _);
             Pick(form.ClickOnStatus, row => row.StatusID == "Closed");
 
+            Tap(form.CreateClickCommand);
+            // Leaving the note page without a note saves nothing; the next save asks again.
+            TicketScreens.WaitForAddNote(run);
+            run.Back(shown => shown is CreateTicketPage);
             Tap(form.CreateClickCommand);
             var note = TicketScreens.WaitForAddNote(run);
             Assert.True(note.IsResolutionNote);

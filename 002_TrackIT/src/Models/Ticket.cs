@@ -356,11 +356,10 @@ namespace TrackIT.Models
         [JsonIgnore]
         public string TicketSolution
         {
-            // Only SolutionID is checked for null. If the payload has a solution id but no summary
-            // field, SolutionSummary.Value throws.
+            // A solution id without a summary field leaves the text after the dash empty.
             get
             {
-                return SolutionID != null ? SolutionID.Value.ToString() + " - " + SolutionSummary.Value : string.Empty;
+                return SolutionID != null ? SolutionID.Value.ToString() + " - " + SolutionSummary?.Value : string.Empty;
             }
         }
 

@@ -962,7 +962,9 @@ namespace TrackIT.ViewModels
                     IsBusy = false;
                     ExecuteAddNoteNavigationCommand(true);
                     // The subscription lives only until one note has been handled, because the
-                    // finally below unsubscribes it. A second close attempt subscribes again.
+                    // finally below unsubscribes it. A second close attempt (after leaving the note
+                    // page without sending) replaces the first one's subscription.
+                    MessagingCenter.Unsubscribe<AddNotePageViewModel, Note>(this, "AddTicketResolutionNote");
                     MessagingCenter.Subscribe<AddNotePageViewModel, Note>(this, "AddTicketResolutionNote",
                         (page, resolutionNote) =>
                         {
@@ -1737,7 +1739,8 @@ namespace TrackIT.ViewModels
             }
             if (ticketInfo.Status != null)
             {
-                SelectedStatus = StatusList.FirstOrDefault(stat => stat.Sequence == ticketInfo.Seq_Status.Value);
+                // The status list loads on its own; until it has, no status is selected here.
+                SelectedStatus = StatusList?.FirstOrDefault(stat => stat.Sequence == ticketInfo.Seq_Status.Value);
                 // A closed ticket (state "C") is shown with saving and adding assignments
                 // disabled.
                 if (SelectedStatus != null && !string.IsNullOrEmpty(SelectedStatus.State) && SelectedStatus.State.Equals("C"))
@@ -1852,8 +1855,8 @@ namespace TrackIT.ViewModels
         }
 
         /// <summary>
-        /// Loads the ticket on a worker thread and binds it. Any exception is swallowed and only
-        /// clears the busy flag, so the form stays partly or fully empty.
+        /// Loads the ticket on a worker thread and binds it. An exception clears the busy flag and
+        /// is shown to the user.
         /// </summary>
         protected async void BindDataTOView(int ticketid)
         {
@@ -1868,9 +1871,13 @@ namespace TrackIT.ViewModels
                 }).ConfigureAwait(false);
                 IsBusy = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 IsBusy = false;
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                });
             }
             finally
             {

@@ -391,10 +391,10 @@ namespace TrackIT.ViewModels
             set
             {
                 SetProperty(ref isSolutionExpandable, value);
-                // This setter reads TicketField, so the ticket must be loaded before the section
-                // is toggled. A null ticket throws here. The purchase and change setters below
-                // behave the same way.
-                IsSolutionEmptyLabelVisible = TicketField.SolutionID == null;
+                // This setter reads TicketField; while the ticket is not loaded (or its fetch
+                // failed) the empty label shows. The purchase and change setters below behave the
+                // same way.
+                IsSolutionEmptyLabelVisible = TicketField?.SolutionID == null;
             }
 
         }
@@ -409,7 +409,7 @@ namespace TrackIT.ViewModels
             set
             {
                 SetProperty(ref isPurchaseExpandable, value);
-                IsPurchaseEmptyLabelVisible = TicketField.PurchaseOrderNumber == null;
+                IsPurchaseEmptyLabelVisible = TicketField?.PurchaseOrderNumber == null;
             }
 
         }
@@ -454,7 +454,7 @@ namespace TrackIT.ViewModels
             set
             {
                 SetProperty(ref isChangeExpandable, value);
-                IsChangeEmptyLabelVisible = TicketField.ChangeID == null;
+                IsChangeEmptyLabelVisible = TicketField?.ChangeID == null;
             }
 
         }
@@ -631,9 +631,8 @@ namespace TrackIT.ViewModels
                     GetTicketNotes(TicketNotesPageNumber + 1);
                     TicketNotesPageNumber = TicketNotesPageNumber + 1;
                 }
-                // If Notes is still null here, the access throws. The catch then leaves
-                // "IsFirstNote" unset, and navigation still happens.
-                if (Notes.Count == 0)
+                // Notes stays null when the ticket has none, which makes this the first note.
+                if (Notes == null || Notes.Count == 0)
                     navigationParam.Add("IsFirstNote", true);
                 else
                     navigationParam.Add("IsFirstNote", false);
@@ -833,9 +832,9 @@ namespace TrackIT.ViewModels
                     TicketNotesPageNumber = TicketNotesPageNumber + 1;
                 }
 
-                // Unlike the add-note path, a null Notes collection counts as "not first note"
-                // instead of throwing.
-                if (Notes != null && Notes.Count == 0)
+                // As on the add-note path, a null Notes collection (a ticket without notes) counts
+                // as "first note".
+                if (Notes == null || Notes.Count == 0)
                     navigationParam.Add("IsFirstNote", true);
                 else
                     navigationParam.Add("IsFirstNote", false);
@@ -888,8 +887,12 @@ namespace TrackIT.ViewModels
         /// </summary>
         private async void NavigateToAssignment()
         {
-            // TicketField must already be loaded; a null ticket throws here. Nothing catches that
-            // inside this async void method.
+            // TicketField must already be loaded; until it is (or when its fetch failed) the tap
+            // does nothing.
+            if (TicketField == null)
+            {
+                return;
+            }
             NavigationParameters navigationParams = new NavigationParameters();
             navigationParams.Add("ticketId", ticketId);
 

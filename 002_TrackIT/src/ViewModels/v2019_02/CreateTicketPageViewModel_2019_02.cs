@@ -263,8 +263,7 @@ namespace TrackIT.ViewModels.v2019_02
 
         /// <summary>
         /// Same lock rules as assignments: held elsewhere asks whether to continue editing, missing
-        /// makes the view read-only, otherwise editing is enabled. Errors are ignored apart from
-        /// clearing IsBusy.
+        /// makes the view read-only, otherwise editing is enabled. An error is shown to the user.
         /// </summary>
         private async void LockRecord(int ticketid)
         {
@@ -311,9 +310,10 @@ namespace TrackIT.ViewModels.v2019_02
 
                 IsBusy = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 IsBusy = false;
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
             }
             finally
             {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Serialization;
 using TrackIT.Helpers;
@@ -83,18 +84,18 @@ namespace TrackIT.Views.PopUp
             {
                 AIloader.IsVisible = true;
                 Templates = new List<Template>();
-                // This call is synchronous, so the page waits for the server while the loader is
-                // showing.
-                RootTemplate template = _helpDeskService.GetTicketTemplates();
+                // The synchronous call runs on a worker thread, so the loader shows while the page
+                // waits for the server.
+                RootTemplate template = await Task.Run(() => _helpDeskService.GetTicketTemplates());
 
                 foreach (var item in template.TicketTemplates)
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(TemplateData));
 
-                    // Every '&' is removed before parsing, so a bare ampersand cannot break
-                    // XmlReader, but escaped entities such as &amp; lose their leading '&' as
-                    // well. An empty or missing string leaves TemplateData null.
-                    item.TemplateData = !string.IsNullOrEmpty(item.TemplateDataString?.Value) ? serializer.Deserialize(XmlReader.Create(new StringReader(Regex.Replace(item.TemplateDataString.Value, "&", string.Empty)))) as TemplateData : null;
+                    // A bare '&' is removed before parsing, so it cannot break XmlReader, while
+                    // escaped entities such as &amp; stay and are read as their characters. An
+                    // empty or missing string leaves TemplateData null.
+                    item.TemplateData = !string.IsNullOrEmpty(item.TemplateDataString?.Value) ? serializer.Deserialize(XmlReader.Create(new StringReader(Regex.Replace(item.TemplateDataString.Value, "&(?!#?\\w+;)", string.Empty)))) as TemplateData : null;
                 }
 
                 List<Template> ticketTemplates = new List<Template>(template.TicketTemplates);
