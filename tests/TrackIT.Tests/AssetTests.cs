@@ -161,6 +161,11 @@ namespace TrackIT.Tests
             var form = Scan(assets, "TAG-3003");
             var page = AndroidState.VisiblePage;
             PhoneRun.WaitUntil(() => Locked(4), "the asset's lock");
+            // The app goes to sleep, which lets the lock go, and resumes, which takes it again.
+            Application.Current.SendSleep();
+            PhoneRun.WaitUntil(() => !Locked(4), "the unlock on sleep");
+            Application.Current.SendResume();
+            PhoneRun.WaitUntil(() => Locked(4), "the lock on resume");
 
             // A tag no asset has opens a new asset form over this one; coming back reloads the asset.
             form.AssetField.SerialNumber.Value = "SN-UNSAVED";

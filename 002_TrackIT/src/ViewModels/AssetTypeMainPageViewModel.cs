@@ -136,7 +136,7 @@ namespace TrackIT.ViewModels
                         }
                         else
                         {
-                            NavigateToMainPage();
+                            await NavigateToMainPage();
                             await _navigationService.GoBackAsync(navigationParam);
                         }
                     }
@@ -147,11 +147,15 @@ namespace TrackIT.ViewModels
                 IsBusy = false;
                 Console.WriteLine(ex.Message);
             }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
-        void NavigateToMainPage()
+        Task<bool> NavigateToMainPage()
         {
-            _navigationService.GoBackAsync();
+            return _navigationService.GoBackAsync();
         }
 
         async void MainAssetTypeCommand(object objSelectedCategory)

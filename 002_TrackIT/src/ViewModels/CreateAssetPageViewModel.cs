@@ -258,6 +258,13 @@ namespace TrackIT.ViewModels
             {
                 Console.WriteLine(ex.Message);
                 this.IsBusy = false;
+                // Without its field definitions the form can be neither filled nor saved.
+                this.IsReadOnlyView = true;
+                this.IsSaveEnabled = false;
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                });
             }
             finally
             {
@@ -607,6 +614,10 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 IsBusy = false;
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                });
             }
             finally
             {
@@ -634,6 +645,10 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 IsBusy = false;
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                });
             }
             finally
             {

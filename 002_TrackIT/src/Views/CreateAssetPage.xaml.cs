@@ -40,9 +40,11 @@ namespace TrackIT.Views
 
         void Handle_OnSleepHandler(object sender, EventArgs e)
         {
-            // Sleep is treated as leaving the page: it unhooks the app events and may release the
-            // record lock.
+            // Sleep is treated as leaving the page: it may release the record lock. The page stays
+            // shown, so resume (which locks again) and a later sleep still reach it.
             this.OnDisappearing();//Pause all the events
+            ((App)Application.Current).OnResumeHandler += Handle_OnResumeHandler;
+            ((App)Application.Current).OnSleepHandler += Handle_OnSleepHandler;
         }
 
         protected override void OnDisappearing()
@@ -53,8 +55,8 @@ namespace TrackIT.Views
             base.OnDisappearing();
 
             // Release the lock only while this page is still the top of the detail navigation
-            // stack, so sleep (which calls this method) and navigation within the page keep the
-            // record locked. lblAssetId mirrors AssetField.AssetID.Value; an empty value or an ID
+            // stack: sleep (which calls this method) and leaving the page release it, while a page
+            // opened on top of this one keeps the record locked. lblAssetId mirrors AssetField.AssetID.Value; an empty value or an ID
             // of zero or below means a new, unsaved asset with no lock to release.
             if (((Application.Current.MainPage as MasterDetailPage)?.Detail is NavigationPage navPage) && navPage.Navigation.NavigationStack.LastOrDefault() is CreateAssetPage && !string.IsNullOrEmpty(lblAssetId.Text))
             {

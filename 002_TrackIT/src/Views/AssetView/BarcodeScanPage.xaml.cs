@@ -49,7 +49,9 @@ namespace TrackIT.Views.AssetView
         public void Handle_OnScanResult(Result result)
         {
             // Stops the ShowScanning loop after its current pass; the scanner can fire several
-            // results before IsScanning goes false, and each one runs this handler.
+            // results before IsScanning goes false, and only the first one is handled.
+            if (isCancelled)
+                return;
             isCancelled = true;
             scannerbar.CancelAnimations();
 
