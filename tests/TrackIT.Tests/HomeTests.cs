@@ -40,11 +40,16 @@ namespace TrackIT.Tests
 
             run.Start();
             var restarted = (HomePageViewModel)run.WaitForHome().BindingContext;
+            // A server that holds no ticket and assignment permission records: no help-desk entry.
+            run.WithStore(store => store.Permissions.RemoveAll(p => p.ModuleId == 24 || p.ModuleId == 27));
+            run.Start();
+            var restricted = (HomePageViewModel)run.WaitForHome().BindingContext;
 
             Assert.Equal(("Anna Lee", "anna.lee@example.com"), (viewModel.Name, viewModel.Email));
             Assert.Equal(new[] { "TicketsPage", "SearchPage", "AssetManagementPage", "Logout" }, items);
             Assert.All(shown, page => Assert.IsType<NavigationPage>(page.Parent));
             Assert.Equal(new[] { "TicketsPage", "SearchPage", "Logout" }, restarted.MenuList.Select(item => item.PageName));
+            Assert.Equal(new[] { "SearchPage", "Logout" }, restricted.MenuList.Select(item => item.PageName));
         }
     }
 

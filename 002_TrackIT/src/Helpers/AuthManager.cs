@@ -184,9 +184,9 @@ namespace TrackIT.Helpers
         /// </summary>
         public bool GetLoginIn()
         {
-            // Only checks that the key exists, so a stored false still counts as logged in; LogOut
-            // removes the key to end the session.
-            return Preferences.ContainsKey("IsLogin");
+            // The status is stored as text ("True" or "False"); LogOut removes the key to end the
+            // session.
+            return Preferences.Get("IsLogin", string.Empty).ToLower() == "true";
         }
 
         /// <summary>

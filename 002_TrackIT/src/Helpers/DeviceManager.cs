@@ -43,7 +43,8 @@ namespace TrackIT.Helpers
                     {
                         sb.Append(physicalAddress[i].ToString("X2") + ":");
                     }
-                    sb.ToString().Remove(sb.Length - 1);
+                    if (sb.Length > 0)
+                        sb.ToString().Remove(sb.Length - 1);
                 }
             }
             // With no wireless adapter the builder stays empty; Remove(-1) would throw, hence the

@@ -279,8 +279,8 @@ namespace TrackIT.Models
         }
 
         /// <summary>
-        /// Only SolutionID is checked for null; SolutionSummary is read without a check, e.g. ID 12
-        /// with summary "Reset" gives "12 - Reset".
+        /// ID 12 with summary "Reset" gives "12 - Reset"; a missing summary leaves the text after
+        /// the dash empty.
         /// </summary>
         [JsonIgnore]
         public string AssignmentSolution
@@ -289,7 +289,7 @@ namespace TrackIT.Models
             {
                 if (SolutionID != null)
                 {
-                    return (SolutionID.Value.ToString() + " - " + SolutionSummary.Value);
+                    return (SolutionID.Value.ToString() + " - " + SolutionSummary?.Value);
                 }
                 return string.Empty;
             }

@@ -184,11 +184,10 @@ namespace TrackIT.Models
             // this (first access to Instance) waits for the local permission store and must not
             // happen where blocking the calling thread would deadlock.
             Permission assetPermission = PermissionDBHelper.Instance.GetPermission(139).Result;
-            // The help-desk entry appears when either permission 24 or 27 can be viewed; unlike
-            // the asset check, these results are not null-checked, so a missing permission record
-            // makes .CanView throw here.
-            if (PermissionDBHelper.Instance.GetPermission(24).Result.CanView ||
-                PermissionDBHelper.Instance.GetPermission(27).Result.CanView)
+            // The help-desk entry appears when either permission 24 or 27 can be viewed; as for
+            // the asset check, a missing permission record counts as no right.
+            if (PermissionDBHelper.Instance.GetPermission(24).Result?.CanView == true ||
+                PermissionDBHelper.Instance.GetPermission(27).Result?.CanView == true)
             {
                 // OpacityBind is given after IsSelected in the initializer, so the explicit 0.5 is
                 // the final value; it matches what IsSelected = false already sets.

@@ -10,35 +10,42 @@ namespace TrackIT.Renderers
     {
         /// <summary>
         /// The new keyword hides a member of StackLayout with the same name. When a collection is
-        /// assigned, the change callback subscribes to it, so views added or removed later are
-        /// mirrored into Children. Views already in the collection at that moment are not added.
+        /// assigned, the change callback subscribes to it (and lets go of the one it replaces), so
+        /// views added or removed later are mirrored into Children. Views already in the
+        /// collection at that moment are not added.
         /// </summary>
         public static new readonly BindableProperty ItemsProperty = BindableProperty.Create("Items", typeof(ObservableCollection<View>),
                             typeof(BindableStackLayout), null, BindingMode.OneWay,
                             null, (BindableObject b, object o, object n) =>
                             {
-                                (n as ObservableCollection<View>).CollectionChanged += (object coll, NotifyCollectionChangedEventArgs arg) =>
-                                {
-                                    // Only Add and Remove reach Children. Replace, Move and Reset
-                                    // leave the layout's children as they are.
-                                    switch (arg.Action)
-                                    {
-                                        case NotifyCollectionChangedAction.Add:
-                                            // New views are always appended to the end of
-                                            // Children. NewStartingIndex is not used.
-                                            foreach (object i in arg.NewItems)
-                                                (b as BindableStackLayout).Children.Add(i as View);
-                                            break;
-
-                                        case NotifyCollectionChangedAction.Remove:
-                                            // Views are removed by reference, so a view that is
-                                            // not in Children changes nothing.
-                                            foreach (object i in arg.OldItems)
-                                                (b as BindableStackLayout).Children.Remove(i as View);
-                                            break;
-                                    };
-                                };
+                                if (o is ObservableCollection<View> old)
+                                    old.CollectionChanged -= (b as BindableStackLayout).Items_CollectionChanged;
+                                if (n is ObservableCollection<View> items)
+                                    items.CollectionChanged += (b as BindableStackLayout).Items_CollectionChanged;
                             });
+
+        private void Items_CollectionChanged(object coll, NotifyCollectionChangedEventArgs arg)
+        {
+            // Only Add and Remove reach Children. Replace, Move and Reset
+            // leave the layout's children as they are.
+            switch (arg.Action)
+            {
+                case NotifyCollectionChangedAction.Add:
+                    // New views are always appended to the end of
+                    // Children. NewStartingIndex is not used.
+                    foreach (object i in arg.NewItems)
+                        Children.Add(i as View);
+                    break;
+
+                case NotifyCollectionChangedAction.Remove:
+                    // Views are removed by reference, so a view that is
+                    // not in Children changes nothing.
+                    foreach (object i in arg.OldItems)
+                        Children.Remove(i as View);
+                    break;
+            };
+        }
+
         public ObservableCollection<View> Items
         {
             get { return (ObservableCollection<View>)GetValue(ItemsProperty); }
@@ -49,21 +56,11 @@ namespace TrackIT.Renderers
                     typeof(BindableStackLayout), null, BindingMode.OneWay,
                     null, (BindableObject b, object o, object n) =>
                     {
-                        (n as ObservableCollection<View>).CollectionChanged += (object coll, NotifyCollectionChangedEventArgs arg) =>
-                        {
-                            switch (arg.Action)
-                            {
-                                case NotifyCollectionChangedAction.Add:
-                                    foreach (object i in arg.NewItems)
-                                        (b as BindableStackLayout).Children.Add(i as View);
-                                    break;
-
-                                case NotifyCollectionChangedAction.Remove:
-                                    foreach (object i in arg.OldItems)
-                                        (b as BindableStackLayout).Children.Remove(i as View);
-                                    break;
-                            };
-                        };
+                        // The new view takes the old one's place at the end of Children.
+                        if (o is View old)
+                            (b as BindableStackLayout).Children.Remove(old);
+                        if (n is View view)
+                            (b as BindableStackLayout).Children.Add(view);
                     });
 
         public View Item

@@ -7,9 +7,9 @@ namespace TrackIT.Validation
     {
         public static bool ValidateDuration(string time, bool includeDays = false)
         {
-            // No anchors, so any text containing a match passes, for example "x12:30:00y". Format
-            // is HH:MM:SS, or DDD:HH:MM:SS with hours 00-23 when days are included.
-            var regex = new Regex(includeDays ? @"[0-9]{3}:([0-1][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9]" : @"[0-9]{2}:[0-5][0-9]:[0-5][0-9]");
+            // The whole text must match, so "x12:30:00y" fails. Format is HH:MM:SS, or
+            // DDD:HH:MM:SS with hours 00-23 when days are included.
+            var regex = new Regex(includeDays ? @"^[0-9]{3}:([0-1][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9]$" : @"^[0-9]{2}:[0-5][0-9]:[0-5][0-9]$");
 
             return regex.IsMatch(time);
         }

@@ -58,6 +58,7 @@ namespace TrackIT.ViewModels
         private ObservableCollection<AssignmentNote> _AssignmentNotes;
         private bool _IsAttachmentEmptyLabelVisible;
         private bool _IsSuccessorEmptyLabelVisible;
+        private bool _IsSolutionEmptyLabelVisible;
         private bool _IsPredecessorEmptyLabelVisible;
         private bool _isNoteEmptyLabelVisible;
         public int assignmentId;
@@ -127,7 +128,11 @@ namespace TrackIT.ViewModels
             get { return _IsSuccessorEmptyLabelVisible; }
             set { SetProperty(ref _IsSuccessorEmptyLabelVisible, value); }
         }
-        public bool IsSolutionEmptyLabelVisible { get; set; }
+        public bool IsSolutionEmptyLabelVisible
+        {
+            get { return _IsSolutionEmptyLabelVisible; }
+            set { SetProperty(ref _IsSolutionEmptyLabelVisible, value); }
+        }
         public bool IsPredecessorEmptyLabelVisible
         {
             get { return _IsPredecessorEmptyLabelVisible; }
@@ -235,9 +240,9 @@ namespace TrackIT.ViewModels
             set
             {
                 SetProperty(ref isSolutionExpandable, value);
-                // With no linked solution, the empty label is shown in place of the solution
-                // details.
-                IsSolutionEmptyLabelVisible = AssignmentField.SolutionID != null ? false : true;
+                // With no linked solution (or no assignment loaded), the empty label is shown in
+                // place of the solution details.
+                IsSolutionEmptyLabelVisible = AssignmentField?.SolutionID != null ? false : true;
             }
         }
         private bool isNotesExpandable;

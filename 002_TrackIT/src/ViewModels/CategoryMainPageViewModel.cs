@@ -107,7 +107,7 @@ namespace TrackIT.ViewModels
                         }
                         else
                         {
-                            NavigateToMainPage();
+                            await NavigateToMainPage();
                             await _navigationService.GoBackAsync(navigationParameters);
                         }
                     }
@@ -118,11 +118,15 @@ namespace TrackIT.ViewModels
                 IsBusy = false;
                 Console.WriteLine(ex.Message);
             }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
-        private void NavigateToMainPage()
+        private Task<bool> NavigateToMainPage()
         {
-            _navigationService.GoBackAsync();
+            return _navigationService.GoBackAsync();
         }
 
         #region Dynamic logic
@@ -173,10 +177,11 @@ namespace TrackIT.ViewModels
             if (parameters.Count > 0)
             {
                 // A lowercase "pagetitle" key gets the localized "Select" prefix. Otherwise the
-                // title is read as-is from the "pageTitle" key.
+                // title is read as-is from the "pageTitle" key, and without either (as on a return
+                // from a child page) it stays.
                 Title = parameters.ContainsKey("pagetitle")
                     ? string.Format("{0} {1}", LocalizedResources.Instance.GetString("Select"), parameters["pagetitle"].ToString())
-                    : parameters["pageTitle"].ToString();
+                    : parameters.ContainsKey("pageTitle") ? parameters["pageTitle"].ToString() : Title;
 
                 // Without "pageCategoryId" the previously held id is reused, so returning to this
                 // page reloads the same category.

@@ -44,8 +44,7 @@ namespace TrackIT.ViewModels
             BackClickCommand = new DelegateCommand(GoBack);
             IsEnable = true;
             IsVisibleBackKey = false;
-            // The handler is attached to a static event and never detached here, so the view model
-            // stays reachable for as long as the app runs.
+            // The handler is attached to a static event; Destroy detaches it when the page goes.
             DeviceDisplay.ScreenMetricsChanged += OnScreenMetricsChanged;
             SetImages(DeviceDisplay.ScreenMetrics.Orientation);
         }
@@ -67,6 +66,12 @@ namespace TrackIT.ViewModels
             var screenOrientation = e.Metrics.Orientation;
             SetImages(e.Metrics.Orientation);
 
+        }
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            DeviceDisplay.ScreenMetricsChanged -= OnScreenMetricsChanged;
         }
         #region -- Public properties --
 

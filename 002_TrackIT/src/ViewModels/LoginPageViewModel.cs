@@ -86,6 +86,12 @@ namespace TrackIT.ViewModels
             SetImages(e.Metrics.Orientation);
 
         }
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            DeviceDisplay.ScreenMetricsChanged -= OnScreenMetricsChanged;
+        }
         #region -- Public properties --
 
         public string MainImageUrl

@@ -281,8 +281,9 @@ namespace TrackIT.ViewModels
                 SearchCount = RecordsCount(TicketList.Count, TicketModuleSearch.ModuleSearchData.Count);
 
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
             }
             finally
             {
@@ -315,8 +316,9 @@ namespace TrackIT.ViewModels
                 SearchCount = RecordsCount(AssignmentList.Count, AssignmentModuleSearch.ModuleSearchData.Count);
 
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
             }
             finally
             {
@@ -347,8 +349,9 @@ namespace TrackIT.ViewModels
                 SearchCount = RecordsCount(SolutionList.Count, SolutionModuleSearch.ModuleSearchData.Count);
 
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
             }
             finally
             {
@@ -447,7 +450,7 @@ namespace TrackIT.ViewModels
                 this.SyncSearchRequestOptions();
 
                 // Throws KeyNotFoundException if SelectedModule is not a SearchModules key; the
-                // empty catch below then swallows it and the search silently does nothing.
+                // catch below then shows its message and the search does nothing.
                 int moduleId = this.SearchModules[this.SelectedModule];
 
                 switch (moduleId)
@@ -487,8 +490,9 @@ namespace TrackIT.ViewModels
                 }
                 HasPerformedSearch = true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
             }
             finally
             {
@@ -521,23 +525,24 @@ namespace TrackIT.ViewModels
 
             try
             {
-                // .Result blocks the constructor on the database lookup. If any lookup throws or
-                // returns null, the empty catch leaves every module listed and none selected.
+                // .Result blocks the constructor on the database lookup. A missing permission record
+                // counts as no right; if any lookup throws, the empty catch leaves every module
+                // listed and none selected.
                 Permission objTicketPermission = PermissionDBHelper.Instance.GetPermission(24).Result;
                 Permission objAssignmentPermission = PermissionDBHelper.Instance.GetPermission(27).Result;
                 Permission objSoltionPermission = PermissionDBHelper.Instance.GetPermission(74).Result;
                
-                if (!objTicketPermission.CanView)
+                if (objTicketPermission?.CanView != true)
                 {
                     RemoveModuleFromModules(24);
                 }
                 
-                if (!objSoltionPermission.CanView)
+                if (objSoltionPermission?.CanView != true)
                 {
                     RemoveModuleFromModules(74);
                 }
                 
-                if (!objAssignmentPermission.CanView)
+                if (objAssignmentPermission?.CanView != true)
                 {
                     RemoveModuleFromModules(27);
                 }

@@ -54,10 +54,12 @@ namespace TrackIT.ViewModels
                 {
                     // solutionId must be set by OnNavigatedTo before this runs, or .Value throws.
                     var attachements=  _solutionService.GetSolutionAttachments(solutionId.Value, 0, 0);
-                    // Attachments and IsAttachmentEmptyLabelVisible raise no change notification.
-                    // A bound view sees the new list only if something else refreshes it.
+                    // Attachments and IsAttachmentEmptyLabelVisible are plain properties, so the
+                    // bound view is told of the new list here.
                     Attachments = new ObservableCollection<TicketAttachment>(attachements);
                     IsAttachmentEmptyLabelVisible = Attachments.Count == 0;
+                    RaisePropertyChanged(nameof(Attachments));
+                    RaisePropertyChanged(nameof(IsAttachmentEmptyLabelVisible));
                 }
             } }
 
@@ -85,8 +87,8 @@ namespace TrackIT.ViewModels
             }
         }
         /// <summary>
-        /// async void, so the caller cannot await it. Failures are caught here and only written to
-        /// the console.
+        /// async void, so the caller cannot await it. Failures are caught here, written to the
+        /// console and shown to the user.
         /// </summary>
         public async void LoadData(int solutionId)
         {
@@ -117,6 +119,7 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
             }
             finally
             {
@@ -173,6 +176,7 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
             }
             finally
             {

@@ -166,7 +166,7 @@ namespace TrackIT.ViewModels
 
         /// <summary>
         /// Appends the service's next result for SelectedView; an empty result leaves the list
-        /// unchanged, and any exception is swallowed so IsBusy is still cleared.
+        /// unchanged, and an exception is shown to the user and IsBusy is still cleared.
         /// </summary>
         public async void LoadNextTicketPage()
         {
@@ -190,8 +190,10 @@ namespace TrackIT.ViewModels
                         ticketResult.ForEach(x => TicketList.Add(x));
                 }
             }
-            catch (System.Exception)
-            { }
+            catch (System.Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+            }
             finally
             {
                 IsBusy = false;
@@ -217,8 +219,10 @@ namespace TrackIT.ViewModels
                         assignmentResult.ForEach(x => AssignmentList.Add(x));
                 }
             }
-            catch (System.Exception)
-            { }
+            catch (System.Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+            }
             finally
             {
                 IsBusy = false;

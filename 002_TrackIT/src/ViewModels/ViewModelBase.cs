@@ -7,7 +7,7 @@ namespace TrackIT.ViewModels
     {
         private string _title;
         private bool _isBusy;
-        private bool _isEnable;
+        private bool _isEnable = true;
 
         protected INavigationService NavigationService { get; private set; }
 

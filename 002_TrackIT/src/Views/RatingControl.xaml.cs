@@ -38,8 +38,9 @@ namespace TrackIT.Views
 			   }
 
 			   // Empty stars fill the gap up to TotalRating; none are drawn when Rating is at
-			   // least TotalRating. Example: Rating 3, TotalRating 5 gives 3 filled and 2 empty.
-			   for (int i = (int)newValue; i < (bindable as RatingControl).TotalRating; i++)
+			   // least TotalRating, and a negative rating draws TotalRating of them. Example:
+			   // Rating 3, TotalRating 5 gives 3 filled and 2 empty.
+			   for (int i = System.Math.Max((int)newValue, 0); i < (bindable as RatingControl).TotalRating; i++)
 			   {
 				   var star = new Image()
 				   {

@@ -16,7 +16,7 @@ namespace TrackIT.Views
 			BindableProperty.Create(
 				nameof(SolutionList),
 				typeof(ObservableCollection<Solution>),
-				typeof(ObservableCollection<Solution>));
+				typeof(SolutionListContentView));
 
 		/// <summary>
 		/// Backs SelectedItem, which stays null until an entry is chosen.
@@ -25,7 +25,7 @@ namespace TrackIT.Views
 			BindableProperty.Create(
 				nameof(SelectedItem),
 				typeof(Solution),
-				typeof(ObservableCollection<Solution>));
+				typeof(SolutionListContentView));
 
 		public ObservableCollection<Solution> SolutionList
 		{
