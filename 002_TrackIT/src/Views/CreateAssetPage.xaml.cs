@@ -56,8 +56,9 @@ namespace TrackIT.Views
 
             // Release the lock only while this page is still the top of the detail navigation
             // stack: sleep (which calls this method) and leaving the page release it, while a page
-            // opened on top of this one keeps the record locked. lblAssetId mirrors AssetField.AssetID.Value; an empty value or an ID
-            // of zero or below means a new, unsaved asset with no lock to release.
+            // opened on top of this one keeps the record locked. lblAssetId mirrors
+            // AssetField.AssetID.Value; an empty value or an ID of zero or below means a new,
+            // unsaved asset with no lock to release.
             if (((Application.Current.MainPage as MasterDetailPage)?.Detail is NavigationPage navPage) && navPage.Navigation.NavigationStack.LastOrDefault() is CreateAssetPage && !string.IsNullOrEmpty(lblAssetId.Text))
             {
 
