@@ -263,7 +263,8 @@ namespace TrackIT.Tests
             PhoneRun.WaitUntil(() => shown.TicketField?.TicketID?.Value == id && !shown.IsBusy, "the ticket's details");
             Tap(shown.EditNavigationCommand);
             var form = Form();
-            PhoneRun.WaitUntil(() => form.TicketRequest.TicketID == id && form.SelectedCategory != null && !form.IsBusy, "the ticket on the form");
+            // The department is bound last; IsBusy alone may clear as the form's own lists end.
+            PhoneRun.WaitUntil(() => form.TicketRequest.TicketID == id && form.SelectedCategory != null && form.SelectedDepartment != null && !form.IsBusy, "the ticket on the form");
             detail = shown;
             return form;
         }
