@@ -28,6 +28,8 @@ namespace TrackIT.ViewModels
         public IHelpDeskService _helpDeskService;
         private bool _IsAttachmentViewPermission;
         private bool isAttachmentsExpanded;
+        private bool _IsAttachmentEmptyLabelVisible;
+        private ObservableCollection<TicketAttachment> _Attachments;
         private SolutionViewModel _SolutionDetail;
         private INavigationService NavigationService { get; set; }
         private SolutionService _solutionService { get; set; }
@@ -40,8 +42,8 @@ namespace TrackIT.ViewModels
         public bool IsAttachmentViewPermission { get => _IsAttachmentViewPermission; set => SetProperty(ref _IsAttachmentViewPermission, value); }
         public bool IsAttachmentExpanded { get; set; }
         public bool IsSolutionInfoExpanded { get; set; }
-        public bool IsAttachmentEmptyLabelVisible { get; set; }
-        public ObservableCollection<TicketAttachment> Attachments { get; set; }
+        public bool IsAttachmentEmptyLabelVisible { get => _IsAttachmentEmptyLabelVisible; set => SetProperty(ref _IsAttachmentEmptyLabelVisible, value); }
+        public ObservableCollection<TicketAttachment> Attachments { get => _Attachments; set => SetProperty(ref _Attachments, value); }
 
         /// <summary>
         /// Every expansion fetches the list again through the service. Collapsing keeps the last
@@ -54,12 +56,9 @@ namespace TrackIT.ViewModels
                 {
                     // solutionId must be set by OnNavigatedTo before this runs, or .Value throws.
                     var attachements=  _solutionService.GetSolutionAttachments(solutionId.Value, 0, 0);
-                    // Attachments and IsAttachmentEmptyLabelVisible are plain properties, so the
-                    // bound view is told of the new list here.
+                    // Both setters notify, so the bound view gets the new list and empty label.
                     Attachments = new ObservableCollection<TicketAttachment>(attachements);
                     IsAttachmentEmptyLabelVisible = Attachments.Count == 0;
-                    RaisePropertyChanged(nameof(Attachments));
-                    RaisePropertyChanged(nameof(IsAttachmentEmptyLabelVisible));
                 }
             } }
 
