@@ -56,12 +56,11 @@ namespace TrackIT.Droid.Renderers
 
                 Control.SetTypeface(typeface, TypefaceStyle.Normal);
 
-                EditText editor = Control;       
-                editor.OverScrollMode = OverScrollMode.Always;
-                editor.ScrollBarStyle = ScrollbarStyles.InsideInset;
+                Control.OverScrollMode = OverScrollMode.Always;
+                Control.ScrollBarStyle = ScrollbarStyles.InsideInset;
                 // The listener lets the editor keep vertical drags away from an enclosing scroll
                 // view.
-                editor.SetOnTouchListener(new DroidTouchListener());
+                Control.SetOnTouchListener(new DroidTouchListener());
                 Control.VerticalScrollBarEnabled = true;
 
                 Control.MovementMethod = Android.Text.Method.ScrollingMovementMethod.Instance;

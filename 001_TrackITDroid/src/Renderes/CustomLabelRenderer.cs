@@ -26,8 +26,7 @@ namespace TrackIT.Droid.Renderes
             }
 
             // Applied on every element change, so the native spacing follows the cached label.
-            var custom = LetterSpacingLabel.LetterSpacing;
-            Control.LetterSpacing = custom;
+            Control.LetterSpacing = LetterSpacingLabel.LetterSpacing;
         }
     }
 }

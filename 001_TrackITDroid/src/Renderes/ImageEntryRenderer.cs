@@ -34,7 +34,6 @@ namespace TrackIT.Droid.Renderes
             }
             element = (ImageEntry)Element;
 
-            var native = Control;
             Control.Background = null;
         }
 
@@ -48,7 +47,7 @@ namespace TrackIT.Droid.Renderes
 
             // The bitmap is scaled to twice ImageWidth by ImageHeight, so 20 by 10 yields 40 by 20
             // pixels.
-            return new BitmapDrawable(Resources, Bitmap.CreateScaledBitmap(bitmap, (int)element.ImageWidth * 2, (int)element.ImageHeight * 2, true));
+            return new BitmapDrawable(Resources, Bitmap.CreateScaledBitmap(bitmap, element.ImageWidth * 2, element.ImageHeight * 2, true));
         }
     }
   
