@@ -63,7 +63,6 @@ namespace TrackIT.ViewModels
 
         private void OnScreenMetricsChanged(object sender, ScreenMetricsChangedEventArgs e)
         {
-            var screenOrientation = e.Metrics.Orientation;
             SetImages(e.Metrics.Orientation);
 
         }
@@ -130,8 +129,7 @@ namespace TrackIT.ViewModels
                         // one is stored, so the field is not refilled from stale data on return.
                         Preferences.Remove("DomainUrl");
                         // Trimmed to match the address that CheckWebUrl probed, which also trims.
-                        string url = DomainUrl.Trim();
-                        AuthManager.Instance.SetDomainUrl(url);
+                        AuthManager.Instance.SetDomainUrl(DomainUrl.Trim());
                         await _navigationService.NavigateAsync("LoginPage");
                     }
                     else

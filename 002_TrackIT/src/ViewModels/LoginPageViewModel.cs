@@ -82,7 +82,6 @@ namespace TrackIT.ViewModels
 
         private void OnScreenMetricsChanged(object sender, ScreenMetricsChangedEventArgs e)
         {
-            var screenOrientation = e.Metrics.Orientation;
             SetImages(e.Metrics.Orientation);
 
         }
