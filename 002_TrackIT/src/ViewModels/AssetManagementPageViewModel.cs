@@ -80,11 +80,11 @@ namespace TrackIT.ViewModels
                 // A RegistrationStatus of 2 is what the scan flow requires; any other value
                 // triggers one registration attempt, and if that still does not yield 2 nothing
                 // more happens.
-                if (status.RegistrationStatus != 2)
+                if (status.RegistrationStatus != (int)RegistrationStatus.Registered)
                 {
                     status = _deviceService.RegisterDevice();
                 }
-                if (status.RegistrationStatus == 2)
+                if (status.RegistrationStatus == (int)RegistrationStatus.Registered)
                 {
                     var status1 = await PremissionHelper.CheckCameraPermissions();
 

@@ -100,7 +100,7 @@ namespace TrackIT.ViewModels
                 
                 // .Result blocks until the permission lookup ends. Permission 74 gates the whole
                 // solution and 77 gates attachment viewing.
-                var permission = PermissionDBHelper.Instance.GetPermission(74).Result;
+                var permission = PermissionDBHelper.Instance.GetPermission(PermissionId.SolutionView).Result;
 
                 IsAttachmentViewPermission = PermissionDBHelper.Instance.GetPermission(77).Result.CanView;
                 // Without view rights the empty label is shown and nothing is loaded. The finally

@@ -1,9 +1,8 @@
 namespace TrackIT.Services.Device
 {
     /// <summary>
-    /// Values of DeviceInfo.RegistrationStatus. The server answers 2 for a registered device
-    /// (AssetManagementPageViewModel compares with the literal); 0 is left when the status is
-    /// unknown.
+    /// Values of DeviceInfo.RegistrationStatus. The server answers 2 for a registered device; 0
+    /// is left when the status is unknown.
     /// </summary>
     public enum RegistrationStatus
     {
