@@ -344,10 +344,10 @@ namespace TrackIT.Helpers
         /// <summary>
         /// Set the sever language in the preference.
         /// </summary>
-        /// <param name="sl"></param>
-        public void SetLanguage(string sl)
+        /// <param name="serverLanguage"></param>
+        public void SetLanguage(string serverLanguage)
         {
-            PreferenceManager.SetPrefernce("ServerLanguage", sl);
+            PreferenceManager.SetPrefernce("ServerLanguage", serverLanguage);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace TrackIT.Helpers
     /// </summary>
     public class DeviceManager
     {
-        private static DeviceManager authInstance;
+        private static DeviceManager instance;
 
         DeviceManager()
         {
@@ -19,7 +19,7 @@ namespace TrackIT.Helpers
         {  
             get
             {  
-                return authInstance ?? (authInstance = new DeviceManager());
+                return instance ?? (instance = new DeviceManager());
             }
         }
 

@@ -5,7 +5,7 @@ namespace TrackIT.Helpers
 {
     public class HtmlToStringHelper
     {
-        private static HtmlToStringHelper authInstance;
+        private static HtmlToStringHelper instance;
 
         HtmlToStringHelper()
         {
@@ -15,7 +15,7 @@ namespace TrackIT.Helpers
         {
             get
             {
-                return authInstance ?? (authInstance = new HtmlToStringHelper());
+                return instance ?? (instance = new HtmlToStringHelper());
             }
         }
 
