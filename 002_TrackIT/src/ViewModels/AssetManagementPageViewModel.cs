@@ -86,15 +86,15 @@ namespace TrackIT.ViewModels
                 }
                 if (status.RegistrationStatus == (int)RegistrationStatus.Registered)
                 {
-                    var status1 = await PremissionHelper.CheckCameraPermissions();
+                    var cameraAccess = await PremissionHelper.CheckCameraPermissions();
 
                     // Permission is only requested when the check fails, so a previously granted
                     // user sees no prompt.
-                    if (!status1)
+                    if (!cameraAccess)
                     {
-                        status1 = await PremissionHelper.RequestCameraPermissions();
+                        cameraAccess = await PremissionHelper.RequestCameraPermissions();
                     }
-                    if (status1)
+                    if (cameraAccess)
                     {
                         await PopupNavigation.Instance.PushAsync(new BarcodeScanPage(_assetService, _navigationService, _deviceService));
                     }

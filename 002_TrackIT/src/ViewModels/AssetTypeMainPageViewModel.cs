@@ -34,7 +34,7 @@ namespace TrackIT.ViewModels
 
         public AssetService _assetService;
 
-        int assetId { get; set; }
+        int assetTypeId { get; set; }
         int? parentAssetId { get; set; }
 
         #region Asset Type
@@ -111,11 +111,11 @@ namespace TrackIT.ViewModels
         {
             try
             {
-                var cat = SelectedAssetType;
-                if (cat != null)
+                var assetType = SelectedAssetType;
+                if (assetType != null)
                 {
                     IsBusy = true;
-                    MessagingCenter.Send(this, "SelectAssetType", cat);
+                    MessagingCenter.Send(this, "SelectAssetType", assetType);
                     if (_navigationService != null)
                     {
                         // The delay gives subscribers of "SelectAssetType" time to handle the
@@ -130,7 +130,7 @@ namespace TrackIT.ViewModels
                         }
                         // A top-level type (no Seq_Parent) pops one page; a nested type pops an
                         // extra page first, since its picker sits one level deeper.
-                        if (cat.Seq_Parent == null)
+                        if (assetType.Seq_Parent == null)
                         {
                             await _navigationService.GoBackAsync(navigationParam);
                         }
@@ -158,32 +158,32 @@ namespace TrackIT.ViewModels
             return _navigationService.GoBackAsync();
         }
 
-        async void MainAssetTypeCommand(object objSelectedCategory)
+        async void MainAssetTypeCommand(object objSelectedAssetType)
         {
-            var cat = objSelectedCategory as AssetType;
-            if (cat != null)
+            var assetType = objSelectedAssetType as AssetType;
+            if (assetType != null)
             {
                 // Types with no children cannot be drilled into; tapping them does nothing here.
-                if (cat.Children != 0)
+                if (assetType.Children != 0)
                 {
                     NavigationParameters navigationParam = new NavigationParameters();
-                    navigationParam.Add("pageAssetTypeId", cat.Id);
-                    navigationParam.Add("pageTitle", cat.Type);
+                    navigationParam.Add("pageAssetTypeId", assetType.Id);
+                    navigationParam.Add("pageTitle", assetType.Type);
                     navigationParam.Add("assetId", parentAssetId);
                     await _navigationService.NavigateAsync("AssetTypeSecondaryPage", navigationParam);
                 }
             }
         }
 
-        async void SecondryAssetTypeCommand(object objSelectedCategory)
+        async void SecondryAssetTypeCommand(object objSelectedAssetType)
         {
-            var cat = objSelectedCategory as AssetType;
-            if (cat != null)
+            var assetType = objSelectedAssetType as AssetType;
+            if (assetType != null)
             {
-                if (cat.Children != 0)
+                if (assetType.Children != 0)
                 {
                     NavigationParameters navigationParam = new NavigationParameters();
-                    navigationParam.Add("pageAssetTypeId", cat.Id);
+                    navigationParam.Add("pageAssetTypeId", assetType.Id);
 
                     navigationParam.Add("pageTitle", Title);
                     navigationParam.Add("assetId", parentAssetId);
@@ -205,9 +205,9 @@ namespace TrackIT.ViewModels
                     $"{LocalizedResources.Instance.GetString("Select")} {(parameters["pagetitle"]).ToString()}" : (parameters["pageTitle"]).ToString();
                 // Missing ids keep their previous values, so a back navigation with parameters
                 // reloads the same level.
-                assetId = parameters.ContainsKey("pageAssetTypeId") ? int.Parse((parameters["pageAssetTypeId"]).ToString()) : assetId;
+                assetTypeId = parameters.ContainsKey("pageAssetTypeId") ? int.Parse((parameters["pageAssetTypeId"]).ToString()) : assetTypeId;
                 parentAssetId = parameters.ContainsKey("assetId") ? int.Parse((parameters["assetId"]).ToString()) : parentAssetId;
-                LoadAssetType(assetId);
+                LoadAssetType(assetTypeId);
             }
         }
 
@@ -259,7 +259,7 @@ namespace TrackIT.ViewModels
             await Task.Delay(100);
             try
             {
-                var result = _assetService.GetAssetTypeById(assetId, PAGE_SIZE, PageNumber + 1);
+                var result = _assetService.GetAssetTypeById(assetTypeId, PAGE_SIZE, PageNumber + 1);
                 // PageNumber advances only after the service call returns, so a failed request
                 // retries the same page next time.
                 PageNumber++;

@@ -323,8 +323,8 @@ namespace TrackIT.ViewModels
                         IsBusy = true;
                         // The first group is preselected, so validateGroup passes without a manual
                         // choice.
-                        var obj = await _userService.GetGroupsAsync(UserName, Password);
-                        ObservableCollection<Group> Items = new ObservableCollection<Group>(obj.Groups);
+                        var groupRoot = await _userService.GetGroupsAsync(UserName, Password);
+                        ObservableCollection<Group> Items = new ObservableCollection<Group>(groupRoot.Groups);
                         Groups = Items.Select(x => x.Code).ToList();
                         if(Groups.Count > 0)
                         {

@@ -183,13 +183,13 @@ namespace TrackIT.ViewModels
             }
         }
 
-        private void OpenURL(string obj)
+        private void OpenURL(string url)
         {
             try
             {
-                if (!string.IsNullOrEmpty(obj))
+                if (!string.IsNullOrEmpty(url))
                 {
-                    Device.OpenUri(new UriBuilder(obj).Uri);
+                    Device.OpenUri(new UriBuilder(url).Uri);
                 }
             }
             catch (Exception ex)
@@ -222,8 +222,8 @@ namespace TrackIT.ViewModels
             get {
                 // The stored time is converted to local time and then formatted by the platform
                 // settings helper.
-                var str = DependencyService.Get<ISystemSettingsHelper>().GetLocalDateTimeToString(SolutionData.LastModified.Value.ToLocalTime());
-                return LocalizedResources.Instance.GetString("SolutionLastUpdated") + $"{SolutionData.LastUser.Value}  {str}"; }
+                var lastModifiedText = DependencyService.Get<ISystemSettingsHelper>().GetLocalDateTimeToString(SolutionData.LastModified.Value.ToLocalTime());
+                return LocalizedResources.Instance.GetString("SolutionLastUpdated") + $"{SolutionData.LastUser.Value}  {lastModifiedText}"; }
         }
        public int SolutionRating { get => _SolutionRating; set => SetProperty(ref _SolutionRating, value); }
     }
