@@ -452,7 +452,7 @@ namespace TrackIT.ViewModels
                 this.AssetField.Seq_Location.Value = SelectedLocation != null ? SelectedLocation.Sequence : 0;
                 // Department is sent by name, not by sequence. The "select" placeholder text
                 // counts as no department and is sent as null.
-                this.AssetField.Department.Value = SelectedDepartment == null || LocalizedResources.Instance.GetString("PlaceholderSelect").Equals(SelectedDepartment.DepartmentName) ? (string)null : SelectedDepartment.DepartmentName;
+                this.AssetField.Department.Value = SelectedDepartment == null || LocalizedResources.Instance.GetString("PlaceholderSelect").Equals(SelectedDepartment.DepartmentName) ? null : SelectedDepartment.DepartmentName;
                 this.AssetField.Seq_Owner.Value = SelectedOwner != null ? SelectedOwner.Sequence : 0;
                 // The scan time is stored in UTC only when a scan happened in this session;
                 // otherwise it is sent as null.
@@ -672,7 +672,7 @@ namespace TrackIT.ViewModels
                 {
                     // Throws when AssetID is null, so an asset without an id never binds. The
                     // exception is swallowed below.
-                    assetId = (int)assetsValues.AssetID.Value;
+                    assetId = assetsValues.AssetID.Value;
                     Title = $"{LocalizedResources.Instance.GetString("Edit")} {LocalizedResources.Instance.GetString("Asset")} {assetId}";
 
                     // LockRecord is async void, so the binding continues without waiting for the
