@@ -477,8 +477,7 @@ namespace TrackIT.ViewModels
             {
                 IsBusy = true;
                 await Task.Delay(100);
-                var attachmentResult = _assignmentService.GetAssignmentAttachments(assignmentId, 0, 0);
-                Attachments = new ObservableCollection<AssignmentAttachment>(attachmentResult);
+                Attachments = new ObservableCollection<AssignmentAttachment>(_assignmentService.GetAssignmentAttachments(assignmentId, 0, 0));
                 AttachmentCount = Attachments.Count.ToString();
                 IsAttachmentEmptyLabelVisible = Attachments.Count == 0 ? true : false;
             }
@@ -501,8 +500,7 @@ namespace TrackIT.ViewModels
             {
                 IsBusy = true;
                 await Task.Delay(100);
-                var predecessorResult = _assignmentService.GetAssignmentPredecessors(assignmentId, 0, 0);
-                Predecessors = new ObservableCollection<AssignmentDependencies>(predecessorResult);
+                Predecessors = new ObservableCollection<AssignmentDependencies>(_assignmentService.GetAssignmentPredecessors(assignmentId, 0, 0));
                 PredecessorCount = Predecessors.Count.ToString();
                 IsPredecessorEmptyLabelVisible = Predecessors.Count == 0 ? true : false;
             }
@@ -526,8 +524,7 @@ namespace TrackIT.ViewModels
             {
                 IsBusy = true;
                 await Task.Delay(100);
-                var successorResult = _assignmentService.GetAssignmentSuccessors(assignmentId, 0, 0);
-                Successors = new ObservableCollection<AssignmentDependencies>(successorResult);
+                Successors = new ObservableCollection<AssignmentDependencies>(_assignmentService.GetAssignmentSuccessors(assignmentId, 0, 0));
                 SuccessorCount = Successors.Count.ToString();
                 IsSuccessorEmptyLabelVisible = Successors.Count == 0 ? true : false;
             }
@@ -655,9 +652,7 @@ namespace TrackIT.ViewModels
                 {
                     // UriBuilder accepts text without a scheme and treats it as http, so bare host
                     // names from the view still open.
-                    UriBuilder uriBuilder = new UriBuilder(obj);
-
-                    Device.OpenUri(uriBuilder.Uri);
+                    Device.OpenUri(new UriBuilder(obj).Uri);
                 }
             }
             catch (Exception ex)
@@ -739,8 +734,7 @@ namespace TrackIT.ViewModels
                 // Otherwise the tap does nothing.
                 if (objParentTicketID.HasValue && objParentTicketID.Value > 0 && HasTicketViewPermission == true)
                 {
-                    var navigationParameter = new NavigationParameters(string.Format("pageTicketId={0}", objParentTicketID.Value));
-                    await _navigationService.NavigateAsync("TicketDetailPage", navigationParameter);
+                    await _navigationService.NavigateAsync("TicketDetailPage", new NavigationParameters(string.Format("pageTicketId={0}", objParentTicketID.Value)));
                 }
 
             }
@@ -758,8 +752,7 @@ namespace TrackIT.ViewModels
                 // ignored.
                 if (recordId.HasValue && recordId.Value > 0)
                 {
-                    var navigationParameter = new NavigationParameters(string.Format("pageAssignmentId={0}", recordId.Value));
-                    await _navigationService.NavigateAsync("AssignmentDetailPage", navigationParameter);
+                    await _navigationService.NavigateAsync("AssignmentDetailPage", new NavigationParameters(string.Format("pageAssignmentId={0}", recordId.Value)));
                 }
             }
             catch (Exception ex)
@@ -775,8 +768,7 @@ namespace TrackIT.ViewModels
                 // Ids of 0 or less are ignored.
                 if (objSelectedSolutionID.HasValue && objSelectedSolutionID.Value > 0)
                 {
-                    var navigationParameter = new NavigationParameters(string.Format("pageSolutionId={0}", objSelectedSolutionID.Value));
-                    await _navigationService.NavigateAsync("SolutionsPage", navigationParameter);
+                    await _navigationService.NavigateAsync("SolutionsPage", new NavigationParameters(string.Format("pageSolutionId={0}", objSelectedSolutionID.Value)));
                 }
 
             }

@@ -360,9 +360,8 @@ namespace TrackIT.ViewModels
         {
             // A page asset type id of zero is passed, and the title comes from the field's display
             // name.
-            int pageAssetTypeId = 0;
             var navigationParams = new NavigationParameters();
-            navigationParams.Add("pageAssetTypeId", pageAssetTypeId);
+            navigationParams.Add("pageAssetTypeId", 0);
             navigationParams.Add("pagetitle", AssetField.TIAssetType.DisplayName);
             // assetId is passed along, so the asset type page gets zero when creating and the id
             // when editing.
@@ -637,8 +636,7 @@ namespace TrackIT.ViewModels
 
                 await Task.Run(() =>
                 {
-                    Asset asset =_assetService.GetAssetAsync(assetId);
-                    BindDataTOView(asset); 
+                    BindDataTOView(_assetService.GetAssetAsync(assetId));
                 }).ConfigureAwait(false);
                 IsBusy = false;
             }
@@ -837,7 +835,7 @@ namespace TrackIT.ViewModels
                     // Builds an Asset from the search row, reusing the display names of the
                     // current fields. The row's Sequence becomes the asset id, and its Requestor
                     // becomes the owner.
-                    var returnAsset = new Asset
+                    return new Asset
                     {
                         AssetID = new BaseFieldClass<int> { DisplayName = AssetField.AssetID.DisplayName, Value = result.Sequence },
                         Seq_TIAssetType = new BaseFieldClass<int> { DisplayName = AssetField.Seq_TIAssetType.DisplayName, Value = result.Seq_TIAssetType },
@@ -853,7 +851,6 @@ namespace TrackIT.ViewModels
                         Department = new BaseFieldClass<string> { DisplayName = AssetField.Department.DisplayName, Value = result.Department },
                         LastScannedDate = new BaseFieldClass<DateTime?> { DisplayName = AssetField.LastScannedDate.DisplayName, Value = result.LastScannedDate }
                     };
-                    return returnAsset;
                 }
             }
             return null;

@@ -360,8 +360,7 @@ namespace TrackIT.ViewModels
                 {
                     // UriBuilder accepts text without a scheme. "example.com" becomes an http URI,
                     // so bare host names stored as attachments still open.
-                    var uri = new UriBuilder(obj);
-                    Launcher.OpenAsync(uri.Uri);
+                    Launcher.OpenAsync(new UriBuilder(obj).Uri);
                 }
             }
             catch (Exception ex)
@@ -586,8 +585,7 @@ namespace TrackIT.ViewModels
 
                 // The service call is synchronous. Its result replaces the whole collection rather
                 // than being merged into it.
-                List<TicketAttachment> attachments = _ticketService.GetTicketAttachments(ticketId);
-                Attachments = new ObservableCollection<TicketAttachment>(attachments);
+                Attachments = new ObservableCollection<TicketAttachment>(_ticketService.GetTicketAttachments(ticketId));
                 AttachmentCount = Attachments.Count.ToString();
                 // Added to Make attachment empty
                 IsAttachmentEmptyLabelVisible = Attachments.Count == 0 ? true : false;
