@@ -644,15 +644,15 @@ namespace TrackIT.ViewModels
         }
 
 
-        private void OpenURL(string obj)
+        private void OpenURL(string url)
         {
             try
             {
-                if (!string.IsNullOrEmpty(obj))
+                if (!string.IsNullOrEmpty(url))
                 {
                     // UriBuilder accepts text without a scheme and treats it as http, so bare host
                     // names from the view still open.
-                    Device.OpenUri(new UriBuilder(obj).Uri);
+                    Device.OpenUri(new UriBuilder(url).Uri);
                 }
             }
             catch (Exception ex)

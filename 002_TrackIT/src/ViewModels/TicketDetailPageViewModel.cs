@@ -351,16 +351,16 @@ namespace TrackIT.ViewModels
         /// <summary>
         /// Open URL from the attachments
         /// </summary>
-        /// <param name="obj">Url string</param>
-        private void OpenURL(string obj)
+        /// <param name="url">Url string</param>
+        private void OpenURL(string url)
         {
             try
             {
-                if (!string.IsNullOrEmpty(obj))
+                if (!string.IsNullOrEmpty(url))
                 {
                     // UriBuilder accepts text without a scheme. "example.com" becomes an http URI,
                     // so bare host names stored as attachments still open.
-                    Launcher.OpenAsync(new UriBuilder(obj).Uri);
+                    Launcher.OpenAsync(new UriBuilder(url).Uri);
                 }
             }
             catch (Exception ex)

@@ -574,9 +574,9 @@ namespace TrackIT.ViewModels
         /// Any null argument counts as "no records": it sets the empty message and shows the label.
         /// Any non-null value, even an empty collection, hides the label and returns true.
         /// </summary>
-        private bool IsShowRecordList<T>(T ts)
+        private bool IsShowRecordList<T>(T recordList)
         {
-            if (ts == null)
+            if (recordList == null)
             {
                 NoRecords = LocalizedResources.Instance.GetString("NoRecords");
                 IsLabelEmptyVisible = true;
