@@ -9,6 +9,7 @@ namespace TrackIT.ViewModels
     using System.Threading.Tasks;
     using TrackIT.Helpers;
     using TrackIT.Models;
+    using TrackIT.Services.HelpDesk;
     using TrackIT.Services.Search;
     using Xamarin.Forms;
 
@@ -65,9 +66,9 @@ namespace TrackIT.ViewModels
         /// </summary>
         public Dictionary<string, int> SearchModules = new Dictionary<string, int>()
         {
-            { LocalizedResources.Instance.GetString("Ticket"), 24},
-            { LocalizedResources.Instance.GetString("Assignment"), 27},
-            { LocalizedResources.Instance.GetString("SolutionInfo"), 74}
+            { LocalizedResources.Instance.GetString("Ticket"), (int)Module.Tickets},
+            { LocalizedResources.Instance.GetString("Assignment"), (int)Module.Assignments},
+            { LocalizedResources.Instance.GetString("SolutionInfo"), (int)Module.Solution}
         };
 
         public List<string> Modes { get; set; }
@@ -455,8 +456,8 @@ namespace TrackIT.ViewModels
 
                 switch (moduleId)
                 {
-                    case 24:
-                        ShowModuleList(24);
+                    case (int)Module.Tickets:
+                        ShowModuleList((int)Module.Tickets);
                         this.TicketModuleSearch.ModuleSearchData = _SearchService.SearchAsync<Ticket>(this.TicketModuleSearch.ModuleSearchOptions);
                         // A fresh collection replaces the old one on each new search, so results
                         // from an earlier term are dropped rather than mixed with the new page.
@@ -469,16 +470,16 @@ namespace TrackIT.ViewModels
                         IsRecordEmpty = TicketList.Count == 0;
                         SearchCount = RecordsCount(TicketList.Count, TicketModuleSearch.ModuleSearchData.Count);
                         break;
-                    case 27:
-                        ShowModuleList(27);
+                    case (int)Module.Assignments:
+                        ShowModuleList((int)Module.Assignments);
                         this.AssignmentModuleSearch.ModuleSearchData = _SearchService.SearchAsync<Assignments>(this.AssignmentModuleSearch.ModuleSearchOptions);
                         AssignmentList = this.AssignmentModuleSearch.ModuleSearchData.Result != null ? new ObservableCollection<Assignments>(this.AssignmentModuleSearch.ModuleSearchData.Result) : new ObservableCollection<Assignments>();
 
                         IsRecordEmpty = AssignmentList.Count == 0;
                         SearchCount = RecordsCount(AssignmentList.Count, AssignmentModuleSearch.ModuleSearchData.Count);
                         break;
-                    case 74:
-                        ShowModuleList(74);
+                    case (int)Module.Solution:
+                        ShowModuleList((int)Module.Solution);
                         this.SolutionModuleSearch.ModuleSearchData = _SearchService.SearchAsync<Solution>(this.SolutionModuleSearch.ModuleSearchOptions);
                         SolutionList = this.SolutionModuleSearch.ModuleSearchData.Result != null ? new ObservableCollection<Solution>(this.SolutionModuleSearch.ModuleSearchData.Result) : new ObservableCollection<Solution>();
 
@@ -509,9 +510,9 @@ namespace TrackIT.ViewModels
         {
             _SearchService = searchService;
             _navigationService = navigationService;
-            TicketModuleSearch = new ModuleSearch<Ticket>(24);
-            AssignmentModuleSearch = new ModuleSearch<Assignments>(27);
-            SolutionModuleSearch = new ModuleSearch<Solution>(74);
+            TicketModuleSearch = new ModuleSearch<Ticket>((int)Module.Tickets);
+            AssignmentModuleSearch = new ModuleSearch<Assignments>((int)Module.Assignments);
+            SolutionModuleSearch = new ModuleSearch<Solution>((int)Module.Solution);
             TicketList = new ObservableCollection<Ticket>();
             AssignmentList = new ObservableCollection<Assignments>();
             SolutionList = new ObservableCollection<Solution>();
@@ -528,23 +529,23 @@ namespace TrackIT.ViewModels
                 // .Result blocks the constructor on the database lookup. A missing permission record
                 // counts as no right; if any lookup throws, the empty catch leaves every module
                 // listed and none selected.
-                Permission objTicketPermission = PermissionDBHelper.Instance.GetPermission(24).Result;
-                Permission objAssignmentPermission = PermissionDBHelper.Instance.GetPermission(27).Result;
-                Permission objSoltionPermission = PermissionDBHelper.Instance.GetPermission(74).Result;
+                Permission objTicketPermission = PermissionDBHelper.Instance.GetPermission((int)Module.Tickets).Result;
+                Permission objAssignmentPermission = PermissionDBHelper.Instance.GetPermission((int)Module.Assignments).Result;
+                Permission objSoltionPermission = PermissionDBHelper.Instance.GetPermission((int)Module.Solution).Result;
                
                 if (objTicketPermission?.CanView != true)
                 {
-                    RemoveModuleFromModules(24);
+                    RemoveModuleFromModules((int)Module.Tickets);
                 }
                 
                 if (objSoltionPermission?.CanView != true)
                 {
-                    RemoveModuleFromModules(74);
+                    RemoveModuleFromModules((int)Module.Solution);
                 }
                 
                 if (objAssignmentPermission?.CanView != true)
                 {
-                    RemoveModuleFromModules(27);
+                    RemoveModuleFromModules((int)Module.Assignments);
                 }
                 // If every module is hidden, SelectedModule stays null, so Can_Search is false and
                 // no search can run.
@@ -565,16 +566,16 @@ namespace TrackIT.ViewModels
             var objFieldsSeq = new List<int>();
             switch(objSelectedModuleId)
             {
-                case 24:
-                    this.GetFields(24, ref objFieldsSeq);
+                case (int)Module.Tickets:
+                    this.GetFields((int)Module.Tickets, ref objFieldsSeq);
                     this.CopySearchOptionsToSearchRequestOptions(_SearchTerm, this.SearchModes[this.SelectedMode], objSelectedModuleId, this.TicketModuleSearch.ModuleSearchOptions, objFieldsSeq, MAXCONTENTLENGTH, true);
                     break;
-                case 27:
-                    this.GetFields(27, ref objFieldsSeq);
+                case (int)Module.Assignments:
+                    this.GetFields((int)Module.Assignments, ref objFieldsSeq);
                     this.CopySearchOptionsToSearchRequestOptions(_SearchTerm, this.SearchModes[this.SelectedMode], objSelectedModuleId, this.AssignmentModuleSearch.ModuleSearchOptions, objFieldsSeq, MAXCONTENTLENGTH, true);
                     break;
-                case 74:
-                    this.GetFields(74, ref objFieldsSeq);
+                case (int)Module.Solution:
+                    this.GetFields((int)Module.Solution, ref objFieldsSeq);
                     this.CopySearchOptionsToSearchRequestOptions(_SearchTerm, this.SearchModes[this.SelectedMode], objSelectedModuleId, this.SolutionModuleSearch.ModuleSearchOptions, objFieldsSeq, MAXCONTENTLENGTH, true);
                     break;
                 default:
@@ -633,7 +634,7 @@ namespace TrackIT.ViewModels
 
             switch (moduleSeq)
             {
-                case 24://Ticket
+                case (int)Module.Tickets://Ticket
                     FieldsSeq.Add(1);
                     FieldsSeq.Add(22);
                     FieldsSeq.Add(107);
@@ -643,7 +644,7 @@ namespace TrackIT.ViewModels
                     FieldsSeq.Add(69);
                     FieldsSeq.Add(100);
                     break;
-                case 27://Assignment
+                case (int)Module.Assignments://Assignment
                     FieldsSeq.Add(1);
                     FieldsSeq.Add(18);
                     FieldsSeq.Add(114);
@@ -654,7 +655,7 @@ namespace TrackIT.ViewModels
                     FieldsSeq.Add(101);
                     FieldsSeq.Add(100);
                     break;
-                case 74://Solution
+                case (int)Module.Solution://Solution
                     FieldsSeq.Add(1);
                     FieldsSeq.Add(5);
                     FieldsSeq.Add(6);
@@ -674,13 +675,13 @@ namespace TrackIT.ViewModels
             HideAllViews();
             switch (moduleId)
             {
-                case 24:
+                case (int)Module.Tickets:
                     ShowTicketsList = true;
                     break;
-                case 27:
+                case (int)Module.Assignments:
                     ShowAssignmentsList = true;
                     break;
-                case 74:
+                case (int)Module.Solution:
                     ShowSolutionsList = true;
                     break;
                 default:
