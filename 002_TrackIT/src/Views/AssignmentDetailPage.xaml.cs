@@ -266,7 +266,7 @@ namespace TrackIT.Views
             SolutionExpandableView.TouchHandlerView = Header_Solution;
             SolutionExpandableView.SetValue(ExpandableView.PrimaryViewProperty, Header_Solution);
 
-            var solutionTemplate = new DataTemplate(LoadDataTemplate);
+            var solutionTemplate = new DataTemplate(LoadSolutionTemplate);
             SolutionExpandableView.SetValue(ExpandableView.SecondaryViewTemplateProperty, solutionTemplate);
             sections.Children.Add(SolutionExpandableView);
 
@@ -499,9 +499,9 @@ namespace TrackIT.Views
             return global::Xamarin.Forms.Application.Current?.Resources?[key];
         }
 
-        private object LoadDataTemplate()
+        private object LoadSolutionTemplate()
         {
-            var __Label = new global::Xamarin.Forms.Label
+            var noRecordsLabel = new global::Xamarin.Forms.Label
             {
                 // The translation is read once while building the layout, so a later language
                 // change does not update this text.
@@ -514,8 +514,8 @@ namespace TrackIT.Views
                 Margin = new global::Xamarin.Forms.Thickness(20, 0, 20, 0),
             };
             // Shown only while the assignment has no linked solution.
-            __Label.SetBinding(global::Xamarin.Forms.Label.IsVisibleProperty, new global::Xamarin.Forms.Binding("IsSolutionEmptyLabelVisible"));
-            var __Label0 = new global::Xamarin.Forms.Label
+            noRecordsLabel.SetBinding(global::Xamarin.Forms.Label.IsVisibleProperty, new global::Xamarin.Forms.Binding("IsSolutionEmptyLabelVisible"));
+            var solutionLabel = new global::Xamarin.Forms.Label
             {
                 HorizontalOptions = LayoutOptions.Start,
                 Style = (global::Xamarin.Forms.Style)FindStaticResource("TextStyle22"),
@@ -523,41 +523,41 @@ namespace TrackIT.Views
             };
             // Bound to the same flag through the inverse converter, so exactly one of the two
             // labels is visible at a time.
-            __Label0.SetBinding(global::Xamarin.Forms.Label.IsVisibleProperty, new global::Xamarin.Forms.Binding("IsSolutionEmptyLabelVisible", converter: (global::Xamarin.Forms.IValueConverter)FindStaticResource("InverseBooleanConverterKey")));
-            var __Span0 = new global::Xamarin.Forms.Span();
+            solutionLabel.SetBinding(global::Xamarin.Forms.Label.IsVisibleProperty, new global::Xamarin.Forms.Binding("IsSolutionEmptyLabelVisible", converter: (global::Xamarin.Forms.IValueConverter)FindStaticResource("InverseBooleanConverterKey")));
+            var solutionSpan = new global::Xamarin.Forms.Span();
             // The title goes in a span so it can take the blue link colour.
-            __Span0.SetBinding(global::Xamarin.Forms.Span.TextProperty, new global::Xamarin.Forms.Binding("AssignmentField.AssignmentSolution"));
-            __Span0.SetValue(global::Xamarin.Forms.Span.TextColorProperty, global::Xamarin.Forms.Color.Blue);
-            var __FormattedString0 = new global::Xamarin.Forms.FormattedString();
-            __FormattedString0.Spans.Add(__Span0);
-            __Label0.SetValue(global::Xamarin.Forms.Label.FormattedTextProperty, __FormattedString0);
-            var __ToToGestureRecognizer = new global::Xamarin.Forms.TapGestureRecognizer();
-            __ToToGestureRecognizer.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandProperty, new global::Xamarin.Forms.Binding("NavigateToSolutionCommand"));
+            solutionSpan.SetBinding(global::Xamarin.Forms.Span.TextProperty, new global::Xamarin.Forms.Binding("AssignmentField.AssignmentSolution"));
+            solutionSpan.SetValue(global::Xamarin.Forms.Span.TextColorProperty, global::Xamarin.Forms.Color.Blue);
+            var formattedText = new global::Xamarin.Forms.FormattedString();
+            formattedText.Spans.Add(solutionSpan);
+            solutionLabel.SetValue(global::Xamarin.Forms.Label.FormattedTextProperty, formattedText);
+            var solutionTap = new global::Xamarin.Forms.TapGestureRecognizer();
+            solutionTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandProperty, new global::Xamarin.Forms.Binding("NavigateToSolutionCommand"));
             // Passes the solution ID's Value to the command rather than the ID object itself.
-            __ToToGestureRecognizer.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandParameterProperty, new global::Xamarin.Forms.Binding("AssignmentField.SolutionID.Value"));
-            __ToToGestureRecognizer.SetValue(global::Xamarin.Forms.TapGestureRecognizer.NumberOfTapsRequiredProperty, 1);
-            __Label0.GestureRecognizers.Add(__ToToGestureRecognizer);
-            var __StackLayout0 = new global::Xamarin.Forms.StackLayout
+            solutionTap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandParameterProperty, new global::Xamarin.Forms.Binding("AssignmentField.SolutionID.Value"));
+            solutionTap.SetValue(global::Xamarin.Forms.TapGestureRecognizer.NumberOfTapsRequiredProperty, 1);
+            solutionLabel.GestureRecognizers.Add(solutionTap);
+            var labelsLayout = new global::Xamarin.Forms.StackLayout
             {
                 Children =                         {
-                    __Label
-,                    __Label0
+                    noRecordsLabel
+,                    solutionLabel
                 }
                 ,
             };
-            var __StackLayout = new global::Xamarin.Forms.StackLayout
+            var layout = new global::Xamarin.Forms.StackLayout
             {
                 Orientation = StackOrientation.Vertical,
                 Padding = new global::Xamarin.Forms.Thickness(15, 0, 10, 0),
                 Children =                         {
-                    __StackLayout0
+                    labelsLayout
                 }
                 ,
             };
             // Gives the layout its own name scope, so names inside it do not clash with names on
             // the page.
-            NameScope.SetNameScope(__StackLayout, new global::Xamarin.Forms.Internals.NameScope());
-            return __StackLayout;
+            NameScope.SetNameScope(layout, new global::Xamarin.Forms.Internals.NameScope());
+            return layout;
         }
 
         private DataTemplate CreateNoteTemplate()
@@ -662,7 +662,7 @@ namespace TrackIT.Views
                 templateParents[0] = itemTemplate;
                 templateParents[1] = listView;
                 templateParents[2] = layout;
-                var itemLoader = new t
+                var itemLoader = new SuccessorCellLoader
                 {
                     parentValues = templateParents,
                     root = root
@@ -698,11 +698,11 @@ namespace TrackIT.Views
                 throw new KeyNotFoundException($"StaticResource not found for key {key}");
             }
 
-            internal sealed partial class t
+            internal sealed partial class SuccessorCellLoader
             {
                 internal object[] parentValues;
                 internal AssignmentDetailPage root;
-                public t() { }
+                public SuccessorCellLoader() { }
 
                 // Each successor row is the "LoadDataTemplate" cell of AssignmentSuccessorTemplates.
                 readonly DataTemplate successorCell = (DataTemplate)new AssignmentSuccessorTemplates()["LoadDataTemplate"];

@@ -532,8 +532,8 @@ namespace TrackIT.Views
 
         private object CreateNoteCell()
         {
-            // Each note row is the cell that ar.at builds.
-            return new ar.at { root = this }.LoadDataTemplate();
+            // Each note row is the cell that NoteCellLoader builds.
+            return new NoteRowTemplates.NoteCellLoader { root = this }.LoadDataTemplate();
         }
 
         /// <summary>
@@ -831,14 +831,14 @@ namespace TrackIT.Views
             return viewCell;
         }
 
-        private sealed partial class ar
+        private sealed partial class NoteRowTemplates
         {
-            internal sealed class at
+            internal sealed class NoteCellLoader
             {
                 internal object[] parentValues;
                 internal TicketDetailPage root;
 
-                public at()
+                public NoteCellLoader()
                 {
                 }
 
