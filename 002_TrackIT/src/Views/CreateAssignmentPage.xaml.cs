@@ -68,13 +68,13 @@ namespace TrackIT.Views
 
         private void InputCustomInteger1_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var start = sender as Entry;
-            if (!string.IsNullOrEmpty(start.Text) && start.Text.Contains("."))
+            var entry = sender as Entry;
+            if (!string.IsNullOrEmpty(entry.Text) && entry.Text.Contains("."))
             {
                 // Cuts the text at the first '.', so "12.7" becomes "12". Setting Text raises
                 // TextChanged again, but that second pass finds no '.' and leaves the text as it
                 // is.
-                start.Text = start.Text.Remove(start.Text.IndexOf('.'));
+                entry.Text = entry.Text.Remove(entry.Text.IndexOf('.'));
             }
         }
     }

@@ -24,7 +24,7 @@ namespace TrackIT.Views.PopUp
 
         string pickerTitle;
         bool _isLoaderBusy;
-        DelegateCommand _LoadNextAssignmentPageCommand;
+        DelegateCommand _LoadNextPageCommand;
         private string lookupType;
         private ModuleSequeceEnum moduleSequece;
         private AssetFieldSequeceEnum fieldSequece;
@@ -56,22 +56,22 @@ namespace TrackIT.Views.PopUp
             }
         }
 
-        public DelegateCommand LoadNextAssignmentPageCommand
+        public DelegateCommand LoadNextPageCommand
         {
             get
             {
-                if (_LoadNextAssignmentPageCommand == null)
+                if (_LoadNextPageCommand == null)
                 {
-                    _LoadNextAssignmentPageCommand = new DelegateCommand(LoadNextPage, CanLoadNextPage);
+                    _LoadNextPageCommand = new DelegateCommand(LoadNextPage, CanLoadNextPage);
 
                 }
 
-                return _LoadNextAssignmentPageCommand;
+                return _LoadNextPageCommand;
 
             }
             set
             {
-                _LoadNextAssignmentPageCommand = value;
+                _LoadNextPageCommand = value;
             }
         }
 
@@ -106,7 +106,7 @@ namespace TrackIT.Views.PopUp
             lblNoRecords.IsVisible = false;
             // Hooks scrolling to the paging command, whose CanLoadNextPage decides whether another
             // page is fetched.
-            lstPickerValues.Behaviors.Add(new InfiniteScroll() { LoadMoreCommand = LoadNextAssignmentPageCommand });
+            lstPickerValues.Behaviors.Add(new InfiniteScroll() { LoadMoreCommand = LoadNextPageCommand });
             IsLookupField = isLookup;
             //Check if popup is available in the stack.
             if (PopupNavigation.Instance.PopupStack.Count > 0)
@@ -152,18 +152,18 @@ namespace TrackIT.Views.PopUp
 
                 // Always fetches page 1 with a fresh collection, so each appearance of the popup
                 // restarts paging from the top.
-                var assignment = _assetService.GetFieldSequences<CustomLookup>(moduleSequece, fieldSequece, orderBySequence,filterBySequence,                  PAGE_SIZE,1, IsLookupField);
+                var results = _assetService.GetFieldSequences<CustomLookup>(moduleSequece, fieldSequece, orderBySequence,filterBySequence,                  PAGE_SIZE,1, IsLookupField);
                 // The placeholder row is added only when results exist, so an empty result leaves
                 // the collection empty and shows the no-records label.
-                if(assignment.Results.Count > 0)
+                if(results.Results.Count > 0)
                 {
                     DisplayValues.Add(new CustomLookup { LocationName = LocalizedResources.Instance.GetString("PlaceholderSelect"), DepartmentName = LocalizedResources.Instance.GetString("PlaceholderSelect"), FullName = LocalizedResources.Instance.GetString("PlaceholderSelect") });
                 }
                 // TotalCount comes from the service and counts only real rows, not the placeholder
                 // row.
-                TotalCount = assignment.count;
+                TotalCount = results.count;
                 PageNumber = 1;
-                foreach (var item in assignment.Results)
+                foreach (var item in results.Results)
                 {
                     DisplayValues.Add(item);
                 }
@@ -204,10 +204,10 @@ namespace TrackIT.Views.PopUp
                 await Task.Delay(100);
                 // Requests the next page before PageNumber is advanced, so a failed call leaves
                 // PageNumber unchanged and the same page is requested on the next scroll.
-                var assignment = _assetService.GetFieldSequences<CustomLookup>(moduleSequece, fieldSequece, orderBySequence, filterBySequence, PAGE_SIZE, PageNumber + 1, IsLookupField);
+                var results = _assetService.GetFieldSequences<CustomLookup>(moduleSequece, fieldSequece, orderBySequence, filterBySequence, PAGE_SIZE, PageNumber + 1, IsLookupField);
                 PageNumber += 1;
-                TotalCount = assignment.count;
-                foreach (var item in assignment.Results)
+                TotalCount = results.count;
+                foreach (var item in results.Results)
                 {
                     DisplayValues.Add(item);
                 }               
