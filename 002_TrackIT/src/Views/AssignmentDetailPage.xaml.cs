@@ -505,7 +505,7 @@ namespace TrackIT.Views
             {
                 // The translation is read once while building the layout, so a later language
                 // change does not update this text.
-                Text = (string)((global::Xamarin.Forms.Xaml.IMarkupExtension)new global::TrackIT.Extensions.TranslateExtension { Text = "NoRecords" }).ProvideValue(null),
+                Text = (string)new global::TrackIT.Extensions.TranslateExtension { Text = "NoRecords" }.ProvideValue(null),
                 Style = (global::Xamarin.Forms.Style)FindStaticResource("TextStyle22"),
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -632,7 +632,7 @@ namespace TrackIT.Views
 
                 var emptyLabel = new Label
                 {
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "NoRecords" }).ProvideValue(null),
+                    Text = (string)new TranslateExtension { Text = "NoRecords" }.ProvideValue(null),
                     Style = (Style)FindResource("TextStyle22"),
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -722,7 +722,7 @@ namespace TrackIT.Views
         {
             var emptyLabel = new Label
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "NoRecords" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "NoRecords" }.ProvideValue(null),
                 Style = (Style)FindResource("TextStyle22"),
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand,

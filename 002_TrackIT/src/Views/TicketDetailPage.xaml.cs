@@ -438,7 +438,7 @@ namespace TrackIT.Views
 
             var noRecordsLabel = new Label
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "NoRecords" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "NoRecords" }.ProvideValue(null),
                 Style = (Style)FindResource("TextStyle22"),
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -569,7 +569,7 @@ namespace TrackIT.Views
                 var noRecordsLabel = new Label();
                 // ProvideValue gets a null service provider, so TranslateExtension must not need
                 // one; a non-string result leaves the label text null.
-                noRecordsLabel.Text = ((IMarkupExtension)new TranslateExtension { Text = "NoRecords" }).ProvideValue(null) as string;
+                noRecordsLabel.Text = new TranslateExtension { Text = "NoRecords" }.ProvideValue(null) as string;
                 noRecordsLabel.Style = FindResource("TextStyle22") as Style;
                 noRecordsLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 noRecordsLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -638,7 +638,7 @@ namespace TrackIT.Views
                 };
 
                 Label emptyLabel = new Label();
-                emptyLabel.Text = (string)((IMarkupExtension)new TranslateExtension { Text = "NoRecords" }).ProvideValue(null);
+                emptyLabel.Text = (string)new TranslateExtension { Text = "NoRecords" }.ProvideValue(null);
                 emptyLabel.Style = (Style)FindResource("TextStyle22");
                 emptyLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 emptyLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -747,7 +747,7 @@ namespace TrackIT.Views
 
             var emptyLabel = new Label
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "NoRecords" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "NoRecords" }.ProvideValue(null),
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 FontSize = 18,
