@@ -209,9 +209,8 @@ namespace TrackIT.Views.AssetView
                 // The confirmation is shown on the app's main page rather than on this popup.
                 if (await App.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Unregister_Confirm_Header"), string.Format(LocalizedResources.Instance.GetString("Unregister_Confirm"), Xamarin.Essentials.DeviceInfo.Name), LocalizedResources.Instance.GetString("OK"), LocalizedResources.Instance.GetString("Cancel")))
                 {
-                    var unRegisterDevice = _deviceService.UnRegisterDevice();
                     // On failure nothing is shown and the popup stays open.
-                    if (unRegisterDevice)
+                    if (_deviceService.UnRegisterDevice())
                     {
                         await this.DisplayAlert("",LocalizedResources.Instance.GetString("Unregister_Success"), LocalizedResources.Instance.GetString("OK"));
                         await PopupNavigation.Instance.PopAsync();

@@ -35,8 +35,7 @@ namespace TrackIT.Views.AssetView
 
         async void Handle_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
         {
-            Object selectedAsset = e.Item;
-            Asset selectedAssetObj = selectedAsset as Asset;
+            Asset selectedAssetObj = e.Item as Asset;
             if (selectedAssetObj != null)
             {
                 // The popup is closed before either outcome, so the message or the navigation to

@@ -234,8 +234,7 @@ namespace TrackIT.Views.PopUp
         async void Handle_ItemTapped(object sender, ItemTappedEventArgs e)
         {
 
-            var data = e.Item;
-            var dataItem = data as CustomLookup;
+            var dataItem = e.Item as CustomLookup;
             if (dataItem != null)
             {
                 // The unavailable-technician prompt applies only to the filtered group field of

@@ -238,8 +238,7 @@ namespace TrackIT.Views.PopUp
         private async void Handle_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ShowLoader();
-            var item = e.Item;
-            var dataItem = item as CustomLookup;
+            var dataItem = e.Item as CustomLookup;
             if (dataItem != null)
             {
                 // The warning applies only to the Assignment module's Group field when a filter is
@@ -249,11 +248,10 @@ namespace TrackIT.Views.PopUp
                     filterBySequence != null &&
                     dataItem.Available == false && dataItem.Sequence > 0)
                 {
-                    var technicianName = dataItem.FullTechName;
                     var messageReason =
                         string.Format(
                             LocalizedResources.Instance.GetString("TechnicianUnavailable"),
-                            technicianName,
+                            dataItem.FullTechName,
                             string.Format(LocalizedResources.Instance.GetString("MessageFromTechnician"),
                                 (string.IsNullOrEmpty(dataItem.Reason)) ? LocalizedResources.Instance.GetString("NoReason") : dataItem.Reason));
 

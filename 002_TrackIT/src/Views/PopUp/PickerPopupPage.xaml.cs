@@ -179,8 +179,7 @@ namespace TrackIT.Views.PopUp
         async void Handle_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
         {
             ShowLoader();
-            var item = e.Item;
-            var dataItem = item as CustomLookup;
+            var dataItem = e.Item as CustomLookup;
             if (dataItem != null)
             {
                 // The unavailable warning applies only to filtered ticket Group lists. Items with

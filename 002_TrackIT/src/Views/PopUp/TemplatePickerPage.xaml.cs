@@ -141,9 +141,7 @@ namespace TrackIT.Views.PopUp
 
         async void Handle_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var selectedItem = e.Item;
-
-            Template dataitem = selectedItem as Template;
+            Template dataitem = e.Item as Template;
             if (dataitem != null)
             {
                 bool answer = await App.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("ApplyTemplate"), LocalizedResources.Instance.GetString("TemplateMessage"), LocalizedResources.Instance.GetString("OK"), LocalizedResources.Instance.GetString("Cancel"));
