@@ -77,7 +77,7 @@ namespace TrackIT.Views
         {
             try
             {
-                await Task.Run(() => { _recordService.RecordUnLock(139, assetId); }).ConfigureAwait(false);
+                await Task.Run(() => { _recordService.RecordUnLock((int)RecordFieldEnum.Asset, assetId); }).ConfigureAwait(false);
             }
             catch(Exception e)
             {

@@ -17,7 +17,7 @@ namespace TrackIT.Views.PopUp.v2019_02
             // Lookup fields never page. TotalCount of -1 means the total is not known yet, so
             // another page is allowed. Otherwise continue while PageNumber pages of 30 fall short
             // of TotalCount, e.g. 2 pages (60) of 95 loads a third.
-            return (!IsLookupField && (TotalCount == -1 || (PageNumber * 30) < TotalCount));
+            return (!IsLookupField && (TotalCount == -1 || (PageNumber * PAGE_SIZE) < TotalCount));
         }
 
     }

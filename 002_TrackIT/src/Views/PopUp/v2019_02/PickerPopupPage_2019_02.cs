@@ -20,7 +20,7 @@ namespace TrackIT.Views.PopUp.v2019_02
         {
             // Same rule as the assignment picker: no paging for lookup fields, -1 total allows
             // another page, else stop once PageNumber * 30 reaches TotalCount.
-            return (!IsLookupField && (TotalCount == -1 || (PageNumber * 30) < TotalCount));
+            return (!IsLookupField && (TotalCount == -1 || (PageNumber * PAGE_SIZE) < TotalCount));
         }
     }
 }
