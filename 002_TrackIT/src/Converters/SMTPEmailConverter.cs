@@ -14,8 +14,7 @@ namespace TrackIT.Converters
                 {
                     if (stringValue.Contains("}"))
                      {
-                        var arrayOfSMTPEmail = stringValue.Split('}');
-                        return arrayOfSMTPEmail[1];
+                        return stringValue.Split('}')[1];
                     }
                 }
             }

@@ -372,8 +372,7 @@ namespace TrackIT.Models
                 // formats it. "NA" is shown when the payload has no due date.
                 if (DueDateTime != null)
                 {
-                    var DueDT = DependencyService.Get<ISystemSettingsHelper>().GetLocalDateTimeToString(DueDateTime.Value.ToLocalTime());
-                    return DueDT;
+                    return DependencyService.Get<ISystemSettingsHelper>().GetLocalDateTimeToString(DueDateTime.Value.ToLocalTime());
                 }
                 else
                     return "NA";
@@ -488,8 +487,7 @@ namespace TrackIT.Models
         {
             get
             {
-                string content = System.Web.HttpUtility.HtmlDecode(Note.Value);
-                return content;
+                return System.Web.HttpUtility.HtmlDecode(Note.Value);
             }
         }
     }

@@ -110,7 +110,6 @@ namespace TrackIT.Services.Asset
 
         public RootAssetType GetAssetTypeById(int parentCategoryId, int pageSize = 0, int pageNumber = 0)
         {
-            RootAssetType AssetTypeRoot = new RootAssetType();
             //Add pagination parameters to URL
             var url = URLManager.Instance.GET_ASSETTYPE_BY_ID(parentCategoryId,pageSize, pageNumber);
                       
@@ -118,10 +117,9 @@ namespace TrackIT.Services.Asset
             if (httpResponse.httpResponseMessage.IsSuccessStatusCode)
             {
                 var rsResult = JsonConvert.DeserializeObject<RootAssetType>(httpResponse.httpResponseMessage.Content.ReadAsStringAsync().Result);
-                var jsonResult = rsResult;
                 // The sorted list is assigned back onto the same object that is returned, so
                 // callers receive asset types ordered by Type.
-                jsonResult.AssetTypes = jsonResult.AssetTypes.OrderBy(x => x.Type).ToList();
+                rsResult.AssetTypes = rsResult.AssetTypes.OrderBy(x => x.Type).ToList();
                 return rsResult;
             }
 
@@ -130,7 +128,6 @@ namespace TrackIT.Services.Asset
 
         public Models.Asset GetFields(ModuleSequeceEnum moduleSequece)
         {
-            Models.Asset assetRoot = new Models.Asset();
             var httpResponse = _requestService.HttpRequestPostAsync<Models.Asset>(null, URLManager.Instance.GetTicketFields(moduleSequece) ?? "");
 
             if (httpResponse.httpResponseMessage.IsSuccessStatusCode)
@@ -143,7 +140,6 @@ namespace TrackIT.Services.Asset
 
         public PaginationResult<T> GetFieldSequences<T>(ModuleSequeceEnum moduleSequece, AssetFieldSequeceEnum fieldSequece,OrderBySequenceEnum orderBySequence=OrderBySequenceEnum.OrderByDefaultSequence,int? filterBySeq=null, int pageSize = 0, int pageNumber = 0, bool islookup = false)
         {
-            PaginationResult<T> roots = new PaginationResult<T>();
             HttpResponse httpResponse = new HttpResponse();
             // When filterBySeq is given, the paging, ordering and field arguments are ignored and
             // the technician-by-group URL is used instead.
@@ -174,7 +170,6 @@ namespace TrackIT.Services.Asset
         /// </summary>
         public AssetList GetAsset(string scanResult)
         {
-            AssetList asset = new AssetList();
             HttpResponse httpResponse = new HttpResponse();
             var requestBody = new Dictionary<string, dynamic>
             {
@@ -185,8 +180,7 @@ namespace TrackIT.Services.Asset
 
             if (httpResponse.httpResponseMessage.IsSuccessStatusCode)
             {
-                asset= JsonConvert.DeserializeObject<AssetList>(httpResponse.httpResponseMessage.Content.ReadAsStringAsync().Result);
-                return asset;
+                return JsonConvert.DeserializeObject<AssetList>(httpResponse.httpResponseMessage.Content.ReadAsStringAsync().Result);
             }
             return null;
         }

@@ -37,7 +37,6 @@ namespace TrackIT.Services.AssignmentOperation
             ModuleSequeceEnum moduleSequece
             )
         {
-            Assignments ssignments = new Assignments();
             var GetRequestorsFieldsResponse = _requestService.HttpRequestPostAsync<Assignments>(null,
                 URLManager.Instance.GetTicketFields(moduleSequece) ?? "");
             if (GetRequestorsFieldsResponse.httpResponseMessage.IsSuccessStatusCode)
@@ -70,7 +69,6 @@ namespace TrackIT.Services.AssignmentOperation
             int pageNumber = 0,
         bool islookup = false)
         {
-            PaginationResult<T> paginationResult = new PaginationResult<T>();
             var GetRequestorsFieldsResponse = new HttpResponse();
             // Here the group URL gets no paging values, unlike the GetFields URL.
             string URL = filterBySeq == null
@@ -87,12 +85,11 @@ namespace TrackIT.Services.AssignmentOperation
                 if (islookup || filterBySeq != null)
                 {
                     List<T> data = Newtonsoft.Json.JsonConvert.DeserializeObject<List<T>>(result);
-                    paginationResult = new PaginationResult<T>()
+                    return new PaginationResult<T>()
                     {
                         count = data.Count,
                         Results = data
                     };
-                    return paginationResult;
                 }
                 else
                 {
@@ -228,7 +225,6 @@ namespace TrackIT.Services.AssignmentOperation
              logger.LogStart(nameof(GetAssignmentAsync), nameof(AssignmentService));
             try
             {
-                RootAssignments rootAssignments = new RootAssignments();
                 var response = _requestService.HttpRequestPostAsync<RootAssignments>(null, $"{URLManager.Instance.ASSIGNMENT}/{assignmentId}");
                 if (response.httpResponseMessage.IsSuccessStatusCode)
                 {

@@ -42,8 +42,7 @@ namespace TrackIT.Services.Device
                 // deserializing then fails.
                 AuthManager.Instance.SetIsDeviceRegister("true");
                 var getDeviceResult = response.httpResponseMessage.Content.ReadAsStringAsync().Result;
-                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<DeviceInfo>(getDeviceResult);
-                return obj;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<DeviceInfo>(getDeviceResult);
             }
             else
             {
@@ -69,7 +68,7 @@ namespace TrackIT.Services.Device
                 // same key name.
                 Preferences.Remove("IsDeviceRegister");
                 // The body is read but unused; success alone gives the true result.
-                var result = response.httpResponseMessage.Content.ReadAsStringAsync().Result;
+                _ = response.httpResponseMessage.Content.ReadAsStringAsync().Result;
                 return true;
             }
             else
@@ -98,8 +97,7 @@ namespace TrackIT.Services.Device
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
                 var getDeviceResult = response.httpResponseMessage.Content.ReadAsStringAsync().Result;
-                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<DeviceInfo>(getDeviceResult);
-                return obj;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<DeviceInfo>(getDeviceResult);
             }
             else
             {

@@ -32,7 +32,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public Ticket GetTicketAsync(int ticketId)
         {
-            TicketRoot link = new TicketRoot();
             var response = _requestService.HttpRequestPostAsync<TicketRoot>(null, $"{URLManager.Instance.GET_AllTICKET}/{ticketId}");
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -40,8 +39,7 @@ namespace TrackIT.Services.HelpDesk
                 // the device's zone.
                 var settings = new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local };
 
-                var tkt = JsonConvert.DeserializeObject<TicketRoot>(response.httpResponseMessage.Content.ReadAsStringAsync().Result,settings);
-                return tkt.Ticket;
+                return JsonConvert.DeserializeObject<TicketRoot>(response.httpResponseMessage.Content.ReadAsStringAsync().Result,settings).Ticket;
             }
             else
             {
@@ -68,7 +66,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public List<Ticket> GetAllTickets()
         {
-            TicketRoot link = new TicketRoot();
             var response = _requestService.HttpRequestPostAsync<TicketRoot>(null, URLManager.Instance.GET_AllTICKET);
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -81,7 +78,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public List<Assignments> GetTicketAssignments(int ticketId, int pageSize = 0, int pageNumber = 0)
         {
-            AssignementList assignment = new AssignementList();
             var response = _requestService.HttpRequestPostAsync<AssignementList>(null, URLManager.Instance.GET_ASSIGNMENTS_BY_Ticket_ID(ticketId, pageSize, pageNumber));
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -94,7 +90,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public TicketNote GetTicketDetailNotes(int ticketId, int pageSize = 0, int pageNumber = 0)
         {
-            TicketNote notes = new TicketNote();
             var response = _requestService.HttpRequestPostAsync<TicketNote>(null, URLManager.Instance.GET_NOTES_BY_Ticket_ID(ticketId, pageSize, pageNumber));
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -107,7 +102,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public List<TicketAttachment> GetTicketAttachments(int ticketId, int pageSize = 0, int pageNumber = 0)
         {
-            RootTicketAttachment attachment = new RootTicketAttachment();
             var response = _requestService.HttpRequestPostAsync<RootTicketAttachment>(null, URLManager.Instance.GET_ATTACHMENTS_BY_Ticket_ID(ticketId, pageSize, pageNumber));
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -120,7 +114,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public RootTemplate GetTicketTemplates()
         {
-            RootTemplate templates = new RootTemplate();
             var response = _requestService.HttpRequestPostAsync<RootTemplate>(null, $"{URLManager.Instance.GET_TICKET_TEMPLATES}");
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -133,7 +126,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public Assignments GetAssignmentAsync(int assignmentId)
         {
-            RootAssignments link = new RootAssignments();
             var response = _requestService.HttpRequestPostAsync<RootAssignments>(null, $"{URLManager.Instance.GET_AllASSIGNMENT}/{assignmentId}");
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -146,7 +138,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public RootAssignmentNote GetAssignmentDetailNotes(int assignmentId, int pageSize = 0, int pageNumber = 0)
         {
-            RootAssignmentNote notes = new RootAssignmentNote();
             var response = _requestService.HttpRequestPostAsync<RootAssignmentNote>(null, URLManager.Instance.GET_NOTES_BY_ASSIGNMENT_ID(assignmentId, pageSize, pageNumber));
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -159,7 +150,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public List<AssignmentDependencies> GetAssignmentSuccessors(int assignmentId, int pageSize = 0, int pageNumber = 0)
         {
-            RootAssignmentDependencies successors = new RootAssignmentDependencies();
             var response = _requestService.HttpRequestPostAsync<RootAssignmentDependencies>(null, URLManager.Instance.GET_SUCCESSORS_BY_ASSIGNMENT_ID(assignmentId, pageSize, pageNumber));
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -174,7 +164,6 @@ namespace TrackIT.Services.HelpDesk
         {
             // The request is typed as RootAssignments, but the body is deserialized as
             // RootAssignmentDependencies.
-            RootAssignmentDependencies predecessor = new RootAssignmentDependencies();
             var response = _requestService.HttpRequestPostAsync<RootAssignments>(null, URLManager.Instance.GET_PREDECESSORS_BY_ASSIGNMENT_ID(assignmentId, pageSize, pageNumber));
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -187,7 +176,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public List<AssignmentAttachment> GetAssignmentAttachments(int assignmentId, int pageSize = 0, int pageNumber = 0)
         {
-            RootAssignmentAttachment attachment = new RootAssignmentAttachment();
             var response = _requestService.HttpRequestPostAsync<RootAssignmentAttachment>(null, URLManager.Instance.GET_ATTACHMENTS_BY_ASSIGNMENT_ID(assignmentId, pageSize, pageNumber));
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -353,7 +341,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public List<SystemView> GetSystemViews(string workSpace = "helpdesk")
         {
-            RootObject res = new RootObject();
             var response = _requestService.HttpRequestPostAsync<RootObject>(null, $"{URLManager.Instance.GetViews(workSpace)}");
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -366,7 +353,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public PermissionsView GetPermissions()
         {
-            PermissionsView permissions = new PermissionsView();
             var response = _requestService.HttpRequestPostAsync<PermissionsView>(null, URLManager.Instance.GET_PERMISSIONVIEW);
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -383,7 +369,6 @@ namespace TrackIT.Services.HelpDesk
         /// </summary>
         public virtual PaginationResult<T> GetFieldSequences<T>(ModuleSequeceEnum moduleSequece, FieldSequeceEnum fieldSequece, OrderBySequenceEnum orderBySequence = OrderBySequenceEnum.OrderByDefaultSequence, int? filterBySeq =null, int pageSize = 0, int pageNumber = 0, bool isLookup = false)
         {
-            PaginationResult<T> _paginationResult = new PaginationResult<T>();
             HttpResponse response = new HttpResponse();
             string url = !filterBySeq.HasValue ?  $"{URLManager.Instance.GetFields(moduleSequece, fieldSequece, orderBySequence, pageSize, pageNumber)}" : URLManager.Instance.GET_ASSIGNTOTECHBYGROUPID(filterBySeq);
             response = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, url);
@@ -440,7 +425,6 @@ namespace TrackIT.Services.HelpDesk
         }
         public Ticket GetFields(ModuleSequeceEnum moduleSequece)
         {
-            Ticket root = new Ticket();
             var response = _requestService.HttpRequestPostAsync<Ticket>(null, $"{URLManager.Instance.GetTicketFields(moduleSequece)}");
             if (response.httpResponseMessage.IsSuccessStatusCode)
             {
@@ -476,7 +460,6 @@ namespace TrackIT.Services.HelpDesk
         /// </summary>
         public List<T> GetNoteSequence<T>(ModuleSequeceEnum moduleSequece, NoteFieldSequeceEnum fieldSequece, OrderBySequenceEnum orderBySequence = OrderBySequenceEnum.OrderByDefaultSequence, int pageSize = 0, int pageNumber = 0)
         {
-            List<T> _fieldSequence = new List<T>();
             HttpResponse response = new HttpResponse();
             response = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, $"{URLManager.Instance.GetNoteSeq(moduleSequece, fieldSequece, orderBySequence, pageSize, pageNumber)}");
             if (response.httpResponseMessage.IsSuccessStatusCode)

@@ -64,9 +64,7 @@ namespace TrackIT.Services.Record
 
             if (objHttpResponseArgs.httpResponseMessage.IsSuccessStatusCode)
             {
-                var result = objHttpResponseArgs.httpResponseMessage.Content.ReadAsStringAsync().Result;
-
-                return result;
+                return objHttpResponseArgs.httpResponseMessage.Content.ReadAsStringAsync().Result;
             }
             else
             {

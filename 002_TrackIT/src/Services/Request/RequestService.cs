@@ -284,12 +284,10 @@ namespace TrackIT.Services.Request
         /// </summary>
         public bool GetTokenRequest(Dictionary<string, string> form, string deviceId, bool isLogin = false)
         {
-            HttpResponse objHttpResponseArgs = new HttpResponse();
             try
             {
                 logger.LogStart();
-                var url = AuthManager.Instance.GetDomainUrl() + URLManager.Instance.TOKEN_REQUEST;
-                Uri uri = new Uri(url);
+                Uri uri = new Uri(AuthManager.Instance.GetDomainUrl() + URLManager.Instance.TOKEN_REQUEST);
                 var cookieContainer = new CookieContainer();
                 using (var handler = new HttpClientHandler { CookieContainer = cookieContainer })
                 using (var client = new HttpClient(handler) { BaseAddress = uri })
@@ -465,7 +463,6 @@ namespace TrackIT.Services.Request
 
                     //Converting object into JSON string content
                     string requestJSON = await Task.Run(() => JsonConvert.SerializeObject(form, _serializerSettings));
-                    string url = AuthManager.Instance.GetDomainUrl() + authUrl;
                     client.DefaultRequestHeaders.Add("App-Version", AppInfo.VersionString);
                     httpResponse = await client.PostAsync(AuthManager.Instance.GetDomainUrl() + authUrl, new StringContent(requestJSON, Encoding.UTF8, "application/json"));
                     var resp = httpResponse.Content.ReadAsStringAsync().Result;
@@ -512,7 +509,7 @@ namespace TrackIT.Services.Request
                     HttpResponseMessage httpResponse = retryPolicy.Execute(() => client.GetAsync(AuthManager.Instance.GetDomainUrl() + URLManager.Instance.LOGOUT).GetAwaiter().GetResult());
                     if (httpResponse.IsSuccessStatusCode)
                     {
-                        var responseString = httpResponse.Content.ReadAsStringAsync().Result;
+                        _ = httpResponse.Content.ReadAsStringAsync().Result;
                     }
                 }
             }

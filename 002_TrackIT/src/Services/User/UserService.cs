@@ -33,14 +33,12 @@ namespace TrackIT.Services.User
         /// </summary>
         public async Task<GroupRoot> GetGroupsAsync(string userName,string password)
         {
-            GroupRoot groupsData = null;
             var httpResp = await _requestService.AnonymousRequestPostAsync<Group>(URLManager.Instance.GET_GROUPS, userName, password);
 
             if (httpResp.httpResponseMessage.IsSuccessStatusCode)
             {
                 var response = httpResp.httpResponseMessage.Content.ReadAsStringAsync().Result;
-                groupsData = JsonConvert.DeserializeObject<GroupRoot>(response);              
-                return groupsData;
+                return JsonConvert.DeserializeObject<GroupRoot>(response);
             }
             else if (!string.IsNullOrEmpty(httpResp.Code) && httpResp.Code.Contains("WebApi.Base.006"))
             {
@@ -60,7 +58,7 @@ namespace TrackIT.Services.User
 
             if (httpResp.httpResponseMessage.IsSuccessStatusCode)
             {
-                var response = httpResp.httpResponseMessage.Content.ReadAsStringAsync().Result;               
+                _ = httpResp.httpResponseMessage.Content.ReadAsStringAsync().Result;
                 return true;
             }
             else

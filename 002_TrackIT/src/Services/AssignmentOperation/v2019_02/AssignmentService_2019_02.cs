@@ -76,7 +76,6 @@ namespace TrackIT.Services.AssignmentOperation.v2019_02
             int pageSize = 0,
             int pageNumber = 0, bool islookup = false)
         {
-            PaginationResult<T> paginationResult = new PaginationResult<T>();
             var GetRequestorsFieldsResponse = new HttpResponse();
             // Unlike the base, the group URL carries paging, so that list comes back as a paged
             // object.
@@ -94,12 +93,11 @@ namespace TrackIT.Services.AssignmentOperation.v2019_02
                 if (islookup == true)
                 {
                     List<T> data = Newtonsoft.Json.JsonConvert.DeserializeObject<List<T>>(result);
-                    paginationResult = new PaginationResult<T>()
+                    return new PaginationResult<T>()
                     {
                         count = data.Count,
                         Results = data
                     };
-                    return paginationResult;
                 }
                 else
                 {

@@ -114,7 +114,6 @@ namespace TrackIT.Services.HelpDesk.v2019_02
             int pageSize = 0,
             int pageNumber = 0, bool isLookup = false)
         {
-            PaginationResult<T> paginationResult = new PaginationResult<T>();
             var GetRequestorsFieldsResponse = new HttpResponse();
             // Unlike the base class, the group URL here gets pageNumber and pageSize too, so that
             // list is paged.
@@ -134,12 +133,11 @@ namespace TrackIT.Services.HelpDesk.v2019_02
                     List<T> data = Newtonsoft.Json.JsonConvert.DeserializeObject<List<T>>(result);
                     // For a bare array, count is the number of items returned, for example 3 items
                     // give count 3, not a server-side total.
-                    paginationResult = new PaginationResult<T>()
+                    return new PaginationResult<T>()
                     {
                         count = data.Count,
                         Results = data
                     };
-                    return paginationResult;
                 }
                 else
                 {
