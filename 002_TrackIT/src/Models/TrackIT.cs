@@ -9,6 +9,7 @@ using Newtonsoft.Json.Converters;
 using Prism.Mvvm;
 using SQLite;
 using TrackIT.Helpers;
+using TrackIT.Utils;
 
 namespace TrackIT.Models
 {
@@ -183,11 +184,11 @@ namespace TrackIT.Models
             // Runs its permission lookups synchronously by blocking on .Result, so constructing
             // this (first access to Instance) waits for the local permission store and must not
             // happen where blocking the calling thread would deadlock.
-            Permission assetPermission = PermissionDBHelper.Instance.GetPermission(139).Result;
+            Permission assetPermission = PermissionDBHelper.Instance.GetPermission((int)ModuleSequeceEnum.Asset).Result;
             // The help-desk entry appears when either permission 24 or 27 can be viewed; as for
             // the asset check, a missing permission record counts as no right.
-            if (PermissionDBHelper.Instance.GetPermission(24).Result?.CanView == true ||
-                PermissionDBHelper.Instance.GetPermission(27).Result?.CanView == true)
+            if (PermissionDBHelper.Instance.GetPermission((int)ModuleSequeceEnum.Ticket).Result?.CanView == true ||
+                PermissionDBHelper.Instance.GetPermission((int)ModuleSequeceEnum.Assignment).Result?.CanView == true)
             {
                 // OpacityBind is given after IsSelected in the initializer, so the explicit 0.5 is
                 // the final value; it matches what IsSelected = false already sets.

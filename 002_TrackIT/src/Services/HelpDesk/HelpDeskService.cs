@@ -407,7 +407,7 @@ namespace TrackIT.Services.HelpDesk
             switch (systemView.Name)
             {
                 case "WebGrid.77":
-                    return 27;
+                    return (int)Module.Assignments;
                 case "WebGrid.103":
                 case "WebGrid.112":
                 case "WebGrid.28":
@@ -416,9 +416,9 @@ namespace TrackIT.Services.HelpDesk
                 case "WebGrid.96":
                 case "WebGrid.80":
 
-                    return 24;
+                    return (int)Module.Tickets;
                 case "WebGrid.85":
-                    return 27;
+                    return (int)Module.Assignments;
                 default:
                     return -1;
             }
