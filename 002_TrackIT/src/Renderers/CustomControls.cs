@@ -16,12 +16,12 @@ namespace TrackIT.Renderers
         /// </summary>
         public static new readonly BindableProperty ItemsProperty = BindableProperty.Create("Items", typeof(ObservableCollection<View>),
                             typeof(BindableStackLayout), null, BindingMode.OneWay,
-                            null, (BindableObject b, object o, object n) =>
+                            null, (BindableObject bindable, object oldValue, object newValue) =>
                             {
-                                if (o is ObservableCollection<View> old)
-                                    old.CollectionChanged -= (b as BindableStackLayout).Items_CollectionChanged;
-                                if (n is ObservableCollection<View> items)
-                                    items.CollectionChanged += (b as BindableStackLayout).Items_CollectionChanged;
+                                if (oldValue is ObservableCollection<View> old)
+                                    old.CollectionChanged -= (bindable as BindableStackLayout).Items_CollectionChanged;
+                                if (newValue is ObservableCollection<View> items)
+                                    items.CollectionChanged += (bindable as BindableStackLayout).Items_CollectionChanged;
                             });
 
         private void Items_CollectionChanged(object coll, NotifyCollectionChangedEventArgs arg)
@@ -33,15 +33,15 @@ namespace TrackIT.Renderers
                 case NotifyCollectionChangedAction.Add:
                     // New views are always appended to the end of
                     // Children. NewStartingIndex is not used.
-                    foreach (object i in arg.NewItems)
-                        Children.Add(i as View);
+                    foreach (object item in arg.NewItems)
+                        Children.Add(item as View);
                     break;
 
                 case NotifyCollectionChangedAction.Remove:
                     // Views are removed by reference, so a view that is
                     // not in Children changes nothing.
-                    foreach (object i in arg.OldItems)
-                        Children.Remove(i as View);
+                    foreach (object item in arg.OldItems)
+                        Children.Remove(item as View);
                     break;
             };
         }
@@ -54,13 +54,13 @@ namespace TrackIT.Renderers
 
         public static new readonly BindableProperty ItemProperty = BindableProperty.Create("Item", typeof(View),
                     typeof(BindableStackLayout), null, BindingMode.OneWay,
-                    null, (BindableObject b, object o, object n) =>
+                    null, (BindableObject bindable, object oldValue, object newValue) =>
                     {
                         // The new view takes the old one's place at the end of Children.
-                        if (o is View old)
-                            (b as BindableStackLayout).Children.Remove(old);
-                        if (n is View view)
-                            (b as BindableStackLayout).Children.Add(view);
+                        if (oldValue is View old)
+                            (bindable as BindableStackLayout).Children.Remove(old);
+                        if (newValue is View view)
+                            (bindable as BindableStackLayout).Children.Add(view);
                     });
 
         public View Item

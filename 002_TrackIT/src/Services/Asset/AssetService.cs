@@ -54,7 +54,7 @@ namespace TrackIT.Services.Asset
 
             // The server expects the field map wrapped under a "Properties" key, for example
             // {"Properties": {"7": "Laptop-01", ...}}.
-            var requestBody1 = new Dictionary<string, dynamic>
+            var finalRequestBody = new Dictionary<string, dynamic>
             {
                 { "Properties", requestBody },
             };
@@ -63,13 +63,13 @@ namespace TrackIT.Services.Asset
             // response
             if (!isEditMode)
             {
-                httpResponse = _requestService .HttpRequestPostAsync<RootAssets>(requestBody1,URLManager.Instance.ASSET);               
+                httpResponse = _requestService .HttpRequestPostAsync<RootAssets>(finalRequestBody,URLManager.Instance.ASSET);               
             }
             else
             {
                 // In edit mode the asset id is appended to the path, so AssetID must hold the
                 // existing record's id.
-                httpResponse = _requestService.HttpRequestPostAsync<RootAssets>(requestBody1, $"{URLManager.Instance.ASSET}/{asset.AssetID.Value}");
+                httpResponse = _requestService.HttpRequestPostAsync<RootAssets>(finalRequestBody, $"{URLManager.Instance.ASSET}/{asset.AssetID.Value}");
             }
 
             if (httpResponse.httpResponseMessage.IsSuccessStatusCode)
@@ -154,8 +154,8 @@ namespace TrackIT.Services.Asset
                 // server-side total.
                 if (islookup || filterBySeq != null)
                 {
-                    var rt = JsonConvert.DeserializeObject<List<T>>(res);
-                    return new PaginationResult<T>() { count = rt.Count, Results = rt };
+                    var data = JsonConvert.DeserializeObject<List<T>>(res);
+                    return new PaginationResult<T>() { count = data.Count, Results = data };
                 }
 
                 return JsonConvert.DeserializeObject<PaginationResult<T>>(res);

@@ -37,16 +37,16 @@ namespace TrackIT.Services.AssignmentOperation
             ModuleSequeceEnum moduleSequece
             )
         {
-            var GetRequestorsFieldsResponse = _requestService.HttpRequestPostAsync<Assignments>(null,
+            var fieldsResponse = _requestService.HttpRequestPostAsync<Assignments>(null,
                 URLManager.Instance.GetTicketFields(moduleSequece) ?? "");
-            if (GetRequestorsFieldsResponse.httpResponseMessage.IsSuccessStatusCode)
+            if (fieldsResponse.httpResponseMessage.IsSuccessStatusCode)
             {
-                var result = GetRequestorsFieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
+                var result = fieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
                 return Newtonsoft.Json.JsonConvert.DeserializeObject<Assignments>(result);
             }
             else
             {
-                throw new Exception(GetRequestorsFieldsResponse.Message);
+                throw new Exception(fieldsResponse.Message);
             }
         }
 
@@ -69,16 +69,16 @@ namespace TrackIT.Services.AssignmentOperation
             int pageNumber = 0,
         bool islookup = false)
         {
-            var GetRequestorsFieldsResponse = new HttpResponse();
+            var fieldsResponse = new HttpResponse();
             // Here the group URL gets no paging values, unlike the GetFields URL.
             string URL = filterBySeq == null
                 ? URLManager.Instance.GetFields(moduleSequece, fieldSequece, orderBySequence, pageSize, pageNumber) ??
                 ""
                 : URLManager.Instance.GET_ASSIGNTOTECHBYGROUPID(filterBySeq);
-            GetRequestorsFieldsResponse = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, URL);
-            if (GetRequestorsFieldsResponse.httpResponseMessage.IsSuccessStatusCode)
+            fieldsResponse = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, URL);
+            if (fieldsResponse.httpResponseMessage.IsSuccessStatusCode)
             {
-                var result = GetRequestorsFieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
+                var result = fieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
 
                 // A group filter always gets a bare array, even without islookup, and count is
                 // then the item count.
@@ -98,7 +98,7 @@ namespace TrackIT.Services.AssignmentOperation
             }
             else
             {
-                throw new Exception(GetRequestorsFieldsResponse.Message);
+                throw new Exception(fieldsResponse.Message);
             }
         }
 
@@ -202,8 +202,8 @@ namespace TrackIT.Services.AssignmentOperation
                 
                 if (HTTPResponse.httpResponseMessage.IsSuccessStatusCode)
                 {
-                    var d = HTTPResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
-                    rootAssignments = Newtonsoft.Json.JsonConvert.DeserializeObject<RootAssignments>(d);
+                    var result = HTTPResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
+                    rootAssignments = Newtonsoft.Json.JsonConvert.DeserializeObject<RootAssignments>(result);
                     logger.Trace("Assignment created/edited with ID:" + rootAssignments?.Assignments?.AssignmentID?.Value, nameof(CreateAssignment), nameof(AssignmentService));
                 }
                 else
@@ -228,10 +228,10 @@ namespace TrackIT.Services.AssignmentOperation
                 var response = _requestService.HttpRequestPostAsync<RootAssignments>(null, $"{URLManager.Instance.ASSIGNMENT}/{assignmentId}");
                 if (response.httpResponseMessage.IsSuccessStatusCode)
                 {
-                    var app = response.httpResponseMessage.Content.ReadAsStringAsync().Result;
+                    var result = response.httpResponseMessage.Content.ReadAsStringAsync().Result;
                     // Dates are read into local time, the mirror of the UTC conversion applied
                     // when saving.
-                    return JsonConvert.DeserializeObject<RootAssignments>(app, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local }).Assignments;
+                    return JsonConvert.DeserializeObject<RootAssignments>(result, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local }).Assignments;
                 }
                 else
                 {

@@ -479,9 +479,9 @@ namespace TrackIT.Services.Request
                     }
                     return objHttpResponseArgs;
                 }
-                catch (Exception e1)
+                catch (Exception ex)
                 {
-                    logger.Error(ex: e1, text: "Exception while making AnonymousRequest");
+                    logger.Error(ex: ex, text: "Exception while making AnonymousRequest");
                     throw;
                 }
                 finally

@@ -76,17 +76,17 @@ namespace TrackIT.Services.AssignmentOperation.v2019_02
             int pageSize = 0,
             int pageNumber = 0, bool islookup = false)
         {
-            var GetRequestorsFieldsResponse = new HttpResponse();
+            var fieldsResponse = new HttpResponse();
             // Unlike the base, the group URL carries paging, so that list comes back as a paged
             // object.
             string URL = filterBySeq == null
                 ? URLManager.Instance.GetFields(moduleSequece, fieldSequece, orderBySequence, pageSize, pageNumber) ??
                 ""
                 : URLManager.Instance.GET_ASSIGNTOTECHBYGROUPID(filterBySeq, pageNumber, pageSize);
-            GetRequestorsFieldsResponse = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, URL);
-            if (GetRequestorsFieldsResponse.httpResponseMessage.IsSuccessStatusCode)
+            fieldsResponse = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, URL);
+            if (fieldsResponse.httpResponseMessage.IsSuccessStatusCode)
             {
-                var result = GetRequestorsFieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
+                var result = fieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
 
                 // Only islookup selects a bare array; the base class also does this for
                 // group-filtered calls.
@@ -106,7 +106,7 @@ namespace TrackIT.Services.AssignmentOperation.v2019_02
             }
             else
             {
-                throw new Exception(GetRequestorsFieldsResponse.Message);
+                throw new Exception(fieldsResponse.Message);
             }
         }
     }

@@ -114,17 +114,17 @@ namespace TrackIT.Services.HelpDesk.v2019_02
             int pageSize = 0,
             int pageNumber = 0, bool isLookup = false)
         {
-            var GetRequestorsFieldsResponse = new HttpResponse();
+            var fieldsResponse = new HttpResponse();
             // Unlike the base class, the group URL here gets pageNumber and pageSize too, so that
             // list is paged.
             string URL = filterBySeq == null
                 ? URLManager.Instance.GetFields(moduleSequece, fieldSequece, orderBySequence, pageSize, pageNumber) ??
                 ""
                 : URLManager.Instance.GET_ASSIGNTOTECHBYGROUPID(filterBySeq, pageNumber, pageSize);
-            GetRequestorsFieldsResponse = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, URL);
-            if (GetRequestorsFieldsResponse.httpResponseMessage.IsSuccessStatusCode)
+            fieldsResponse = _requestService.HttpRequestPostAsync<PaginationResult<T>>(null, URL);
+            if (fieldsResponse.httpResponseMessage.IsSuccessStatusCode)
             {
-                var result = GetRequestorsFieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
+                var result = fieldsResponse.httpResponseMessage.Content.ReadAsStringAsync().Result;
 
                 // Only the lookup flag picks a bare JSON array; a group-filtered call without it
                 // is read as a paged object.
@@ -146,7 +146,7 @@ namespace TrackIT.Services.HelpDesk.v2019_02
             }
             else
             {
-                throw new Exception(GetRequestorsFieldsResponse.Message);
+                throw new Exception(fieldsResponse.Message);
             }
         }
 
