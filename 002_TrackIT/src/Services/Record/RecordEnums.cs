@@ -2,7 +2,7 @@ namespace TrackIT.Services.Record
 {
     /// <summary>
     /// Module ids of the records that are locked for editing; tickets and assignments use their
-    /// module ids as assets do (CreateAssetPage unlocks with 139).
+    /// module ids as assets do (RecordFieldEnum.Asset, 139).
     /// </summary>
     public enum RecordSequeceEnum
     {
