@@ -1134,7 +1134,7 @@ namespace TrackIT.ViewModels
                 // technician is saved as sequence 0 and no group (the placeholder's sequence 0) as a
                 // null sequence; the placeholder's text is no technician name.
                 AssignmentField.Seq_Group.Value = SelectedGroup != null && SelectedGroup.Sequence != 0 ? SelectedGroup.Sequence.ToString() : null;
-                AssignmentField.Seq_AssignedTo.Value = SelectedAssignedTechnician != null ? (int?)SelectedAssignedTechnician.Sequence : 0;
+                AssignmentField.Seq_AssignedTo.Value = SelectedAssignedTechnician != null ? SelectedAssignedTechnician.Sequence : 0;
                 AssignmentField.AssignedToFullName.Value = SelectedAssignedTechnician != null && SelectedAssignedTechnician.Sequence != 0 ? SelectedAssignedTechnician.FullName : null;
                 // Custom dates follow the same rule as the due date: date plus optional time, or
                 // DateTime.MinValue when empty.

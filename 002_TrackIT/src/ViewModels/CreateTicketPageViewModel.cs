@@ -1556,10 +1556,10 @@ namespace TrackIT.ViewModels
                             TicketRequest.CustomText6 = rowData.value;
                             break;
                         case 107: // Priority
-                            // The cast from fkvalue throws when it is null, so rows for priority,
+                            // fkvalue is used as it is, so rows for priority,
                             // group, requestor, location, department, category and technician must
                             // carry a foreign key value.
-                            SelectedPriority = new Priority() { Sequence = (int)rowData.fkvalue, PriorityId = rowData.value };
+                            SelectedPriority = new Priority() { Sequence = rowData.fkvalue, PriorityId = rowData.value };
                             break;
                         case 34:
                             // The SelectedGroup setter resets the technician to a placeholder, so
@@ -1568,25 +1568,25 @@ namespace TrackIT.ViewModels
                             var assigntech = SelectedAssignedTechnician;
                             SelectedGroup = new Fields()
                             {
-                                Sequence = (int)rowData.fkvalue,
+                                Sequence = rowData.fkvalue,
                                 Code = rowData.value
                             };
                             SelectedAssignedTechnician = assigntech;
                             break;
                         case 149: // Requestor
-                            SelectedRequestor = new Requestor() { Sequence = (int)rowData.fkvalue, FullName = rowData.value };
+                            SelectedRequestor = new Requestor() { Sequence = rowData.fkvalue, FullName = rowData.value };
                             break;
                         case 49: //Location
                             SelectedLocation = new Location()
                             {
-                                Sequence = (int)rowData.fkvalue,
+                                Sequence = rowData.fkvalue,
                                 LocationName = rowData.value
                             };
                             break;
                         case 65: //Department
                             SelectedDepartment = new Department()
                             {
-                                Sequence = (int)rowData.fkvalue,
+                                Sequence = rowData.fkvalue,
                                 DepartmentName = rowData.value
                             };
                             break;
@@ -1621,12 +1621,12 @@ namespace TrackIT.ViewModels
                             SelectedStatus = StatusList.FirstOrDefault(status => status.Sequence == rowData.fkvalue);
                             break;
                         case 72: // Category
-                            SelectedCategory = new Category() { Id= (int)rowData.fkvalue, Description = rowData.value };
+                            SelectedCategory = new Category() { Id= rowData.fkvalue, Description = rowData.value };
                             break;
                         case 67: //Technician
                             SelectedAssignedTechnician = new AssignedTechnician()
                             {
-                                Sequence = (int)rowData.fkvalue,
+                                Sequence = rowData.fkvalue,
                                 FullName = rowData.value
                             };
                             break;

@@ -112,7 +112,7 @@ namespace TrackIT.ViewModels.v2019_02
                 // Loads the full requestor to copy phone and e-mail; department and location come
                 // from the requestor only when the template left them empty and the requestor has
                 // one (nonzero sequence).
-                Requestor requestor = _helpDeskService_2019_02.GetRecord<Requestor>((int)ModuleSequeceEnum.Requestor, Convert.ToInt32(SelectedRequestor.Sequence));
+                Requestor requestor = _helpDeskService_2019_02.GetRecord<Requestor>((int)ModuleSequeceEnum.Requestor, SelectedRequestor.Sequence);
                 SelectedRequestor.Phone = requestor.Phone;
                 SelectedRequestor.EMailAddress = requestor.EMailAddress;
 
