@@ -1458,7 +1458,7 @@ namespace TrackIT.ViewModels
                 {
                     // Adding notes is shown only when permission 26 allows create. The result is
                     // read synchronously.
-                    AddNoteIsVisible = PermissionDBHelper.Instance.GetPermission(26).Result.CanCreate;
+                    AddNoteIsVisible = PermissionDBHelper.Instance.GetPermission((int)PermissionFeatures.Assignment_Notes).Result.CanCreate;
                     Title = $"{LocalizedResources.Instance.GetString("Edit")} {LocalizedResources.Instance.GetString("Assignment")} {AssignmentId}";
                     BindDataTOView(AssignmentId);
                     ButtonTitle = LocalizedResources.Instance.GetString("Save");

@@ -1132,8 +1132,8 @@ namespace TrackIT.ViewModels
                 {
                     // The permission lookups block on .Result. Permission 23 controls adding notes
                     // and permission 27 controls adding assignments.
-                    AddNoteIsVisible = PermissionDBHelper.Instance.GetPermission(23).Result.CanCreate;
-                    AddAssignmentIsVisible = PermissionDBHelper.Instance.GetPermission(27).Result.CanCreate;
+                    AddNoteIsVisible = PermissionDBHelper.Instance.GetPermission(PermissionId.TicketNotesView).Result.CanCreate;
+                    AddAssignmentIsVisible = PermissionDBHelper.Instance.GetPermission(PermissionId.AssignmentsView).Result.CanCreate;
                     ticketId = int.Parse((parameters["ticketId"]).ToString());
                     // AddNotePage comes back with "ticketId" but without "isChangeLinked", which
                     // then keeps the value the detail page gave.
@@ -1555,7 +1555,7 @@ namespace TrackIT.ViewModels
                         case 90:
                             TicketRequest.CustomText6 = rowData.value;
                             break;
-                        case 107: // Priority
+                        case (int)FieldSequeceEnum.Ticket_Priority: // Priority
                             // fkvalue is used as it is, so rows for priority,
                             // group, requestor, location, department, category and technician must
                             // carry a foreign key value.
@@ -1573,17 +1573,17 @@ namespace TrackIT.ViewModels
                             };
                             SelectedAssignedTechnician = assigntech;
                             break;
-                        case 149: // Requestor
+                        case (int)FieldSequeceEnum.Ticket_Requestor: // Requestor
                             SelectedRequestor = new Requestor() { Sequence = rowData.fkvalue, FullName = rowData.value };
                             break;
-                        case 49: //Location
+                        case (int)FieldSequeceEnum.Ticket_Location: //Location
                             SelectedLocation = new Location()
                             {
                                 Sequence = rowData.fkvalue,
                                 LocationName = rowData.value
                             };
                             break;
-                        case 65: //Department
+                        case (int)FieldSequeceEnum.Ticket_Department: //Department
                             SelectedDepartment = new Department()
                             {
                                 Sequence = rowData.fkvalue,
