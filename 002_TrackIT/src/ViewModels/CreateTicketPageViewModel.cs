@@ -1556,7 +1556,7 @@ namespace TrackIT.ViewModels
                             TicketRequest.CustomText6 = rowData.value;
                             break;
                         case (int)FieldSequeceEnum.Ticket_Priority: // Priority
-                            // fkvalue is used as it is, so rows for priority,
+                            // A row without fkvalue gives sequence 0, so rows for priority,
                             // group, requestor, location, department, category and technician must
                             // carry a foreign key value.
                             SelectedPriority = new Priority() { Sequence = rowData.fkvalue, PriorityId = rowData.value };
