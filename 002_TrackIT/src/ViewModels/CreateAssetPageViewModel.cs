@@ -261,10 +261,7 @@ namespace TrackIT.ViewModels
                 // Without its field definitions the form can be neither filled nor saved.
                 this.IsReadOnlyView = true;
                 this.IsSaveEnabled = false;
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
-                });
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
@@ -613,10 +610,7 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 IsBusy = false;
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
-                });
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
@@ -643,10 +637,7 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 IsBusy = false;
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
-                });
+                UtilLog.Instance.Write(ex);
             }
             finally
             {

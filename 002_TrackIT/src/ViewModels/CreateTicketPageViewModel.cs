@@ -1874,10 +1874,7 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 IsBusy = false;
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
-                });
+                UtilLog.Instance.Write(ex);
             }
             finally
             {

@@ -7,6 +7,7 @@ namespace TrackIT.ViewModels
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Threading.Tasks;
+    using TrackIT.Extensions;
     using TrackIT.Helpers;
     using TrackIT.Models;
     using TrackIT.Services.HelpDesk;
@@ -284,7 +285,7 @@ namespace TrackIT.ViewModels
             }
             catch(Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
@@ -319,7 +320,7 @@ namespace TrackIT.ViewModels
             }
             catch(Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
@@ -352,7 +353,7 @@ namespace TrackIT.ViewModels
             }
             catch(Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
@@ -493,7 +494,7 @@ namespace TrackIT.ViewModels
             }
             catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {

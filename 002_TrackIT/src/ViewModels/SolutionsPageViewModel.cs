@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Text;
 using System.Threading.Tasks;
 using TrackIT.DependencyServices;
+using TrackIT.Extensions;
 using TrackIT.Helpers;
 using TrackIT.Models;
 using TrackIT.Services.HelpDesk;
@@ -118,7 +119,7 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
@@ -175,7 +176,7 @@ namespace TrackIT.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {

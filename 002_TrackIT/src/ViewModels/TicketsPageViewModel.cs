@@ -192,7 +192,7 @@ namespace TrackIT.ViewModels
             }
             catch (System.Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
@@ -221,7 +221,7 @@ namespace TrackIT.ViewModels
             }
             catch (System.Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert(LocalizedResources.Instance.GetString("Alert"), ex.Message, LocalizedResources.Instance.GetString("OK"));
+                UtilLog.Instance.Write(ex);
             }
             finally
             {
